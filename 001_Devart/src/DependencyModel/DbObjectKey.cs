@@ -1,0 +1,29 @@
+using System.Diagnostics;
+
+namespace DependencyModel
+{
+    [DebuggerDisplay("{ObjectType}: {Name}")]
+    internal class DbObjectKey
+    {
+        public string ObjectType;
+
+        public string Name;
+
+        public override bool Equals(object obj)
+        {
+            // The direct cast throws InvalidCastException for a non-DbObjectKey argument instead
+            // of returning false.
+            DbObjectKey objectComparisonDetalis = (DbObjectKey)obj;
+
+            // Throws if this key's ObjectType or Name is null.
+            return objectComparisonDetalis != null && (ObjectType.Equals(objectComparisonDetalis.ObjectType) && Name.Equals(objectComparisonDetalis.Name));
+        }
+
+        public override int GetHashCode()
+        {
+            // Concatenation means keys like "ab"+"c" and "a"+"bc" hash alike; Equals still tells
+            // them apart.
+            return (ObjectType + Name).GetHashCode();
+        }
+    }
+}
