@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using Devart.Data.SqlServer;
+using Devart.Shell;
 using Devart.SytaTor.Wcf;
 using Devart.SytaTor.Wcf.Interfaces;
 using Devart.SytaTor.Wcf.Exceptions;
@@ -52,6 +53,20 @@ namespace Devart.SytaTor.Wcf.Documenter.SqlServer
         return base.GetParameterType(parameter);
       }
       return (int)p.SqlType;
+    }
+
+    /// <summary>
+    /// Opens a new documentation of the database: the shell's connection service gives the
+    /// connection, and the Documenter command runs on the UI thread with it and the database name.
+    /// </summary>
+    public void GenerateDocumentation(string connectionString, string database)
+    {
+      IDataConnection connection = ServiceManager.GetService<IDataConnectionService>().AddConnection(ProviderId, connectionString);
+      ServiceManager.SyncInvoke.Invoke(new Action(() =>
+      {
+        ServiceManager.Commands.InvokeCommand("Documenter", "Documenter", Tuple.Create(connection, database));
+        ServiceManager.MainWindow.Activate();
+      }), null);
     }
 
     /// <summary>

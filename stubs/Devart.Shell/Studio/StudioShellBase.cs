@@ -1,0 +1,319 @@
+// Stand-in for the shell framework's studio: the main window with menus, toolbar and a tabbed
+// document area, module discovery, the shell's own commands (open, save, close, options, about,
+// help), the splash and the default layout.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using Devart.Shell.Common.Utils;
+
+namespace Devart.Shell.Studio
+{
+	public abstract class StudioShellBase : IShell, IDisposable
+	{
+		private readonly StudioInitParameters parameters;
+		private readonly List<IModule> modules = new List<IModule>();
+		private SytaTorShellOptionGroup options;
+		private MainForm mainForm;
+
+		protected StudioShellBase(StudioInitParameters parameters)
+		{
+			this.parameters = parameters;
+			ServiceManager.Reset();
+			ServiceManager.Shell = this;
+		}
+
+		/// <summary>
+		/// The parameters of a studio of the product: its name, settings folder and defaults.
+		/// </summary>
+		public static StudioInitParameters CreateInitParameters(IProductInfo productInfo)
+		{
+			StudioInitParameters parameters = new StudioInitParameters();
+			parameters.ProductInfo = productInfo;
+			parameters.ApplicationName = productInfo.GetString(ProductInfoString.ProductName);
+			parameters.ConfigFolderName = (productInfo as ProductInfoBase)?.ConfigFolderName ?? parameters.ApplicationName;
+			parameters.IdeType = IdeType.SytaTorStudio;
+			return parameters;
+		}
+
+		public IProductInfo ProductInfo
+		{
+			get { return parameters.ProductInfo; }
+		}
+
+		public CultureInfo LocaleInfo
+		{
+			get { return CultureInfo.CurrentCulture; }
+		}
+
+		public IdeType IdeType
+		{
+			get { return parameters.IdeType; }
+		}
+
+		public Form MainForm
+		{
+			get { return mainForm; }
+		}
+
+		public SytaTorShellOptionGroup Options
+		{
+			get { return options; }
+		}
+
+		protected virtual SytaTorShellOptionGroup CreateShellOptionGroup()
+		{
+			return new SytaTorShellOptionGroup();
+		}
+
+		protected virtual string CompareCommandGroup
+		{
+			get { return null; }
+		}
+
+		public virtual bool IsX86
+		{
+			get { return IntPtr.Size == 4; }
+		}
+
+		protected bool IsRegisteredProduct(IProductInfo productInfo)
+		{
+			return LicenseChecker.IsRegistered(productInfo);
+		}
+
+		/// <summary>
+		/// Opens the studio and returns when its main window closes.
+		/// </summary>
+		public void Start()
+		{
+			Application.EnableVisualStyles();
+			SplashForm splash = SplashForm.Show(parameters);
+			ServiceManager.Documents.SettingsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), parameters.ConfigFolderName ?? "Studio");
+			ServiceManager.AddService(typeof(IDataConnectionService).GUID, new DataConnectionService());
+			options = CreateShellOptionGroup();
+			FindModules();
+			mainForm = new MainForm(this);
+			ServiceManager.MainWindow = mainForm;
+			ServiceManager.SyncInvoke = mainForm;
+			ServiceManager.Windows = mainForm.Windows;
+			SetupUI();
+			mainForm.BuildBars();
+			mainForm.Load += MainForm_Load;
+			mainForm.Shown += (sender, e) => splash?.Close();
+			mainForm.FormClosing += (sender, e) => OnBeforeIdeClosed();
+			Application.Run(mainForm);
+		}
+
+		/// <summary>
+		/// Runs the IoC registrations of the studio's assemblies, then creates and attaches their
+		/// modules.
+		/// </summary>
+		private void FindModules()
+		{
+			Type[] types = GetProgramAssemblies().SelectMany(GetTypes).Where(t => t.IsClass && !t.IsAbstract).ToArray();
+			foreach (Type type in types.Where(t => typeof(IIocModuleRegistration).IsAssignableFrom(t)))
+				((IIocModuleRegistration)Activator.CreateInstance(type, true)).Register(ServiceManager.Container);
+			foreach (Type type in types.Where(t => typeof(IModule).IsAssignableFrom(t)))
+			{
+				IModule module = (IModule)Activator.CreateInstance(type, true);
+				modules.Add(module);
+				module.Attach();
+			}
+		}
+
+		/// <summary>
+		/// The studio's own assembly and the assemblies beside it that it references.
+		/// </summary>
+		private IEnumerable<Assembly> GetProgramAssemblies()
+		{
+			Assembly own = GetType().Assembly;
+			string folder = Path.GetDirectoryName(own.Location);
+			yield return own;
+			foreach (AssemblyName name in own.GetReferencedAssemblies())
+			{
+				if (!File.Exists(Path.Combine(folder, name.Name + ".dll")))
+					continue;
+				Assembly assembly = Assembly.Load(name);
+				if (assembly != typeof(StudioShellBase).Assembly)
+					yield return assembly;
+			}
+		}
+
+		private static IEnumerable<Type> GetTypes(Assembly assembly)
+		{
+			try
+			{
+				return assembly.GetTypes();
+			}
+			catch (ReflectionTypeLoadException exc)
+			{
+				return exc.Types.Where(t => t != null);
+			}
+		}
+
+		/// <summary>
+		/// A tool window of the shell or of a module; null when nobody makes it.
+		/// </summary>
+		public virtual IToolWindowControl CreateToolWindowControl(Guid toolWindowID)
+		{
+			return modules.Select(m => m.CreateToolWindowControl(toolWindowID)).FirstOrDefault(c => c != null);
+		}
+
+		public virtual IOptionPage CreateOptionPage(string pageId)
+		{
+			switch (pageId)
+			{
+				case "EnvGeneral":
+					return new GeneralOptionPage(options);
+				case "EnvDocumentCategories":
+					return new DocumentCategoriesOptionPage();
+				default:
+					return null;
+			}
+		}
+
+		/// <summary>
+		/// The shell's commands and bars, then the modules' commands.
+		/// </summary>
+		public virtual void SetupUI()
+		{
+			ICommandService commands = ServiceManager.Commands;
+			ICommandBarService bars = ServiceManager.CommandBars;
+			AddCommand("Open", "Standard", "&Open...", OpenFile);
+			AddCommand("Save", "Standard", "&Save", SaveDocument, () => mainForm.Windows.ActiveDocument != null);
+			AddCommand("Close", "Standard", "&Close", () => mainForm.Windows.CloseActive(), () => mainForm.Windows.ActiveDocument != null);
+			AddCommand("Exit", "Standard", "E&xit", () => mainForm.Close());
+			AddCommand("StartPage", "View", "&Start Page", () => mainForm.Windows.ShowToolWindow(ShellToolWindows.StartPage));
+			AddCommand("Options", "Tools", "&Options...", ShowOptions);
+			AddCommand("ShowContents", "Help", "&Contents", () => MiscUtils.OpenLinkNewWindow(ProductInfo, ProductInfo.GetString(ProductInfoString.Product_Documentation_Url), "help"));
+			AddCommand("About", "Help", "&About", () => new AboutForm(ProductInfo).ShowDialog(mainForm));
+			bars.AddBarControl(CommandBarControlType.Button, "Open", "Standard", "CRFileMenu", 100, null);
+			bars.AddBarControl(CommandBarControlType.Button, "Save", "Standard", "CRFileMenu", 400, CommandBarItemFlags.BeginGroup);
+			bars.AddBarControl(CommandBarControlType.Button, "Close", "Standard", "CRFileMenu", 500, null);
+			bars.AddBarControl(CommandBarControlType.Button, "Exit", "Standard", "CRFileMenu", 900, CommandBarItemFlags.BeginGroup);
+			bars.AddBarControl(CommandBarControlType.Button, "StartPage", "View", "CRViewMenu", 100, null);
+			bars.AddBarControl(CommandBarControlType.Button, "Options", "Tools", "CRToolsMenu", 900, null);
+			bars.AddBarControl(CommandBarControlType.Button, "ShowContents", "Help", "CRHelpMenu", 100, null);
+			bars.AddBarControl(CommandBarControlType.Button, "About", "Help", "CRHelpMenu", 900, CommandBarItemFlags.BeginGroup);
+			bars.AddBarControl(CommandBarControlType.Button, "Open", "Standard", "ToolbarStandard", 100, null);
+			bars.AddBarControl(CommandBarControlType.Button, "Save", "Standard", "ToolbarStandard", 200, null);
+			foreach (IModule module in modules)
+				module.SetupUI();
+		}
+
+		private void AddCommand(string name, string group, string text, Action action, Func<bool> enabled = null)
+		{
+			ServiceManager.Commands.AddCommand(name, group, null, text, text.Replace("&", string.Empty).TrimEnd('.'), 0);
+			ServiceManager.Commands.RegisterHandlers(name, group,
+				(ICommand command, ref CommandStatus status, object instance) =>
+				{
+					action();
+					status = CommandStatus.Supported;
+				},
+				(ICommand command, ref CommandStatus status, object instance) =>
+				{
+					command.Enabled = enabled == null || enabled();
+					status = CommandStatus.Supported;
+				});
+		}
+
+		private void OpenFile()
+		{
+			using (OpenFileDialog dialog = new OpenFileDialog { Filter = "Documentation (*.ddoc)|*.ddoc|All files (*.*)|*.*" })
+			{
+				if (dialog.ShowDialog(mainForm) == DialogResult.OK)
+					ServiceManager.UIShell.OpenEditor(dialog.FileName, null, Guid.Empty, null, null, null, true);
+			}
+		}
+
+		/// <summary>
+		/// A document never saved asks for its file first.
+		/// </summary>
+		private void SaveDocument()
+		{
+			IDocument document = mainForm.Windows.ActiveDocument;
+			string fileName = document.Moniker;
+			if (!Path.IsPathRooted(fileName))
+			{
+				using (SaveFileDialog dialog = new SaveFileDialog { FileName = fileName, DefaultExt = Path.GetExtension(fileName) })
+				{
+					if (dialog.ShowDialog(mainForm) != DialogResult.OK)
+						return;
+					fileName = dialog.FileName;
+				}
+			}
+			ServiceManager.Documents.SaveDocument(document, fileName);
+			mainForm.Windows.UpdateCaption(document);
+		}
+
+		private void ShowOptions()
+		{
+			using (OptionsForm form = new OptionsForm(this))
+				form.ShowDialog(mainForm);
+		}
+
+		/// <summary>
+		/// Opens the tool windows of the default layout, then reopens the last document when the
+		/// settings ask for it.
+		/// </summary>
+		protected virtual void MainForm_Load(object sender, EventArgs e)
+		{
+			foreach (Guid toolWindow in ReadLayout())
+			{
+				if (toolWindow != ShellToolWindows.StartPage || Equals(options["ShowStartPageOnStartup"], true))
+					mainForm.Windows.ShowToolWindow(toolWindow);
+			}
+			if (Equals(options["ReopenLastDocumentOnStartup"], true))
+			{
+				try
+				{
+					LoadLastProject();
+				}
+				catch (Exception exc)
+				{
+					ServiceManager.HandleException(this, exc);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The tool windows the layout resource names, e.g. &lt;ToolWindow Name="StartPage" /&gt;.
+		/// </summary>
+		private IEnumerable<Guid> ReadLayout()
+		{
+			Assembly assembly = parameters.DefaultLayoutResourceAssembly;
+			string resource = assembly?.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith(parameters.DefaultLayoutResourceName ?? "\0"));
+			if (resource == null)
+				return new[] { ShellToolWindows.StartPage };
+			XmlDocument layout = new XmlDocument();
+			using (Stream stream = assembly.GetManifestResourceStream(resource))
+				layout.Load(stream);
+			return layout.SelectNodes("/Layout/ToolWindow").Cast<XmlElement>()
+				.Select(e => ShellToolWindows.FromName(e.GetAttribute("Name"))).Where(g => g != Guid.Empty).ToArray();
+		}
+
+		protected virtual void LoadLastProject()
+		{
+		}
+
+		protected virtual void OnBeforeIdeClosed()
+		{
+			foreach (IModule module in modules)
+				module.Detach();
+		}
+
+		public void Dispose()
+		{
+			if (mainForm != null && !mainForm.IsDisposed)
+				mainForm.Dispose();
+			ServiceManager.MainWindow = null;
+			ServiceManager.SyncInvoke = null;
+		}
+	}
+}
