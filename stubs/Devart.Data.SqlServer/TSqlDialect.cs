@@ -221,6 +221,11 @@ namespace Devart.Data.SqlServer
                         type = catalog.ColumnType(table, tokens[at[2]].Parts[1]);
                     }
                 }
+                else if (first.Kind == TokenKind.Word && expressionEnd > 1 && tokens[at[1]].IsSymbol("(") && !Keywords.Contains(first.Value))
+                {
+                    // A function's value keeps the type it has (sql_variant: as SQLite holds it).
+                    type = "sql_variant";
+                }
                 if (type != null && !types.ContainsKey(alias))
                 {
                     types[alias] = type;
