@@ -57,17 +57,8 @@ namespace Devart.Data.SqlServer
                 Token first = words[0];
                 if (first.IsWord("IF"))
                 {
-                    int body = statement.FindIndex(t => t.Kind == TokenKind.Word && (t.IsWord("SELECT") || t.IsWord("BEGIN") || t.IsWord("INSERT") || t.IsWord("UPDATE") || t.IsWord("DELETE")) && Depth(statement, t) == 0);
-                    List<Token> condition = body < 0 ? statement.Skip(statement.IndexOf(first) + 1).ToList() : statement.GetRange(statement.IndexOf(first) + 1, body - statement.IndexOf(first) - 1);
-                    bool holds = Convert.ToInt64(Evaluate(condition, "CASE WHEN ", " THEN 1 ELSE 0 END") ?? 0L) == 1;
-                    if (body >= 0)
-                    {
-                        if (holds)
-                        {
-                            Query(statement.Skip(body).ToList());
-                        }
-                    }
-                    else if (!holds)
+                    List<Token> condition = statement.Skip(statement.IndexOf(first) + 1).ToList();
+                    if (Convert.ToInt64(Evaluate(condition, "CASE WHEN ", " THEN 1 ELSE 0 END") ?? 0L) != 1)
                     {
                         i++;
                     }
