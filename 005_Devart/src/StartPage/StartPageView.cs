@@ -213,7 +213,7 @@ namespace StartPage {
             // The footer is hidden before the banner is shown so they never appear at the same
             // time.
             GetFooterPanel().Visible = false;
-            rssNewsPanel.Items(feeds);
+            rssNewsPanel.Items = feeds;
             rssNewsPanel.Height = GetRssFeedHeight();
             rssNewsPanel.Visible = true;
         }

@@ -337,7 +337,7 @@ namespace Devart.Shell.Controls
 		/// </summary>
 		protected void InitializeHeader(string header, string headerStripe, string footer, string footerStripe, string logo, AnchorStyles logoAnchor)
 		{
-			headerPanel = new Panel { Name = "header", Height = 96, BackgroundImage = GetImage(header), BackgroundImageLayout = ImageLayout.Stretch, Location = Point.Empty };
+			headerPanel = new Panel { Name = "header", Width = 1100, Height = 96, BackgroundImage = GetImage(header), BackgroundImageLayout = ImageLayout.Stretch, Location = Point.Empty };
 			Panel headerLine = new Panel { Dock = DockStyle.Bottom, Height = 4, BackgroundImage = GetImage(headerStripe), BackgroundImageLayout = ImageLayout.Stretch };
 			headerPanel.Controls.Add(headerLine);
 			Image logoImage = GetImage(logo);

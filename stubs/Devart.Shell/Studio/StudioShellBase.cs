@@ -27,6 +27,7 @@ namespace Devart.Shell.Studio
 			this.parameters = parameters;
 			ServiceManager.Reset();
 			ServiceManager.Shell = this;
+			ServiceManager.Documents.SettingsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), parameters.ConfigFolderName ?? "Studio");
 		}
 
 		/// <summary>
@@ -94,7 +95,6 @@ namespace Devart.Shell.Studio
 		{
 			Application.EnableVisualStyles();
 			SplashForm splash = SplashForm.Show(parameters);
-			ServiceManager.Documents.SettingsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), parameters.ConfigFolderName ?? "Studio");
 			ServiceManager.AddService(typeof(IDataConnectionService).GUID, new DataConnectionService());
 			options = CreateShellOptionGroup();
 			FindModules();

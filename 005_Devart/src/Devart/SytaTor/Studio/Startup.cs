@@ -21,6 +21,30 @@ namespace Devart.SytaTor.Studio
 		{
             try
             {
+                StudioInitParameters studioParams = CreateStudioParameters();
+				// Without a valid licence Main returns and the studio is never created.
+				if (LicenseChecker.CheckLicense (Assembly.GetCallingAssembly (), studioParams.ProductInfo))
+					{
+						using (StudioShell studioShell = new StudioShell (studioParams))
+							{
+								studioShell.Start ();
+							}
+					}
+			}
+			catch (OperationCanceledException)
+			{
+			}
+			catch (System.Exception exc)
+			{
+				ServiceManager.HandleException (null, exc);
+			}
+		}
+
+		/// <summary>
+		/// The studio's parameters: caption, splash, layout and the features it leaves out.
+		/// </summary>
+		internal static StudioInitParameters CreateStudioParameters()
+		{
                 StudioInitParameters studioParams = StudioShellBase.CreateInitParameters(new ProductInfo2());
 				studioParams.MainFormCaption = studioParams.ApplicationName;
 				studioParams.SplashSettings.ImageResourceAssembly = typeof (Startup).Assembly;
@@ -48,22 +72,7 @@ namespace Devart.SytaTor.Studio
 				studioParams.Features.PropertyBrowser = false;
 				studioParams.Features.SettingsManagment = false;
 				studioParams.UI.MenuFileNew = false;
-				// Without a valid licence Main returns and the studio is never created.
-				if (LicenseChecker.CheckLicense (Assembly.GetCallingAssembly (), studioParams.ProductInfo))
-					{
-						using (StudioShell studioShell = new StudioShell (studioParams))
-							{
-								studioShell.Start ();
-							}
-					}
-			}
-			catch (OperationCanceledException)
-			{
-			}
-			catch (System.Exception exc)
-			{
-				ServiceManager.HandleException (null, exc);
-			}
+				return studioParams;
 		}
 	}
 }
