@@ -44,8 +44,6 @@ internal class DocumentationGenerator : DocumentGeneratorBase
     _path = path;
   }
 
-  public DocumentationContext Context { get; set; }
-
   /// <summary>
   /// Runs Generate on a thread-pool task; cancellation is observed through the progress token.
   /// </summary>
@@ -81,7 +79,7 @@ internal class DocumentationGenerator : DocumentGeneratorBase
       // Only a custom logo that exists on disk is copied; the default logo is expected to be among
       // the copied assets.
       if (generationModel.TitleImage != GenerationModel.ProjectLogoDefault && File.Exists(generationModel.TitleImage))
-        File.Copy(generationModel.TitleImage, Path.Combine(GetDocumentationPath(), "Images", Path.GetFileName(generationModel.TitleImage)), true);
+        File.Copy(generationModel.TitleImage, Path.Combine(GetDocumentationPath(), "images", Path.GetFileName(generationModel.TitleImage)), true);
 
       // Both the root and the cover model map to startpage.html so links to either resolve to the
       // cover page.
@@ -206,26 +204,26 @@ internal class DocumentationGenerator : DocumentGeneratorBase
   /// </summary>
   private void GeneratePage(DocModel model, GenerationModel generationModel)
   {
-      _resourceGenerator.BasePath(String.Empty);
+      _resourceGenerator.BasePath = String.Empty;
       using (StreamWriter writer = this.CreatePageWriter(model, _path))
       {
-        _resourceGenerator.BasePath(GetBasePath(model));
+        _resourceGenerator.BasePath = GetBasePath(model);
         HtmlModelRenderer pageContentBuilder = new HtmlModelRenderer(_container);
         pageContentBuilder.ImageProvider = _imgProvider;
         pageContentBuilder.ResourceLocator = _resourceGenerator;
         pageContentBuilder.Model = model;
 
         HtmlPageBuilder pageTemplate = new HtmlPageBuilder();
-        pageTemplate.ResourceLocator = _resourceGenerator;
+        pageTemplate.ReferenceTable = _resourceGenerator;
         pageTemplate.Autor = generationModel.Author;
         pageTemplate.Copyright = generationModel.Copyright;
-        pageTemplate.CreatedDate = DateTime.Now.ToString(generationModel.CreatedDateFormat);
+        pageTemplate.FooterNote = DateTime.Now.ToString(generationModel.CreatedDateFormat);
         pageTemplate.Title = model.DisplayName;
         pageTemplate.TitleImage = _imgProvider.GetImage(model.ObjectType);
         pageTemplate.EnableBreadcrumbs = generationModel.EnableBreadcrumbs;
         pageTemplate.Header = generationModel.Header;
-        pageTemplate.Style = generationModel.Style;
-        pageTemplate.ModelPath = DocumentHelpers.GetDocModelPath(model);
+        pageTemplate.MainStyle = generationModel.Style;
+        pageTemplate.BreadcrumbPath = DocumentHelpers.GetDocModelPath(model);
         pageTemplate.ContentBuilder = pageContentBuilder;
 
         pageTemplate.Build(writer);
@@ -271,7 +269,7 @@ internal class DocumentationGenerator : DocumentGeneratorBase
 
   void GenerateCoverPage(GenerationModel documentaionInfo)
   {
-    _resourceGenerator.BasePath(String.Empty);
+    _resourceGenerator.BasePath = String.Empty;
 
     using (StreamWriter stream = CreatePageWriter(documentaionInfo, _path))
     {

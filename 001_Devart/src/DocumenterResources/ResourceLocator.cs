@@ -6,9 +6,9 @@ namespace DocumenterResources
   /// Resolves the relative page path of a model and the paths of script, style, image and link
   /// resources.
   /// </summary>
-  internal interface ResourceLocator
+  internal abstract class ResourceLocator
   {
-    string GetModelRefPath(IDocModel model);
-    string BuildResourcePath(ResourceType resourceType, string refString);
+    public abstract string GetModelRefPath(IDocModel model);
+    public abstract string BuildResourcePath(ResourceType resourceType, string refString);
   }  
 } 

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Web.UI;
 using Devart.SytaTor;
 using Devart.SytaTor.Documenter;
-using fCTNTNYcslSFDTK96Bj;
 using Newtonsoft.Json;
 using ResourceLocators;
 

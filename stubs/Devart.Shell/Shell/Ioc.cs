@@ -44,9 +44,14 @@ namespace Devart.Shell
 		private readonly IocContainer parent;
 		private readonly Dictionary<Tuple<Type, string>, Registration> registrations = new Dictionary<Tuple<Type, string>, Registration>();
 
+		/// <summary>
+		/// The shell's own container serves the SQL language service, as the shell does.
+		/// </summary>
 		public IocContainer(IocContainer parent = null)
 		{
 			this.parent = parent;
+			if (parent == null)
+				Devart.SytaTor.LanguageService.LanguageServiceExtensions.ResolveDbLanguage(this);
 		}
 
 		public IIocContainer CreateChild()

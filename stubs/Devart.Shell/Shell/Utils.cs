@@ -1,5 +1,5 @@
 // Stand-ins for the shell framework's small helpers: system checks, resource images, links,
-// skins, help keywords and visual styles.
+// path checks, skins, help keywords and visual styles.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -31,6 +31,29 @@ namespace Devart.Shell.Common.Utils
 		/// </summary>
 		public static void FixFPU()
 		{
+		}
+	}
+
+	public static class FileUtils
+	{
+		/// <summary>
+		/// True when path names a file or folder that could exist here: not empty, without
+		/// characters the system refuses in paths or names, and resolvable to a full path.
+		/// </summary>
+		public static bool IsFileOrFolderPathValid(string path)
+		{
+			if (string.IsNullOrWhiteSpace(path) || path.IndexOfAny(Path.GetInvalidPathChars()) >= 0
+				|| Path.GetFileName(path).IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+				return false;
+			try
+			{
+				Path.GetFullPath(path);
+				return true;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
 		}
 	}
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Devart.Cef;
-using Devart.DbDoc.Docs;
 
 namespace Devart.SytaTor.Documenter
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Devart.DbDoc;
-using Devart.DbDoc.Docs;
+using Devart.SytaTor.Repository;
 
 namespace Devart.SytaTor.Documenter
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Globalization;
-using Devart.DbDoc;
-using Devart.DbDoc.Docs;
 
 namespace Devart.SytaTor.Documenter
 {

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using Devart.SytaTor;
-using Devart.SytaTor.Data;
 
 namespace Devart.SytaTor.Documenter
 {

@@ -44,6 +44,25 @@ namespace Devart.SytaTor.Documenter
     /// <summary>
     /// Code
     /// </summary>
-    Code = 9
+    Code = 9,
+
+    // The model builders name the presentations in their own words; each name below stands for
+    // the presentation above that its members take.
+    Html = Text, Description = Text, Attribute = Text, TextArea = Text, ExplicitLongText = Text,
+    Message = Text, MultiLineText = Text, Plain = Text, PlainText = Text, Snippet = Text,
+    Bookmark = Text, Object = Text, ModelReferenceKey = Text, MultiLine = Text, Default = Text,
+    Header = Property, Class = Property, Boolean = Property, Link = Property, MultiValue = Property,
+    Detailed = Property, Normal = Property, Common = Property,
+    NameValueCollection = PropertyTable, Standard = PropertyTable,
+    Model = Table, DataTable = Table, Block = Table, Grid = Table, PropertyList = Table,
+    TableMembers = Table, Permissions = Table, TreeList = Table,
+    SelfAuxiliary = SectionsToInclude,
+    CollapsedObject = ListOfIncluded,
+    References = List, ReferenceList = List, ReferenceLink = List, EnumeratedReferenceLink = List,
+    DependencyList = List, DocModelList = List, DropdownList = List, RefAndDescr = List,
+    SortedList = List, LinkTable = List, File = List, Service = List, Image = List, Short = List,
+    Group = List, Collection = List,
+    SqlScript = Script, ScriptRTF = Script, ScriptText = Script, SourceCode = Script, Sql = Script,
+    SqlDocument = Script, CodeScript = Script
   }
 }
