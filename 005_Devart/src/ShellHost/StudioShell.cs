@@ -114,6 +114,7 @@ namespace ShellHost
 
         protected override void MainForm_Load(object sender, EventArgs e)
         {
+            TrialChecks_DF1DD2B106791A4C8C800EDB758FA271.Check();
             base.MainForm_Load(sender, e);           
 
             // The check keeps a second load from starting another host on the same pipe address.

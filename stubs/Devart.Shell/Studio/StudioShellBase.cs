@@ -107,6 +107,7 @@ namespace Devart.Shell.Studio
 			mainForm.Load += MainForm_Load;
 			mainForm.Shown += (sender, e) => splash?.Close();
 			mainForm.FormClosing += (sender, e) => OnBeforeIdeClosed();
+			TrialChecks_B756C9E27B9A634C8983AED4ABE0C9BF.Check();
 			Application.Run(mainForm);
 		}
 
