@@ -10,8 +10,7 @@ using System.Xml;
 using Devart.Shell;
 using Devart.SytaTor;
 using Devart.SytaTor.Studio;
-using Devart.SytaTor.Wcf;
-using Devart.SytaTor.Wcf.Interfaces;
+using Devart.SytaTor.Wcf.Documenter.SqlServer;
 using StartPage;
 using Xunit;
 
@@ -108,20 +107,20 @@ namespace Documenter.Tests
         }
 
         [Fact]
-        public void ServiceHostAnswersAClientOnTheConfiguredAddress()
+        public void DocumenterServiceHandsTheRequestsToTheRunningStudiosDocumenterCommand()
         {
             Environment.SetEnvironmentVariable("DOCUMENTER_SERVICE_PORT", "18799");
-            object received = null;
+            var received = new List<Tuple<IDataConnection, string>>();
             using (RunningStudio studio = new RunningStudio(shell => ServiceManager.Commands.RegisterHandlers("Documenter", "Documenter",
-                (ICommand command, ref CommandStatus status, object instance) => { received = instance; status = CommandStatus.Supported; }, null)))
+                (ICommand command, ref CommandStatus status, object instance) => { received.Add((Tuple<IDataConnection, string>)instance); status = CommandStatus.Supported; }, null)))
             {
-                var factory = new ChannelFactory<IWcfDocumenterFeature>(WcfAddress.CreateBinding(), new EndpointAddress("net.tcp://localhost:18799/SytaTorDocumenterService"));
-                factory.CreateChannel().GenerateDocumentation("Data Source=SAMPLE;Initial Catalog=Shop", "Shop");
-                factory.Close();
+                // No studio program lies beside the tests: the client can only use the running one.
+                DocumenterService client = new DocumenterService();
+                client.GenerateDocumentation("Data Source=SAMPLE;Initial Catalog=Shop", "Shop");
+                client.GenerateDocumentation("Data Source=SAMPLE;Initial Catalog=Shop", "Staff");
 
-                var request = (Tuple<IDataConnection, string>)received;
-                Assert.Equal("SAMPLE", request.Item1.Name);
-                Assert.Equal("Shop", request.Item2);
+                Assert.Equal(new[] { "SAMPLE Shop", "SAMPLE Staff" }, received.Select(r => r.Item1.Name + " " + r.Item2));
+                Assert.Same(received[0].Item1, received[1].Item1);
             }
         }
 

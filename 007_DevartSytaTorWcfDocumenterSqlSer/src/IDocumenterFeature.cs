@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 
-namespace Devart.SytaTor.Wcf.Interfaces
+namespace Devart.SytaTor.Wcf
 {
   /// <summary>
   /// What other programs ask the documenter for, through the COM-visible client.
@@ -12,7 +12,10 @@ namespace Devart.SytaTor.Wcf.Interfaces
   {
     void GenerateDocumentation(string connectionString, string database);
   }
+}
 
+namespace Devart.SytaTor.Wcf.Interfaces
+{
   /// <summary>
   /// The same request as the studio's service receives it.
   /// </summary>

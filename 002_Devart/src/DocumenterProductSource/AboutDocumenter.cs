@@ -31,7 +31,7 @@ namespace DocumenterProductSource
             // The subtitle is deliberately set to null.
             this.SetSubtitle(null);
             this.Edition = "Standard";
-            this.SetStudioUrl(wwwDevartcoComUrl + "sytator/sql/studio/");
+            this.SetApplicationName(wwwDevartcoComUrl + "sytator/sql/studio/");
             this.SetLockedFeaturesRestrictionMessage(string.Format(Devart.SytaTor.SR.RestrictedFunctionalityMessage, "sytaTor Studio"));
             this.SetSlogan(string.Format("{0}{1}docs/", devartcoComUrl, documenterPath));
         }

@@ -24,7 +24,38 @@ namespace Devart.Shell
 		Product_Additional_Url,
 		Product_Studio_Url,
 		Product_Documentation_Url,
-		LockedFeaturesRestrictionMessage
+		LockedFeaturesRestrictionMessage,
+		// The names an add-in's own product information (002 AppProductInfo) answers.
+		Company,
+		CompanyWWW,
+		ProductShortName,
+		ProductLongName,
+		ProductTitle,
+		ProductTitleWithoutPrefix,
+		BuildEdition,
+		ProductHomepageUri,
+		SupportAddress,
+		WebSupportAddressUri,
+		FeedbackUri,
+		OrderUri,
+		VersionAndBuildInfo,
+		ProductNameSuffix,
+		BuildNumberSuffix,
+		ConfigurationSuffix,
+		AboutTitle,
+		DocumentationDirectoryName,
+		RegistryKeystringApp,
+		RegistryUserName,
+		RegistryKeystringApp2,
+		App2DataDirectoryName,
+		SoftwareSuiteName,
+		Options,
+		LocalizationSuffix,
+		Application,
+		ProductUsageRestriction,
+		AdvertisementTitle,
+		// The add-in answers the copyright text under this name.
+		ProductSupportMessage = CopyrightFormat
 	}
 
 	public enum ProductImage

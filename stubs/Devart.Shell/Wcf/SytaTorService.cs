@@ -4,12 +4,12 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
 using Devart.SytaTor.Wcf.Exceptions;
-using Devart.SytaTor.Wcf.Interfaces;
 
-namespace Devart.SytaTor.Wcf.Interfaces
+namespace Devart.SytaTor.Wcf
 {
 	/// <summary>
 	/// What a client of the studio's services is, to the programs that create it.
@@ -17,10 +17,7 @@ namespace Devart.SytaTor.Wcf.Interfaces
 	public interface ISytaTorService
 	{
 	}
-}
 
-namespace Devart.SytaTor.Wcf
-{
 	public abstract class SytaTorService : ISytaTorService
 	{
 		private const int StartTimeoutSeconds = 60;
@@ -72,22 +69,20 @@ namespace Devart.SytaTor.Wcf
 			Type contract = GetType().Assembly.GetTypes().First(t => t.IsInterface && t.IsDefined(typeof(ServiceContractAttribute), false));
 			Type factoryType = typeof(ChannelFactory<>).MakeGenericType(contract);
 			var factory = (ChannelFactory)Activator.CreateInstance(factoryType, WcfAddress.CreateBinding(), new EndpointAddress(WcfAddress.Translate(ServiceUrl)));
-			object proxy = factoryType.GetMethod("CreateChannel", Type.EmptyTypes).Invoke(factory, null);
+			object proxy = null;
 			try
 			{
+				proxy = factoryType.GetMethod("CreateChannel", Type.EmptyTypes).Invoke(factory, null);
 				((ICommunicationObject)proxy).Open();
 				service = proxy;
 				return true;
 			}
-			catch (CommunicationException exc)
+			catch (Exception exc) when (exc is CommunicationException || exc is TimeoutException || exc.InnerException is SocketException)
 			{
-				((ICommunicationObject)proxy).Abort();
-				failure = exc;
-				return false;
-			}
-			catch (TimeoutException exc)
-			{
-				((ICommunicationObject)proxy).Abort();
+				// Mono's channel connects when it is made: a refused connection comes as the
+				// SocketException inside the TargetInvocationException of that call.
+				(proxy as ICommunicationObject)?.Abort();
+				factory.Abort();
 				failure = exc;
 				return false;
 			}

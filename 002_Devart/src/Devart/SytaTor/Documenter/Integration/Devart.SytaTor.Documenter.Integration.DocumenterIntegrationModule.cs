@@ -64,6 +64,7 @@ namespace Devart.SytaTor.Documenter.Integration
 
             // Routes unhandled add-in exceptions to this shell's error handler.
             helper.AddErrorHandler(new AddInErrorHandler(this));
+            TrialChecks.Check();
             this.SetupUI();
         }
 
