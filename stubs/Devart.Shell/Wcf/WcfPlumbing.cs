@@ -5,6 +5,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 
 namespace Devart.SytaTor.Wcf
 {
@@ -26,9 +27,15 @@ namespace Devart.SytaTor.Wcf
 			return new Uri("net.tcp://localhost:" + port + uri.AbsolutePath);
 		}
 
-		public static NetTcpBinding CreateBinding()
+		/// <summary>
+		/// net.tcp without security. Mono's net.tcp always adds transaction flow, whose channels
+		/// leave a completed TransactionScope on the thread that opens them, so it is left out.
+		/// </summary>
+		public static Binding CreateBinding()
 		{
-			return new NetTcpBinding(SecurityMode.None);
+			BindingElementCollection elements = new NetTcpBinding(SecurityMode.None).CreateBindingElements();
+			elements.RemoveAll<TransactionFlowBindingElement>();
+			return new CustomBinding(elements);
 		}
 	}
 
