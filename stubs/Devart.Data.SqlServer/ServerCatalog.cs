@@ -155,7 +155,7 @@ FROM sys.triggers t JOIN sys.objects p ON p.object_id = t.parent_id WHERE t.pare
                 database = (string)Scalar("SELECT name FROM sys.databases WHERE name = @p0", database);
             }
 
-            SqliteConnection sqlite = new SqliteConnection("Data Source=:memory:;Enlist=False");
+            SqliteConnection sqlite = new SqliteConnection("Data Source=:memory:");
             TSqlFunctions.Register();
             sqlite.Open();
             try

@@ -34,7 +34,7 @@ namespace Devart.SytaTor.Wcf
 		public static Binding CreateBinding()
 		{
 			BindingElementCollection elements = new NetTcpBinding(SecurityMode.None).CreateBindingElements();
-			elements.RemoveAll<TransactionFlowBindingElement>();
+			elements.Remove(elements.Find<TransactionFlowBindingElement>());
 			return new CustomBinding(elements);
 		}
 	}
