@@ -4,6 +4,8 @@ using System.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
+using ModelResolution;
+using SchemaScopedReport;
 
 internal class TableLister : MetadataLoaderBase
 {
@@ -337,7 +339,7 @@ ORDER BY
       model.Durability = reader.GetBoolean(reader.GetOrdinal("durability"));
     }
 
-    Read(model, schemaName, null);
+    AttachToSchema(model, schemaName, null);
   }
 
   private void SetStorage(IDataReader reader, IDataStorageModel model)

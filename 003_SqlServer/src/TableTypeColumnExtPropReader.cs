@@ -3,6 +3,8 @@ using System.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Repository;
+using DbObjectReaders;
+using ModelResolution;
 
 /// <summary>
 /// Attaches extended properties of user table type columns to column models already loaded for the

@@ -42,7 +42,7 @@ CREATE TABLE msdb.backupset (backup_set_id int, database_name nvarchar(128), typ
 -- Database: schemas, principals, permissions
 CREATE TABLE sys.schemas (name sysname, schema_id int, principal_id int);
 CREATE TABLE sys.database_principals (name sysname, principal_id int, type char(1), type_desc nvarchar(60), default_schema_name sysname, create_date datetime, modify_date datetime,
-  owning_principal_id int, sid varbinary(85), is_fixed_role bit, authentication_type int, authentication_type_desc nvarchar(60), default_language_name sysname, default_language_lcid int);
+  owning_principal_id int, sid varbinary(85), is_fixed_role bit, authentication_type int DEFAULT 0, authentication_type_desc nvarchar(60) DEFAULT 'NONE', default_language_name sysname, default_language_lcid int);
 CREATE TABLE sys.database_role_members (role_principal_id int, member_principal_id int);
 CREATE TABLE sys.database_permissions (class tinyint, class_desc nvarchar(60), major_id int, minor_id int, grantee_principal_id int, grantor_principal_id int, type char(4), permission_name nvarchar(128), state char(1), state_desc nvarchar(60));
 CREATE TABLE sys.extended_properties (class tinyint, class_desc nvarchar(60), major_id int, minor_id int, name sysname, value sql_variant);
@@ -81,6 +81,9 @@ CREATE TABLE sys.event_notifications (name sysname, object_id int, parent_class 
 CREATE TABLE sys.sql_modules (object_id int, definition nvarchar(max), uses_ansi_nulls bit DEFAULT 1, uses_quoted_identifier bit DEFAULT 1, is_schema_bound bit, uses_database_collation bit, is_recompiled bit, null_on_null_input bit,
   execute_as_principal_id int, uses_native_compilation bit);
 CREATE TABLE sys.assembly_modules (object_id int, assembly_id int, assembly_class sysname, assembly_method sysname, null_on_null_input bit, execute_as_principal_id int);
+CREATE TABLE sys.sql_expression_dependencies (referencing_id int, referencing_minor_id int DEFAULT 0, referencing_class tinyint DEFAULT 1, referencing_class_desc nvarchar(60) DEFAULT 'OBJECT_OR_COLUMN',
+  is_schema_bound_reference bit, referenced_class tinyint DEFAULT 1, referenced_class_desc nvarchar(60) DEFAULT 'OBJECT_OR_COLUMN', referenced_server_name sysname, referenced_database_name sysname,
+  referenced_schema_name sysname, referenced_entity_name sysname, referenced_id int, referenced_minor_id int DEFAULT 0, is_caller_dependent bit, is_ambiguous bit);
 CREATE TABLE sys.numbered_procedures (object_id int, procedure_number smallint, definition nvarchar(max));
 CREATE TABLE sys.numbered_procedure_parameters (object_id int, procedure_number smallint, name sysname, parameter_id int, system_type_id tinyint, user_type_id int, max_length smallint, precision tinyint, scale tinyint, is_output bit, is_cursor_ref bit);
 CREATE TABLE sys.parameters (object_id int, name sysname, parameter_id int, system_type_id tinyint, user_type_id int, max_length smallint, precision tinyint, scale tinyint, is_output bit, is_cursor_ref bit,

@@ -261,9 +261,13 @@ namespace Devart.Data.SqlServer
             return (Guid)SqlValue.Convert(GetValue(ordinal), "uniqueidentifier");
         }
 
+        /// <summary>
+        /// The value as text; null for NULL, as the provider gives it.
+        /// </summary>
         public override string GetString(int ordinal)
         {
-            return (string)SqlValue.Convert(GetValue(ordinal), "nvarchar");
+            object value = GetValue(ordinal);
+            return value is DBNull ? null : (string)SqlValue.Convert(value, "nvarchar");
         }
 
         public override char GetChar(int ordinal)

@@ -186,7 +186,8 @@ WHERE c.object_id = @p0 AND c.name = @p1", Map(
                 "Status", "d.state_desc",
                 "Recovery", "d.recovery_model_desc",
                 "UserAccess", "d.user_access_desc",
-                "Updateability", "CASE WHEN d.is_read_only = 1 THEN 'READ_ONLY' ELSE 'READ_WRITE' END"))
+                "Updateability", "CASE WHEN d.is_read_only = 1 THEN 'READ_ONLY' ELSE 'READ_WRITE' END",
+                "Edition", "(SELECT p.value FROM server.properties p WHERE p.name = 'Edition')"))
             {
             }
         }

@@ -1,4 +1,3 @@
-using ExtendedPropertyQueries;
 using Devart.SytaTor;
 using System.Runtime.CompilerServices;
 
@@ -9,7 +8,7 @@ namespace AsymmetricKeyQueries
     /// LEFT JOIN keeps a property row even when no matching key name is found, leaving parent null.
     /// Rows come back sorted by property name.
     /// </summary>
-    internal class AsymmetricKeyPropertiesQuery : ObjectExtendedPropertyLoaderBase
+    internal class AsymmetricKeyPropertiesQuery : SqlServerExtendedPropertyReader
     {
         /// <summary>
         /// Numeric and decimal values are also returned cast to nvarchar(42), so their exact digits

@@ -5,6 +5,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Utils;
+using AuthorizableModels;
 
 namespace Certificates
 {

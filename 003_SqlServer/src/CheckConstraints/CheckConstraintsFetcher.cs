@@ -6,6 +6,7 @@ using Devart.SytaTor.Repository;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Utils;
+using DbObjectReaders;
 
 namespace CheckConstraints
 {

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Repository;
+using DbObjectReaders;
 
 namespace DatabaseBackupProperties
 {

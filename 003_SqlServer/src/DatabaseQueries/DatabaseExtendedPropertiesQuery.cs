@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Data;
 using Devart.SytaTor.DbObjectModels.SqlServer;
+using DatabaseObjectModels;
 
 namespace DatabaseQueries
 {

@@ -1,5 +1,6 @@
 using Devart.SytaTor;
 using Devart.SytaTor.Repository;
+using DbObjectReaders;
 
 namespace DbObjectLookup
 {

@@ -4,6 +4,8 @@ using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Documenter;
 using Devart.SytaTor.Repository;
+using DbObjectReaders;
+using ModelResolution;
 
 namespace PartitionFunctionRanges
 {

@@ -3,6 +3,8 @@ using System.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.Documenter;
 using Devart.SytaTor.Repository;
+using DbObjectReaders;
+using ModelResolution;
 
 namespace PartitionSchemeFilegroups
 {

@@ -2,6 +2,7 @@ using System.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Documenter;
+using DbObjectReaders;
 
 namespace PartitionSchemeProperties
 {

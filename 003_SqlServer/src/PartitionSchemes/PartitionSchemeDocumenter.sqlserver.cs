@@ -4,6 +4,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Documenter;
+using DatabaseObjectModels;
 
 namespace PartitionSchemes
 {

@@ -3,7 +3,7 @@ using System.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 
-using MetadataLoading;
+using SchemaScopedReport;
 using ModelResolution;
 using SqlServer.ViewMetadata;
 
@@ -217,7 +217,7 @@ ORDER BY
       }
 
       p.ForReplication = type == "RF";
-      this.SetModel(p, schemaName);
+      this.AttachToSchema(p, schemaName);
     }
   }
 }

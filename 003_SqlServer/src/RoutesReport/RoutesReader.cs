@@ -42,7 +42,7 @@ namespace RoutesReport
             if (!reader.IsDBNull(reader.GetOrdinal("lifetime")))
             {
                 ((DbObjectModel) model).Properties.SetProperty<DateTime>(133, reader.GetDateTime(reader.GetOrdinal("lifetime")));
-                model.Lifetime = reader.GetOrdinal("lifetime");
+                model.Lifetime = reader.GetDateTime(reader.GetOrdinal("lifetime"));
             }
         }
     }

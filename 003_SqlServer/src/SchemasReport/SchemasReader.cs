@@ -1,4 +1,4 @@
-using ObjectTypeLookup;
+using DbObjectReaders;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;

@@ -1,4 +1,4 @@
-using ObjectTypeLookup;
+using DbObjectReaders;
 using ModelResolution;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;

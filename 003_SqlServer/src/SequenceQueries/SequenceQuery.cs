@@ -11,6 +11,8 @@ using Devart.SytaTor.DbObjectModels.SqlServer;
 
 using Devart.SytaTor.Data.SqlServer;
 using Devart.SytaTor.Common.SqlServer;
+using ModelResolution;
+using SchemaScopedReport;
 
 
 namespace SequenceQueries
@@ -81,7 +83,7 @@ ORDER BY schemas.name, sq.name";
 
 			// Rows arrive ordered by schema then name, so models are added to each schema in name
 			// order.
-			AddToParent(model, reader.GetString(reader.GetOrdinal("schema_name")), null);
+			AttachToSchema(model, reader.GetString(reader.GetOrdinal("schema_name")), null);
 		}
 	}
 }

@@ -9,6 +9,7 @@ using Devart.SytaTor.Interfaces;
 using Devart.SytaTor.Utils;
 
 using Devart.SytaTor.Data.SqlServer;
+using DbObjectReaders;
 
 
 namespace ServerInfoQueries

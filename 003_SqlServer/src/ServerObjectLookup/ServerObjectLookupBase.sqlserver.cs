@@ -1,5 +1,6 @@
 using Devart.SytaTor;
 using DbObjectLookup;
+using ModelResolution;
 
 namespace ServerObjectLookup
 {

@@ -7,6 +7,8 @@ using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Interfaces;
 using Devart.SytaTor.Repository;
 using Devart.SytaTor.Utils;
+using DbObjectReaders;
+using ModelResolution;
 
 namespace ServiceContractUsageQueries
 {

@@ -3,7 +3,7 @@ using System.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 
-using MetadataLoading;
+using SchemaScopedReport;
 
 namespace ServiceQueues
 {
@@ -98,7 +98,7 @@ ORDER BY q.object_id", new KeyValuePair<string, object>[] { this.Is2008R2Variabl
       e.AddReference(this.CreateReference(reader.GetString(reader.GetOrdinal("filegroup_name")), DbObjectType.FileGroup, "Storage"));
 
       // parent
-      this.SetModel(e, reader.GetString(reader.GetOrdinal("schema_name")));
+      this.AttachToSchema(e, reader.GetString(reader.GetOrdinal("schema_name")));
 
       // has messages
       e.Properties.SetProperty<bool>(HasMessagesPropertyKey, reader.GetBoolean(reader.GetOrdinal("is_receive_enabled")));

@@ -3,6 +3,7 @@ namespace SqlServerLoginReaders
     using Devart.SytaTor;
     using Devart.SytaTor.DbObjectModels;
     using Devart.SytaTor.DbObjectModels.SqlServer;
+    using DbObjectReaders;
 
     /// <summary>
     /// Reads server logins and attaches each one to the server root model.

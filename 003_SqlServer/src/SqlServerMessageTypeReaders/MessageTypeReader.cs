@@ -3,6 +3,7 @@ namespace SqlServerMessageTypeReaders
     using Devart.SytaTor;
     using Devart.SytaTor.DbObjectModels;
     using Devart.SytaTor.DbObjectModels.SqlServer;
+    using AuthorizableModels;
 
     /// <summary>
     /// Reads Service Broker message types and maps each one's validation setting and XML schema

@@ -3,6 +3,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using ServerObjectLookup;
+using ModelResolution;
 
 namespace SqlServerObjectReaders
 {

@@ -6,7 +6,7 @@ using Devart.SytaTor.Repository;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using ServerObjectLookup;
-using ModelResolvers;
+using ModelResolution;
 
 namespace StatisticsModels
 {
@@ -57,7 +57,7 @@ FROM (
 JOIN sys.stats s WITH(NOLOCK) ON s.object_id = o.object_id
 ORDER BY schema_name, o.name, s.name", IncludeIs2008(), IncludeIs2014());
 
-			return string.Format(query, ConvertDbObjectType(ParentType));
+			return string.Format(query, ConvertDbObjectType(ParentObjectType));
 		}
 
 		public override void Read(IDataReader rdr)
@@ -77,7 +77,7 @@ ORDER BY schema_name, o.name, s.name", IncludeIs2008(), IncludeIs2014());
 				statistic.FilterPredicate = rdr.GetString(rdr.GetOrdinal("filter_definition"));
 			if (IsAtLeastSqlServer2014())
 				statistic.IsIncremental = rdr.GetBoolean(rdr.GetOrdinal("is_incremental"));
-			Read(statistic, schemaName, parentName);
+			AttachToParent(statistic, schemaName, parentName);
 		}
 	}
 }

@@ -5,7 +5,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.Repository;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using DbObjectReaders;
-using ModelResolvers;
+using ModelResolution;
 
 
 namespace SymmetricKeyModels

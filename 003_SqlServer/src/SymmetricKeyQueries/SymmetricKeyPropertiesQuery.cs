@@ -1,4 +1,3 @@
-using ExtendedPropertyQueries;
 using Devart.SytaTor;
 using System.Runtime.CompilerServices;
 
@@ -9,7 +8,7 @@ namespace SymmetricKeyQueries
     /// LEFT JOIN keeps a property row even when no key name matches, so parent may be null. Results
     /// are ordered by property name.
     /// </summary>
-    internal class SymmetricKeyPropertiesQuery : ObjectExtendedPropertyLoaderBase
+    internal class SymmetricKeyPropertiesQuery : SqlServerExtendedPropertyReader
     {
         /// <summary>
         /// dbcollation is filled only for values that carry a collation, letting the caller compare

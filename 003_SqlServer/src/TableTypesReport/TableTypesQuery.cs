@@ -1,7 +1,7 @@
 using System.Data;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
-using MetadataLoaders;
+using SchemaScopedReport;
 
 namespace TableTypesReport
 {
@@ -44,7 +44,7 @@ ORDER BY
 			var model = new SqlTableTypeModel(new ObjectModelName(Context.NameConverter), GetErrorInfo());
 		    model.Name = reader.GetString(reader.GetOrdinal("name"));
 			// The schema name from the row places the model; no parent is passed.
-			CreateModel(model, reader.GetString(reader.GetOrdinal("schema_name")), null);
+			AttachToSchema(model, reader.GetString(reader.GetOrdinal("schema_name")), null);
 		}
 		#endregion
 	}

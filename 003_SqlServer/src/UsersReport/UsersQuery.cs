@@ -1,8 +1,8 @@
 using System.Data;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
-using ExtendedPropertyLoaders;
-using ModelResolvers;
+using DatabaseObjectModels;
+using ModelResolution;
 
 namespace UsersReport
 {

@@ -1,16 +1,38 @@
-// Stand-ins for the product family's connection layer: a connection to a server, kept by the
-// shell's connection service.
+// Stand-ins for the product family's connection layer: a connection to a server with its pool of
+// open provider connections and what the server tells about itself, kept by the shell's
+// connection service, which asks the user for new connections in a small dialog.
 using System;
 using System.Collections.Generic;
-using System.Data.Common;
+using System.Data;
+using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
+using Devart.Data.SqlServer;
 using Devart.SytaTor;
+using Devart.SytaTor.Data;
+using Devart.SytaTor.Data.SqlServer;
 
 namespace Devart.SytaTor
 {
 	public interface IDataConnectionSupport
 	{
 		IDataConnection DataConnection { get; }
+		IServerInformation ServerInformation { get; }
+
+		/// <summary>
+		/// An open connection no one else holds, on the named database (the connection string's
+		/// when null), until it is unlocked.
+		/// </summary>
+		IDbConnection LockIDbConnection(string database);
+		void UnlockIDbConnection(IDbConnection connection, bool close);
+		void RemoveIDbConnection(IDbConnection connection);
+		IDbCommandExtension CreateCommand(string commandText);
+
+		/// <summary>
+		/// True when the error means the server cannot be worked with at all (not found, login
+		/// refused, database gone).
+		/// </summary>
+		bool IsFatalError(Exception exception);
 	}
 
 	public interface IDataConnection
@@ -23,18 +45,23 @@ namespace Devart.SytaTor
 	}
 
 	/// <summary>
-	/// A connection named by the server its connection string names.
+	/// A connection named by the server its connection string names, with a pool of open
+	/// connections to that server.
 	/// </summary>
 	public sealed class DataConnection : IDataConnection, IDataConnectionSupport
 	{
+		private static readonly int[] FatalErrors = { 53, 18456, 4060, 942 };
+		private readonly List<IDbConnection> free = new List<IDbConnection>();
+		private readonly List<IDbConnection> locked = new List<IDbConnection>();
+		private IServerInformation serverInformation;
+
 		public DataConnection(Guid providerId, string connectionString)
 		{
 			Id = Guid.NewGuid();
 			ProviderId = providerId;
 			ConnectionString = connectionString;
-			DbConnectionStringBuilder builder = new DbConnectionStringBuilder { ConnectionString = connectionString };
-			object server;
-			Name = builder.TryGetValue("Data Source", out server) || builder.TryGetValue("Server", out server) ? Convert.ToString(server) : connectionString;
+			string server = new SqlConnectionStringBuilder(connectionString).DataSource;
+			Name = server.Length > 0 ? server : connectionString;
 		}
 
 		public Guid Id { get; private set; }
@@ -50,6 +77,82 @@ namespace Devart.SytaTor
 		IDataConnection IDataConnectionSupport.DataConnection
 		{
 			get { return this; }
+		}
+
+		/// <summary>
+		/// Read from the server on first use; a server that refuses the connection throws its
+		/// error here.
+		/// </summary>
+		public IServerInformation ServerInformation
+		{
+			get { return serverInformation ?? (serverInformation = new SqlServerInformation(this)); }
+		}
+
+		public IDbConnection LockIDbConnection(string database)
+		{
+			IDbConnection connection;
+			lock (free)
+			{
+				connection = free.FirstOrDefault(c => database == null || c.Database == database) ?? free.FirstOrDefault();
+				free.Remove(connection);
+			}
+			try
+			{
+				if (connection == null)
+					connection = new SqlConnection(ConnectionString);
+				if (connection.State != ConnectionState.Open)
+					connection.Open();
+				if (!string.IsNullOrEmpty(database) && connection.Database != database)
+					connection.ChangeDatabase(database);
+			}
+			catch
+			{
+				connection.Dispose();
+				throw;
+			}
+			lock (free)
+				locked.Add(connection);
+			return connection;
+		}
+
+		public void UnlockIDbConnection(IDbConnection connection, bool close)
+		{
+			lock (free)
+			{
+				if (!locked.Remove(connection))
+					return;
+				if (!close)
+				{
+					free.Add(connection);
+					return;
+				}
+			}
+			connection.Dispose();
+		}
+
+		public void RemoveIDbConnection(IDbConnection connection)
+		{
+			lock (free)
+			{
+				free.Remove(connection);
+				locked.Remove(connection);
+			}
+			connection.Dispose();
+		}
+
+		public IDbCommandExtension CreateCommand(string commandText)
+		{
+			return new DataCommand { CommandText = commandText };
+		}
+
+		public bool IsFatalError(Exception exception)
+		{
+			SqlException error = exception as SqlException;
+			return error != null && FatalErrors.Contains(error.Number);
+		}
+
+		private sealed class DataCommand : SqlCommand, IDbCommandExtension
+		{
 		}
 	}
 }
@@ -68,6 +171,12 @@ namespace Devart.Shell
 		/// then kept.
 		/// </summary>
 		IDataConnection AddConnection(Guid providerId, string connectionString);
+
+		/// <summary>
+		/// Asks the user for a server, database and login and keeps the connection; null when the
+		/// user cancels. With test, the dialog stays open until the server accepts the connection.
+		/// </summary>
+		IDataConnection PromptAndAddConnection(Guid providerId, bool test);
 	}
 
 	internal sealed class DataConnectionService : IDataConnectionService
@@ -88,6 +197,87 @@ namespace Devart.Shell
 				connections.Add(connection);
 			}
 			return connection;
+		}
+
+		public IDataConnection PromptAndAddConnection(Guid providerId, bool test)
+		{
+			using (ConnectionDialog dialog = new ConnectionDialog(test))
+			{
+				if (dialog.ShowDialog(ServiceManager.MainWindow) != DialogResult.OK)
+					return null;
+				return AddConnection(providerId, dialog.ConnectionString);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Server, database, user and password; an empty user means Windows authentication.
+	/// </summary>
+	internal sealed class ConnectionDialog : Form
+	{
+		private readonly TextBox[] boxes = new TextBox[4];
+		private readonly bool test;
+
+		public ConnectionDialog(bool test)
+		{
+			this.test = test;
+			Text = "Connect to Server";
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			MinimizeBox = MaximizeBox = false;
+			StartPosition = FormStartPosition.CenterParent;
+			ClientSize = new Size(360, 180);
+			string[] labels = { "Server:", "Database:", "User name:", "Password:" };
+			for (int i = 0; i < labels.Length; i++)
+			{
+				Controls.Add(new Label { Text = labels[i], Location = new Point(12, 15 + i * 30), AutoSize = true });
+				boxes[i] = new TextBox { Location = new Point(100, 12 + i * 30), Width = 248, UseSystemPasswordChar = i == 3 };
+				Controls.Add(boxes[i]);
+			}
+			Button ok = new Button { Text = "Connect", Location = new Point(192, 140) };
+			Button cancel = new Button { Text = "Cancel", Location = new Point(273, 140), DialogResult = DialogResult.Cancel };
+			ok.Click += OnConnect;
+			Controls.Add(ok);
+			Controls.Add(cancel);
+			AcceptButton = ok;
+			CancelButton = cancel;
+		}
+
+		public string ConnectionString
+		{
+			get
+			{
+				SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder { DataSource = boxes[0].Text.Trim(), InitialCatalog = boxes[1].Text.Trim() };
+				if (boxes[2].Text.Trim().Length == 0)
+					builder.IntegratedSecurity = true;
+				else
+				{
+					builder.UserID = boxes[2].Text.Trim();
+					builder.Password = boxes[3].Text;
+				}
+				return builder.ConnectionString;
+			}
+		}
+
+		/// <summary>
+		/// Closes the dialog; with test, only once the server accepts the connection, else it
+		/// shows the server's error and stays.
+		/// </summary>
+		private void OnConnect(object sender, EventArgs e)
+		{
+			if (test)
+			{
+				try
+				{
+					using (SqlConnection connection = new SqlConnection(ConnectionString))
+						connection.Open();
+				}
+				catch (Exception exc)
+				{
+					MessageBox.Show(this, exc.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return;
+				}
+			}
+			DialogResult = DialogResult.OK;
 		}
 	}
 }

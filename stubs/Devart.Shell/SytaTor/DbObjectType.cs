@@ -136,6 +136,14 @@ namespace Devart.SytaTor
 			return CompareTo(obj as DbObjectType);
 		}
 
+		/// <summary>
+		/// How many kinds the type combines.
+		/// </summary>
+		internal int KindCount
+		{
+			get { return Kinds.Count(); }
+		}
+
 		private IEnumerable<string> Kinds
 		{
 			get { return names.Where(n => (mask & n.Value) != 0).Select(n => n.Key); }

@@ -15,7 +15,7 @@ using ContractPropertyQueries;
 using DatabasePermissions;
 using DatabaseQueries;
 using DatabaseReaders;
-using DatabaseRoles;
+using RolesReport;
 using DataTypes;
 using DbObjectReaders;
 using Endpoints;
@@ -47,21 +47,21 @@ using ProcedureMetadata;
 using ProcedureParameters;
 using QueuePropertyQueries;
 using RemoteServiceBindingPropertyQueries;
-using RemoteServiceBindings;
-using RoleMembers;
+using RemoteServiceBindingsReport;
+using RoleMembersReport;
 using Roles;
 using RoutePropertyQueries;
-using Routes;
-using Rules;
-using SchemaExtendedProperties;
+using RoutesReport;
+using RulesReport;
+using SchemaExtendedPropertiesReport;
 using SchemaObjects;
-using SchemaReaders;
+using SchemasReport;
 using SequenceQueries;
 using ServerInfoQueries;
 using ServiceContractUsageQueries;
 using ServicePropertyQueries;
 using ServiceQueues;
-using Services;
+using ServiceBrokerModels;
 using Sql.DdlTriggerExtendedProperties;
 using Sql.DdlTriggers;
 using Sql.DefaultConstraints;
@@ -71,8 +71,8 @@ using Sql.EncryptionProperties;
 using Sql.EventNotifications;
 using Sql2008ObjectDetails;
 using Sql2008Objects;
-using Sql2012ObjectDetails;
-using Sql2012Objects;
+using SearchPropertyListPropertiesReport;
+using SearchPropertyListsReport;
 using SqlServer.ClrDataTypes;
 using SqlServer.ColumnExtendedProperties;
 using SqlServer.Columns;
@@ -85,18 +85,14 @@ using SqlServer.XmlSchemaCollectionMetadata;
 using SqlServerIndexPropertyReaders;
 using SqlServerLoginReaders;
 using SqlServerMessageTypeReaders;
-using Statistics;
-using StatisticsColumns;
-using SymmetricKeyEncryptions;
+using StatisticsModels;
+using StatisticsColumnModels;
+using SymmetricKeyModels;
 using SymmetricKeyQueries;
-using SymmetricKeys;
-using Synonyms;
+using SymmetricKeyQueries2;
+using SynonymQueries;
 using SynonymProperties;
-using TableIndexes;
-using Tables;
-using TableTypeColumnProperties;
-using TableTypeColumns;
-using TableTypeConstraintLists;
+using TableIndexesQueries;
 using TableTypeConstraints;
 using TableTypeIndexes;
 using TableTypesReport;
@@ -344,7 +340,7 @@ namespace App.ServerReaders
                 context.AddReader(new DatabaseBackupProperties.DatabaseBackupFetcher());
             }
 
-            var currentSchema = new SqlServerSchemaReader();
+            var currentSchema = new SchemasReader();
 
             currentSchema.SetParentName(currentDatabase.Name);
             context.AddReader(currentSchema);
@@ -420,12 +416,12 @@ namespace App.ServerReaders
                 return;
             }
 
-            var objectReader = new Sql2012DatabaseObjectReader();
+            var objectReader = new SearchPropertyListsReader();
 
             objectReader.SetParentName(currentDatabase.Name);
             context.AddReader(objectReader);
 
-            var detailReader = new Sql2012DatabaseObjectDetailReader();
+            var detailReader = new SearchPropertyListPropertiesReader();
 
             // The detail reader takes the object reader's name as its parent, so the object reader
             // must get its own parent first.
@@ -494,7 +490,7 @@ namespace App.ServerReaders
         /// <param name="context">Контекст генерации</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillTypeReaders(IServerReaderContext context, SqlServerSchemaReader currentSchema)
+        protected void FillTypeReaders(IServerReaderContext context, SchemasReader currentSchema)
         {
             var dataTypeReader = new DataTypeReader();
 
@@ -555,7 +551,7 @@ namespace App.ServerReaders
                 return;
             }
 
-            var synonymReader = new SynonymReader();
+            var synonymReader = new SynonymsQuery();
 
             synonymReader.SetParentName(currentDatabase.Name);
             context.AddReader(synonymReader);
@@ -580,12 +576,12 @@ namespace App.ServerReaders
 
             usersReader.SetParentName(currentDatabase.Name);
 
-            var rolesReader = new DatabaseRolesQuery();
+            var rolesReader = new RolesReader();
 
             rolesReader.SetParentName(currentDatabase.Name);
 
             // The false argument is passed to the role-members reader.
-            var roleMembersReader = new RoleMembersQuery(false);
+            var roleMembersReader = new RoleMembersReader(false);
 
             // Role members are parented to the database roles reader.
             roleMembersReader.SetParentName(rolesReader.Name);
@@ -604,7 +600,7 @@ namespace App.ServerReaders
         /// <param name="currentDatabase">Текущая база данных</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillTableReaders(IServerReaderContext context, SqlServerDatabaseReader currentDatabase, SqlServerSchemaReader currentSchema)
+        protected void FillTableReaders(IServerReaderContext context, SqlServerDatabaseReader currentDatabase, SchemasReader currentSchema)
         {
             // The Service Broker readers are skipped on Azure and on servers below the 2005
             // threshold.
@@ -628,7 +624,7 @@ namespace App.ServerReaders
             context.AddReader(contractsReader);
             context.AddReader(contractMessagesReader);
 
-            var servicesReader = new ServicesReader();
+            var servicesReader = new ServiceReader();
             var serviceContractsReader = new ServiceContractUsagesQuery();
 
             servicesReader.SetParentName(currentDatabase.Name);
@@ -641,7 +637,7 @@ namespace App.ServerReaders
             routesReader.SetParentName(currentDatabase.Name);
             context.AddReader(routesReader);
 
-            var bindingsReader = new RemoteServiceBindingsReader();
+            var bindingsReader = new RemoteServiceBindingReader();
 
             bindingsReader.SetParentName(currentDatabase.Name);
             context.AddReader(bindingsReader);
@@ -740,7 +736,7 @@ namespace App.ServerReaders
         /// <param name="context">Контекст генерации</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillSequenceReaders(IServerReaderContext context, SqlServerSchemaReader currentSchema)
+        protected void FillSequenceReaders(IServerReaderContext context, SchemasReader currentSchema)
         {
             var schemaObjectsReader = new SchemaObjectsReader();
 
@@ -754,7 +750,7 @@ namespace App.ServerReaders
         /// <param name="context">Контекст генерации</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void FillSql2012SchemaReaders(IServerReaderContext context, SqlServerSchemaReader currentSchema)
+        public void FillSql2012SchemaReaders(IServerReaderContext context, SchemasReader currentSchema)
         {
             if (this.SqlAzure(context))
             {
@@ -777,7 +773,7 @@ namespace App.ServerReaders
         /// <param name="context">Контекст генерации</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillTableObjectReaders(IServerReaderContext context, SqlServerSchemaReader currentSchema)
+        protected void FillTableObjectReaders(IServerReaderContext context, SchemasReader currentSchema)
         {
             // The table reader is the parent of the columns, indexes, constraints, statistics and
             // foreign keys below. The DbObjectType.Table argument tells the shared readers which
@@ -792,7 +788,7 @@ namespace App.ServerReaders
             columnReader.SetParentName(tableReader.Name);
             context.AddReader(columnReader);
 
-            var indexReader = new TableIndexesReader();
+            var indexReader = new TableIndexesConstraintsQuery();
 
             indexReader.SetParentName(tableReader.Name);
             context.AddReader(indexReader);
@@ -842,7 +838,7 @@ namespace App.ServerReaders
             statisticsReader.SetParentName(tableReader.Name);
             context.AddReader(statisticsReader);
 
-            var statisticsColumnReader = new StatisticsColumnReader(DbObjectType.Table);
+            var statisticsColumnReader = new StatisticsColumnsReader(DbObjectType.Table);
 
             statisticsColumnReader.SetParentName(statisticsReader.Name);
             context.AddReader(statisticsColumnReader);
@@ -865,7 +861,7 @@ namespace App.ServerReaders
         /// <param name="context">Контекст генерации</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillViewReaders(IServerReaderContext context, SqlServerSchemaReader currentSchema)
+        protected void FillViewReaders(IServerReaderContext context, SchemasReader currentSchema)
         {
             // This uses the same column, statistics, index and full-text readers as tables, but
             // with DbObjectType.View. It does not include check constraints, defaults or foreign
@@ -885,7 +881,7 @@ namespace App.ServerReaders
             statisticsReader.SetParentName(viewReader.Name);
             context.AddReader(statisticsReader);
 
-            var statisticsColumnReader = new StatisticsColumnReader(DbObjectType.View);
+            var statisticsColumnReader = new StatisticsColumnsReader(DbObjectType.View);
 
             statisticsColumnReader.SetParentName(statisticsReader.Name);
             context.AddReader(statisticsColumnReader);
@@ -941,7 +937,7 @@ namespace App.ServerReaders
         /// <param name="context">Контекст генерации</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillFunctionReaders(IServerReaderContext context, SqlServerSchemaReader currentSchema)
+        protected void FillFunctionReaders(IServerReaderContext context, SchemasReader currentSchema)
         {
             // Table-valued functions reuse the column, index, check and default readers with
             // DbObjectType.TableValuedFunction. Parent names are set first, and each reader is
@@ -1069,7 +1065,7 @@ namespace App.ServerReaders
         /// <param name="context">Контекст генерации</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillRoutineReaders(IServerReaderContext context, SqlServerSchemaReader currentSchema)
+        protected void FillRoutineReaders(IServerReaderContext context, SchemasReader currentSchema)
         {
             // The procedure reader is the parent of the parameter, body and dependency readers. It
             // is added before them.
@@ -1098,7 +1094,7 @@ namespace App.ServerReaders
         /// <param name="currentDatabase">Текущая база данных</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillKeyReaders(IServerReaderContext context, SqlServerDatabaseReader currentDatabase, SqlServerSchemaReader currentSchema)
+        protected void FillKeyReaders(IServerReaderContext context, SqlServerDatabaseReader currentDatabase, SchemasReader currentSchema)
         {
             var dmlTriggerReader = new DmlTriggerReader();
             dmlTriggerReader.SetParentName(currentSchema.Name);
@@ -1126,10 +1122,10 @@ namespace App.ServerReaders
         /// <param name="context">Контекст генерации</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillServiceBrokerReaders(IServerReaderContext context, SqlServerSchemaReader currentSchema)
+        protected void FillServiceBrokerReaders(IServerReaderContext context, SchemasReader currentSchema)
         {
             // Rules and defaults are registered on every version and edition.
-            var ruleReader = new RuleReader();
+            var ruleReader = new RulesReader();
             ruleReader.SetParentName(currentSchema.Name);
 
             var defaultReader = new DefaultReader();
@@ -1239,10 +1235,10 @@ namespace App.ServerReaders
                 return;
             }
 
-            var skReader = new SymmetricKeysReader();
+            var skReader = new SymmetricKeysQuery();
             skReader.SetParentName(currentDatabase.Name);
 
-            var skEncryptionReader = new SymmetricKeyEncryptionsReader();
+            var skEncryptionReader = new SymmetricKeyMechanismReader();
             skEncryptionReader.SetParentName(skReader.Name);
 
             var akReader = new AsymmetricKeys.AsymmetricKeysFetcher();
@@ -1259,7 +1255,7 @@ namespace App.ServerReaders
         /// <param name="context">Контекст генерации</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillDefaultReaders(IServerReaderContext context, SqlServerSchemaReader currentSchema)
+        protected void FillDefaultReaders(IServerReaderContext context, SchemasReader currentSchema)
         {
             if (this.Sql2000(context) || this.SqlAzure(context))
             {
@@ -1279,7 +1275,7 @@ namespace App.ServerReaders
         /// <param name="usersReader">Читатель пользователей</param>
         /// <param name="rolesReader">Читатель ролей</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillLoginMappingReaders(IServerReaderContext context, UsersQuery usersReader, DatabaseRolesQuery rolesReader)
+        protected void FillLoginMappingReaders(IServerReaderContext context, UsersQuery usersReader, RolesReader rolesReader)
         {
             // Login mapping is skipped on Azure.
             if (this.SqlAzure(context))
@@ -1301,7 +1297,7 @@ namespace App.ServerReaders
         /// <param name="currentDatabase">Текущая база данных</param>
         /// <param name="currentSchema">Текущая схема</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected void FillExtendedPropertyReaders(IServerReaderContext context, SqlServerDatabaseReader currentDatabase, SqlServerSchemaReader currentSchema)
+        protected void FillExtendedPropertyReaders(IServerReaderContext context, SqlServerDatabaseReader currentDatabase, SchemasReader currentSchema)
         {
             if (this.Sql2000(context) || this.SqlAzure(context))
             {
@@ -1349,7 +1345,7 @@ namespace App.ServerReaders
             // This check needs both version 2008 or later and class 8 in sys.extended_properties.
             if (this.MinimumSql2008(context) && this.CheckSupportedClass(8))
             {
-                var tableTypeColumnPropertiesReader = new TableTypeColumnExtendedPropertiesReader();
+                var tableTypeColumnPropertiesReader = new TableTypeColumnExtPropReader();
                 var tableTypeColumnReader = new TableTypeColumnLister();
                 tableTypeColumnPropertiesReader.SetParentName(tableTypeColumnReader.Name);
                 context.AddReader(tableTypeColumnPropertiesReader);

@@ -6,8 +6,8 @@ using Devart.SytaTor.Documenter;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Repository;
-using kHMZ8bO1m23obhfbPwW;
-using oqerFc4qQ8adNSFMso;
+using DatabaseObjectModels;
+using ModelResolution;
 using SqlServer.ViewMetadata;
 
 namespace Sql.DdlTriggers {

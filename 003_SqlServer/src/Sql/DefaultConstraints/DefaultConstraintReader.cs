@@ -5,7 +5,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.Documenter;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Repository;
-using c0vybcVxTfZRIssqss;
+using DbObjectReaders;
 using SqlServerObjectReaders;
 
 namespace Sql.DefaultConstraints {

@@ -6,8 +6,8 @@ using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using System.Collections.Generic;
 using Devart.SytaTor.Repository;
-using lHSpMPmGHjJ1rEYH48h;
-using oqerFc4qQ8adNSFMso;
+using SchemaScopedReport;
+using ModelResolution;
 
 namespace Sql.Defaults {
   internal class DefaultReader : MetadataLoaderBase {
@@ -74,7 +74,7 @@ ORDER BY schemas.name, defaults.name";
         model.IsSystem = ModelResolver.GetValueOrDefault<bool>(reader, "is_system", false);
       }
 
-      AddToParent(model, defaultSchema, null);
+      AttachToSchema(model, defaultSchema, null);
     }
   }
 }

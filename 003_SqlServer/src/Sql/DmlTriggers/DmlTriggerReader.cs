@@ -7,9 +7,9 @@ using Devart.SytaTor.Documenter;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Repository;
-using c0vybcVxTfZRIssqss;
-using lHSpMPmGHjJ1rEYH48h;
-using oqerFc4qQ8adNSFMso;
+using DbObjectReaders;
+using SchemaScopedReport;
+using ModelResolution;
 using SqlServer.ViewMetadata;
 
 namespace Sql.DmlTriggers {
@@ -169,7 +169,7 @@ ORDER BY schema_name, trigger_name");
 
       // DML triggers are added under their schema, not under the table, which is linked only
       // through Target.
-      AddToParent(model, schemaName, DbObjectType.Schema);
+      AttachToSchema(model, schemaName, DbObjectType.Schema);
     }
   }
 }

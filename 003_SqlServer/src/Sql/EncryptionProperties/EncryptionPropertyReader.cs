@@ -4,7 +4,7 @@ using Devart.SytaTor.Documenter;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using System.Data;
 using Devart.SytaTor.Repository;
-using c0vybcVxTfZRIssqss;
+using DbObjectReaders;
 
 namespace Sql.EncryptionProperties {
   /// <summary>

@@ -6,8 +6,8 @@ using Devart.SytaTor;
 using Devart.SytaTor.Documenter;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Repository;
-using c0vybcVxTfZRIssqss;
-using oqerFc4qQ8adNSFMso;
+using DbObjectReaders;
+using ModelResolution;
 
 
 namespace Sql.EventNotifications {

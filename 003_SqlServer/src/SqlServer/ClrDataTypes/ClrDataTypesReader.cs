@@ -5,6 +5,8 @@ using System.Linq;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
+using ModelResolution;
+using SchemaScopedReport;
 
 namespace SqlServer.ClrDataTypes
 {
@@ -96,7 +98,7 @@ ORDER BY
 				model.AddReference(GetShortReference(defaultSchema, defaultName, DbObjectType.Default, "DefaultObject"));
 			}
 
-			AddToDatabaseSchema(model, reader.GetString(reader.GetOrdinal("schema_name")), null);
+			AttachToSchema(model, reader.GetString(reader.GetOrdinal("schema_name")), null);
 		}
 	}
 }

@@ -5,6 +5,8 @@ using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using ServerObjectLookup;
+using DbObjectReaders;
+using ModelResolution;
 
 namespace SqlServer.Columns
 {

@@ -4,6 +4,7 @@ using System.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using ParentTypeLookup;
+using DbObjectReaders;
 
 namespace SqlServer.ConstraintExtendedProperties
 {

@@ -4,6 +4,8 @@ using System.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Repository;
+using DbObjectReaders;
+using ModelResolution;
 
 namespace SqlServer.ContractMessages
 {

@@ -2,6 +2,7 @@ using System.Data;
 
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
+using AuthorizableModels;
 
 namespace SqlServer.Contracts
 {

@@ -4,6 +4,8 @@ using System.Runtime.CompilerServices;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
+using ModelResolution;
+using SchemaScopedReport;
 
 namespace SqlServer.ViewMetadata
 {
@@ -70,7 +72,7 @@ namespace SqlServer.ViewMetadata
 					dbObject.Owner = this.ResolveReference(principal, DbObjectType.User, "ObjectOwner");
 				}
 			}
-			this.AddSchemaObject(dbObject, schemaName, null);
+			this.AttachToSchema(dbObject, schemaName, null);
 		}
     }
 }

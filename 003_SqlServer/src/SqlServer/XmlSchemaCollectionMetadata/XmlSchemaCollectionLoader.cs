@@ -2,6 +2,7 @@ using System.Data;
 using System.Runtime.CompilerServices;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
+using SchemaScopedReport;
 
 namespace SqlServer.XmlSchemaCollectionMetadata
 {
@@ -32,7 +33,7 @@ namespace SqlServer.XmlSchemaCollectionMetadata
 			// The text column is read with GetString, so a NULL result from XML_SCHEMA_NAMESPACE
 			// would throw.
 			dbObject.XmlData = dr.GetString(dr.GetOrdinal("text"));
-			this.AddSchemaObject(dbObject, dr.GetString(dr.GetOrdinal("schema_name")), null);
+			this.AttachToSchema(dbObject, dr.GetString(dr.GetOrdinal("schema_name")), null);
 		}
     }
 }
