@@ -108,7 +108,8 @@ namespace Devart.Data.SqlServer
             "IsDefault", "o.type = 'D' AND o.parent_object_id = 0",
             "IsRule", "o.type = 'R'",
             "IsSystemTable", "o.type = 'S'",
-            "BaseType", "o.type",
+            "BaseType", "CASE WHEN o.type = 'SN' THEN (SELECT b.type FROM sys.synonyms sn JOIN sys.objects b ON replace(replace(sn.base_object_name, '[', ''), ']', '') = "
+                + "(SELECT s.name FROM sys.schemas s WHERE s.schema_id = b.schema_id) || '.' || b.name WHERE sn.object_id = o.object_id) ELSE o.type END",
             "ExecIsTriggerDisabled", "t.is_disabled",
             "ExecIsTriggerNotForRepl", "t.is_not_for_replication",
             "ExecIsInsteadOfTrigger", "t.is_instead_of_trigger",

@@ -112,10 +112,10 @@ namespace DatabaseReaders
             model.IsEncrypted = reader.Get("is_encrypted", false);
             model.IsTrustworthy = reader.Get("is_trustworthy_on", false);
             model.IsDbChaining = reader.Get("is_db_chaining_on", false);
-            model.IsPublished = reader.Get("is_published", false);
-            model.IsMergePublished = reader.Get("is_merge_published", false);
-            model.IsDistributor = reader.Get("is_distributor", false);
-            model.IsSyncWithBackup = reader.Get("is_sync_with_backup", false);
+            model.IsPublished = reader.Get<bool?>("is_published", null);
+            model.IsMergePublished = reader.Get<bool?>("is_merge_published", null);
+            model.IsDistributor = reader.Get<bool?>("is_distributor", null);
+            model.IsSyncWithBackup = reader.Get<bool?>("is_sync_with_backup", null);
             model.IsReadCommitedSnapshot = reader.Get("is_read_committed_snapshot_on", false);
             model.IsFulltextEnabled = reader.Get("is_fulltext_enabled", false);
             model.IsBrokerEnabled = reader.Get("is_broker_enabled", false);

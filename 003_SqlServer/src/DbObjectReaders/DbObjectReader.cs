@@ -136,14 +136,7 @@ namespace DbObjectReaders
         protected bool IsAzure() { return IsSqlAzure(); }
         protected bool IsAzureDatabase() { return IsSqlAzure(); }
         protected bool IsUnsupportedServer() { return IsSqlAzure(); }
-
-        /// <summary>
-        /// True for SQL Azure Data Warehouse (engine edition 6), whose tables have no storage.
-        /// </summary>
-        protected bool IsUsePrincipals()
-        {
-            return (int)Context.ServerInfo.GetProperty("EngineEdition") == 6;
-        }
+        protected bool IsUsePrincipals() { return IsSqlAzure(); }
 
         protected bool IsSqlServer2000() { return Version < 9000000; }
 
@@ -294,7 +287,9 @@ namespace DbObjectReaders
         #region Models
 
         /// <summary>
-        /// Hands the read model to the context, which puts it under its parent.
+        /// Hands the read model to the context, which puts it under its parent (the model of its
+        /// ParentUID or Parent reference, else the model being filled); the parent type the
+        /// callers name is not needed for that.
         /// </summary>
         protected void AddModel(IDbObjectModel model, DbObjectType parentType)
         {
@@ -368,9 +363,12 @@ namespace DbObjectReaders
             model.Expression = expression;
         }
 
+        /// <summary>
+        /// A null schema name leaves the principal without a default schema.
+        /// </summary>
         protected void SetDefaultSchema(SqlPrincipalModel model, string schemaName)
         {
-            model.DefaultSchema = schemaName;
+            model.DefaultSchema = schemaName == null ? null : CreateReference(schemaName, DbObjectType.Schema, "DefaultSchema");
         }
 
         #endregion

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Devart.SytaTor;
 using Devart.SytaTor.Repository;
 using DbObjectLookup;
+using ModelResolution;
 
 namespace ParentTypeLookup
 {
@@ -46,7 +47,7 @@ namespace ParentTypeLookup
         protected IDbObjectModel FindModelOfType(DbObjectType type, string childName, string name, string schemaName)
         {
             IDbObjectModel model;
-            if (!_states.ContainsKey(type) || !TryFindModel(_states[type], childName, name, schemaName, out model))
+            if (!_states.ContainsKey(type) || !TryFindModel(type, childName, name, schemaName, out model))
             {
                 return null;
             }
@@ -61,7 +62,7 @@ namespace ParentTypeLookup
             foreach (KeyValuePair<DbObjectType, DescribeState> pair in _states)
             {
                 IDbObjectModel model;
-                if (TryFindModel(pair.Value, childName, name, schemaName, out model))
+                if (TryFindModel(pair.Key, childName, name, schemaName, out model))
                 {
                     return model;
                 }
@@ -70,11 +71,12 @@ namespace ParentTypeLookup
         }
 
         /// <summary>
-        /// State arrives as a copy of the struct, so setting state.Index here does not write back
-        /// into _states; the stored cursor keeps its original value.
+        /// The state is a struct, so the advanced cursor is written back into _states; the next
+        /// search of the type starts where this one found its model.
         /// </summary>
-        private bool TryFindModel(DescribeState state, string childName, string name, string schemaName, out IDbObjectModel model)
+        private bool TryFindModel(DbObjectType type, string childName, string name, string schemaName, out IDbObjectModel model)
         {
+            DescribeState state = _states[type];
             // Works on a local index so a failed search leaves the cursor where it was.
             int index = state.Index;
             model = childName == null
@@ -83,6 +85,7 @@ namespace ParentTypeLookup
             if (model != null)
             {
                 state.Index = index;
+                _states[type] = state;
                 return true;
             }
             return false;

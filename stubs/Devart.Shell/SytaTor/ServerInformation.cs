@@ -32,7 +32,7 @@ namespace Devart.SytaTor.Interfaces
 namespace Devart.SytaTor.Data.SqlServer
 {
 	/// <summary>
-	/// The information of a SQL Server: its version, engine edition (5 is SQL Azure),
+	/// The information of a SQL Server: its version, whether it is SQL Azure (engine edition 5),
 	/// its name and default backup folder, and the features its version has.
 	/// </summary>
 	public sealed class SqlServerInformation : IServerInformation
@@ -66,8 +66,7 @@ SELECT @folder;";
 						reader.Read();
 						string[] version = Convert.ToString(reader.GetValue(0)).Split('.');
 						ServerVersionNumber = int.Parse(version[0]) * 1000000 + (version.Length > 1 ? int.Parse(version[1]) * 10000 : 0) + (version.Length > 2 ? int.Parse(version[2]) : 0);
-						properties["EngineEdition"] = reader.IsDBNull(1) ? 0 : Convert.ToInt32(reader.GetValue(1));
-						properties["IsSqlAzure"] = (int)properties["EngineEdition"] == 5;
+						properties["IsSqlAzure"] = !reader.IsDBNull(1) && Convert.ToInt32(reader.GetValue(1)) == 5;
 						properties["ServerName"] = reader.IsDBNull(2) ? connection.DataConnection.Name : Convert.ToString(reader.GetValue(2));
 					}
 					properties["IsBackup"] = false;

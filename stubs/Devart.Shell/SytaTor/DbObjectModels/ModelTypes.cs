@@ -30,9 +30,9 @@ namespace Devart.SytaTor.DbObjectModels
 			get { return Members.GetMembersOfType(DbObjectType.Column).OfType<IColumnModel>().ToList(); }
 		}
 
-		public IList<IDbObjectModel> Indexes
+		public IList<IIndexModel> Indexes
 		{
-			get { return Members.GetMembersOfType(DbObjectType.Index); }
+			get { return Members.GetMembersOfType(DbObjectType.Index).OfType<IIndexModel>().ToList(); }
 		}
 
 		public IDbObjectModel PrimaryKey
@@ -110,6 +110,7 @@ namespace Devart.SytaTor.DbObjectModels
 
 	public interface IColumnModel : IDbObjectModel
 	{
+		string Collation { get; }
 	}
 
 	public interface IIndexModel : IDbObjectModel

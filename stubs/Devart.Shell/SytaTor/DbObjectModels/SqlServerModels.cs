@@ -32,12 +32,12 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		public string Language { get; set; }
 		public string Platform { get; set; }
 		public string WindowsVersion { get; set; }
-		public int ProcessorCount { get; set; }
-		public int PhysicalMemory { get; set; }
+		public int? ProcessorCount { get; set; }
+		public int? PhysicalMemory { get; set; }
 		public int MaxRecoveryInterval { get; set; }
 		public int DefaultFillFactor { get; set; }
 		public int NumberOfLocks { get; set; }
-		public bool NestedTriggersEnabled { get; set; }
+		public bool? NestedTriggersEnabled { get; set; }
 		public bool RecursionTriggersEnabled { get; set; }
 		public int NetworkPacketSize { get; set; }
 		public int DefaultFulltextLanguageLCID { get; set; }
@@ -48,10 +48,10 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		public int MediaRetention { get; set; }
 		public int ParallelismCostThreshold { get; set; }
 		public bool ScanForStartupStoredProcedures { get; set; }
-		public bool TransformNoiseWords { get; set; }
-		public int BlockedProcessThreshold { get; set; }
-		public bool AdHocDistributedQueriesEnabled { get; set; }
-		public bool BackupCompressionEnabled { get; set; }
+		public bool? TransformNoiseWords { get; set; }
+		public int? BlockedProcessThreshold { get; set; }
+		public bool? AdHocDistributedQueriesEnabled { get; set; }
+		public bool? BackupCompressionEnabled { get; set; }
 		public FilestreamAccessLevel FilestreamAccessLevel { get; set; }
 		public string DefaultLanguage { get; set; }
 		public string DefaultFulltextLanguage { get; set; }
@@ -109,10 +109,10 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		public bool IsEncrypted { get; set; }
 		public bool IsTrustworthy { get; set; }
 		public bool IsDbChaining { get; set; }
-		public bool IsPublished { get; set; }
-		public bool IsMergePublished { get; set; }
-		public bool IsDistributor { get; set; }
-		public bool IsSyncWithBackup { get; set; }
+		public bool? IsPublished { get; set; }
+		public bool? IsMergePublished { get; set; }
+		public bool? IsDistributor { get; set; }
+		public bool? IsSyncWithBackup { get; set; }
 		public bool IsSnapshotIsolation { get; set; }
 		public bool IsReadCommitedSnapshot { get; set; }
 		public bool IsFulltextEnabled { get; set; }
@@ -149,7 +149,7 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		{
 		}
 
-		public string DefaultSchema { get; set; }
+		public IDbObjectReference DefaultSchema { get; set; }
 	}
 
 	public partial class SqlUserModel : SqlPrincipalModel
@@ -368,6 +368,11 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 	{
 		public SqlDefaultModel(ObjectModelName name, ILocation location)
 			: base(name, location, DbObjectType.Default)
+		{
+		}
+
+		protected SqlDefaultModel(ObjectModelName name, ILocation location, DbObjectType type)
+			: base(name, location, type)
 		{
 		}
 
@@ -780,7 +785,7 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		public string LogicalExpression { get; set; }
 	}
 
-	public partial class SqlDefaultConstraintModel : DbObjectModel
+	public partial class SqlDefaultConstraintModel : SqlDefaultModel
 	{
 		public SqlDefaultConstraintModel(ObjectModelName name, ILocation location)
 			: base(name, location, DbObjectType.DefaultConstraint)
@@ -788,7 +793,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		}
 
 		public bool IsSystemNamed { get; set; }
-		public string Expression { get; set; }
 	}
 
 	public partial class SqlForeignKeyModel : ForeignKeyModel

@@ -378,12 +378,13 @@ namespace Devart.SytaTor.Repository
 
 		/// <summary>
 		/// The model of the reference's type and name whose parents match the reference's
-		/// parents; of several, the one beside the model that holds the reference.
+		/// parents, among the models read and the server's; of several, the one beside the model
+		/// that holds the reference.
 		/// </summary>
 		private IDbObjectModel Resolve(IDbObjectReference reference, IDbObjectModel holder)
 		{
 			IDbObjectModel found = null;
-			foreach (IDbObjectModel candidate in new[] { server, Parent }.Concat(models))
+			foreach (IDbObjectModel candidate in new[] { server, Parent }.Concat(server.Members).Concat(models))
 			{
 				if (!Matches(candidate, reference))
 					continue;
