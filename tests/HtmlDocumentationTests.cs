@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Devart.Shell;
 using Devart.SytaTor;
+using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.Documenter;
 using Devart.SytaTor.Repository;
 using DocumenterImageMapping;
@@ -31,7 +32,7 @@ namespace Documenter.Tests
             DocModelDirector director = new DocModelDirector(Cache);
             director.Register(DbObjectType.Unknown, new Builder(owner => new GenerationModel { Title = "Shop documentation", Owner = owner }));
             director.Register(DbObjectType.Server, new Builder(BuildServer));
-            Root = director.Build(new[] { new DbObject(DbObjectType.Server) });
+            Root = director.Build(new[] { new DbObjectModel(new ObjectModelName(null), null, DbObjectType.Server) });
             IIocContainer container = ServiceManager.Container.CreateChild();
             container.Register<SqlServerImageProvider, IHtmlImageProvider>();
             var generator = new DocumentationGenerator(container);
@@ -102,16 +103,6 @@ namespace Documenter.Tests
         {
             Cache.Clear();
             Directory.Delete(Folder, true);
-        }
-
-        private sealed class DbObject : IDbObjectModel
-        {
-            public DbObject(DbObjectType type)
-            {
-                Type = type;
-            }
-
-            public DbObjectType Type { get; private set; }
         }
 
         private sealed class Builder : IModelBuilder

@@ -12,7 +12,7 @@ namespace Devart.SytaTor.Documenter
     /// </summary>
     /// <param name="servers">The servers.</param>
     /// <returns></returns>
-    DocModel Build(System.Collections.Generic.IEnumerable<Devart.SytaTor.Repository.IDbObjectModel> servers);
+    DocModel Build(System.Collections.Generic.IEnumerable<IDbObjectModel> servers);
 
     /// <summary>
     /// Builds the specified database object.
@@ -21,6 +21,6 @@ namespace Devart.SytaTor.Documenter
     /// <param name="owner">The owner.</param>
     /// <param name="builderContext">The builder context.</param>
     /// <returns>Object model.</returns>
-    IDocModel Build(Repository.IDbObjectModel dbObject, IDocModel owner, BuilderContext builderContext);
+    IDocModel Build(IDbObjectModel dbObject, IDocModel owner, BuilderContext builderContext);
   }
 }
