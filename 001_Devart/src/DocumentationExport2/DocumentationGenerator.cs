@@ -15,9 +15,9 @@ using DocumentUtilities;
 using Footer;
 using ResourceLocators;
 
-namespace DocumentationExport2
+namespace DocumentationExport
 {
-    internal class DocumentationGenerator : k1741r9OqiuT1J7mTJ.DocumentGeneratorBase
+    internal class DocumentationGenerator : DocumentGeneratorBase
     {
         private IIocContainer container;
 
@@ -96,8 +96,8 @@ namespace DocumentationExport2
                     DocModelExtensions.GetPropertyValue<GenerationModel>(
                         rootModel, "CoverPage");
                 SetImageProvider(
-                    IocContainerExtentions.Resolve<IHtmlImageProvider>(
-                        container, new object[0]));
+                    container.Resolve<IHtmlImageProvider>(
+                        new object[0]));
                 if (!FileUtils.IsFileOrFolderPathValid(
                     GetDocumentationPath()))
                 {
@@ -120,7 +120,7 @@ namespace DocumentationExport2
                         Path.GetDirectoryName(
                             Assembly.GetExecutingAssembly().Location), "Html"),
                     tempDirectory, true);
-                // The logo is copied into the temp Images folder because the start page refers to
+                // The logo is copied into the temp images folder because the start page refers to
                 // it by file name only. The default logo is skipped, since it is assumed to
                 // already be among the copied Html assets.
                 if (coverPage.TitleImage !=
@@ -128,7 +128,7 @@ namespace DocumentationExport2
                         File.Exists(coverPage.TitleImage))
                 {
                     File.Copy(coverPage.TitleImage,
-                        Path.Combine(tempDirectory, "Images",
+                        Path.Combine(tempDirectory, "images",
                             Path.GetFileName(coverPage.TitleImage)), true);
                 }
                 SetResourceLocator(new PathResourceLocator());
@@ -279,28 +279,28 @@ namespace DocumentationExport2
             {
                 HtmlModelRenderer modelRenderer =
                     new HtmlModelRenderer(container);
-                modelRenderer.SetImageProvider(GetImageProvider());
-                modelRenderer.SetResourceLocator(GetResourceLocator());
+                modelRenderer.ImageProvider = GetImageProvider();
+                modelRenderer.ResourceLocator = GetResourceLocator();
                 modelRenderer.Model = model;
-                modelRenderer.SetRenderLinks(false);
-                modelRenderer.SetRenderHeader(false);
+                modelRenderer.RenderLinks = false;
+                modelRenderer.RenderHeader = false;
                 HtmlPageBuilder pageBuilder =
                     new HtmlPageBuilder();
-                pageBuilder.SetResourceLocator(GetResourceLocator());
-                pageBuilder.SetNavigationEnabled(false);
+                pageBuilder.ReferenceTable = GetResourceLocator();
+                pageBuilder.ShowFooter = false;
                 pageBuilder.Autor = generationModel.Author;
                 pageBuilder.Copyright = generationModel.Copyright;
-                pageBuilder.SetToolbarVisible(false);
-                pageBuilder.SetCreated(
-                    DateTime.Now.ToString(generationModel.CreatedDateFormat));
+                pageBuilder.ShowActions = false;
+                pageBuilder.FooterNote =
+                    DateTime.Now.ToString(generationModel.CreatedDateFormat);
                 pageBuilder.Title = model.DisplayName;
                 pageBuilder.TitleImage =
                     GetImageProvider().GetImage(model.ObjectType);
                 pageBuilder.EnableBreadcrumbs = generationModel.EnableBreadcrumbs;
                 pageBuilder.Header = generationModel.Header;
-                pageBuilder.SetStyle(generationModel.Style);
-                pageBuilder.SetModelPath(DocumentHelpers.GetDocModelPath(model));
-                pageBuilder.SetModelInfoBuilder(modelRenderer);
+                pageBuilder.MainStyle = generationModel.Style;
+                pageBuilder.BreadcrumbPath = DocumentHelpers.GetDocModelPath(model);
+                pageBuilder.ContentBuilder = modelRenderer;
                 pageBuilder.Build(streamWriter);
             }
             AddPdfPage(model);
@@ -371,6 +371,14 @@ namespace DocumentationExport2
             htmlToPdfElement2.AvoidHtmlElementsBreakSelectors =
                 new string[1] { "tr" };
             htmlToPdfElement2.PdfBookmarkOptions.AutoBookmarksEnabled = true;
+            // The bookmarks nest one level deeper for each owner that has a page, so they follow
+            // the tree. The walk stops below the root, whose ref is the cover's page, so the
+            // servers stay beside the cover.
+            for (IDocModel owner = model.Owner; owner != null && owner.Owner != null; owner = owner.Owner)
+            {
+                if (pagesByPath.ContainsKey(GetResourceLocator().GetModelRefPath(owner)))
+                    htmlToPdfElement2.PdfBookmarkOptions.NestingLevel++;
+            }
             pdfPage.AddElement(htmlToPdfElement2);
             foreach (HtmlElementMapping htmlElementsMappingResult in
                      htmlToPdfElement2.HtmlElementsMappingOptions
@@ -398,16 +406,16 @@ namespace DocumentationExport2
         {
             using (StreamWriter streamWriter = CreateModelWriter(generationModel, tempDirectory))
             {
-                vQDct4Y5HMEeEK4pHW0.TitlePageBuilder startPageModel =
-                    new vQDct4Y5HMEeEK4pHW0.TitlePageBuilder();
-                startPageModel.SetResourceLocator(GetResourceLocator());
+                TitlePageBuilder startPageModel =
+                    new TitlePageBuilder();
+                startPageModel.ResourceLocator = GetResourceLocator();
                 startPageModel.Title = generationModel.Title;
                 startPageModel.Description = generationModel.Description;
-                startPageModel.SetNavigationEnabled(false);
+                startPageModel.ShowFooter = false;
                 startPageModel.TitleImage = Path.GetFileName(generationModel.TitleImage);
                 startPageModel.Header = generationModel.Header;
-                startPageModel.SetAuthor(generationModel.Author);
-                startPageModel.SetStyle(generationModel.Style);
+                startPageModel.Author = generationModel.Author;
+                startPageModel.Style = generationModel.Style;
                 startPageModel.Copyright = generationModel.Copyright;
                 startPageModel.CreatedDateFormat = generationModel.CreatedDateFormat;
                 startPageModel.Build(streamWriter);

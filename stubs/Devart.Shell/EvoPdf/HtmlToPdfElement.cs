@@ -22,6 +22,12 @@ namespace EvoPdf
 		/// When set, each h1-h6 heading becomes a bookmark, nested under the last lower-level one.
 		/// </summary>
 		public bool AutoBookmarksEnabled { get; set; }
+
+		/// <summary>
+		/// Added to each heading's level, so the element's bookmarks nest under those of an element
+		/// before it, as an h2 nests under an h1.
+		/// </summary>
+		public int NestingLevel { get; set; }
 	}
 
 	public class HtmlElementsMappingOptions
@@ -468,12 +474,13 @@ namespace EvoPdf
 				foreach (Tuple<int, string, int> heading in headings)
 				{
 					HtmlRun run = runs[heading.Item3];
-					open.RemoveAll(b => b.Key >= heading.Item1);
+					int level = element.PdfBookmarkOptions.NestingLevel + heading.Item1;
+					open.RemoveAll(b => b.Key >= level);
 					PdfOutlineCollection parent = open.Count == 0 ? page.Document.Pdf.Outlines : open[open.Count - 1].Value.Outlines;
 					PdfOutline outline = parent.Add(heading.Item2, run.Page.Page, true);
 					outline.PageDestinationType = PdfPageDestinationType.Xyz;
 					outline.Top = run.Page.Margins.Top + run.Y;
-					open.Add(new KeyValuePair<int, PdfOutline>(heading.Item1, outline));
+					open.Add(new KeyValuePair<int, PdfOutline>(level, outline));
 				}
 			}
 		}

@@ -35,6 +35,14 @@ namespace Devart.SytaTor.Documenter
 
 		public ResourceLocator ResourceLocator { get; set; }
 
+		/// <summary>
+		/// Turned off by the PDF generator. This renderer writes no header of its own, and its only
+		/// links go to model pages, which the PDF keeps as internal links, so neither changes the output.
+		/// </summary>
+		public bool RenderLinks { get; set; }
+
+		public bool RenderHeader { get; set; }
+
 		public void Build(TextWriter textWriter)
 		{
 			using (HtmlTextWriter writer = HtmlWriterHelper.Create(textWriter))

@@ -31,6 +31,11 @@ namespace Devart.SytaTor.Documenter
 
 		public string CreatedDateFormat { get; set; }
 
+		/// <summary>
+		/// Off where the footer is drawn by other means (the PDF's footer template).
+		/// </summary>
+		public bool ShowFooter { get; set; } = true;
+
 		public void Build(TextWriter output)
 		{
 			using (HtmlTextWriter writer = HtmlWriterHelper.CreateWriter(output))
@@ -48,9 +53,12 @@ namespace Devart.SytaTor.Documenter
 				writer.Indent--;
 				writer.WriteEndTag("div");
 				writer.WriteLine();
-				PageFooter footer = new PageFooter { Autor = Author, Copyright = Copyright };
-				footer.SetCreated(DateTime.Now.ToString(CreatedDateFormat));
-				footer.Build(writer);
+				if (ShowFooter)
+				{
+					PageFooter footer = new PageFooter { Autor = Author, Copyright = Copyright };
+					footer.SetCreated(DateTime.Now.ToString(CreatedDateFormat));
+					footer.Build(writer);
+				}
 				HtmlPageBuilder.WriteDocumentEnd(writer);
 			}
 		}
