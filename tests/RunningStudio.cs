@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using Devart.SytaTor.Studio;
@@ -9,7 +11,7 @@ namespace Documenter.Tests
 {
     /// <summary>
     /// The studio started behind the licence check, as Main starts it after the check, on a UI
-    /// thread of its own, with its settings in a folder of the test's.
+    /// thread of its own, with its settings in a folder of the test's and its service on a free port.
     /// </summary>
     internal sealed class RunningStudio : IDisposable
     {
@@ -21,6 +23,11 @@ namespace Documenter.Tests
         {
             SettingsRoot = Path.Combine(Path.GetTempPath(), "studio-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", SettingsRoot);
+            // A port of its own: the port of an earlier studio stays taken for a while after use.
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Environment.SetEnvironmentVariable("DOCUMENTER_SERVICE_PORT", ((IPEndPoint)probe.LocalEndpoint).Port.ToString());
+            probe.Stop();
             thread = new Thread(() =>
             {
                 try

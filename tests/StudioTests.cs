@@ -109,7 +109,6 @@ namespace Documenter.Tests
         [Fact]
         public void DocumenterServiceHandsTheRequestsToTheRunningStudiosDocumenterCommand()
         {
-            Environment.SetEnvironmentVariable("DOCUMENTER_SERVICE_PORT", "18799");
             var received = new List<Tuple<IDataConnection, string>>();
             using (RunningStudio studio = new RunningStudio(shell => ServiceManager.Commands.RegisterHandlers("Documenter", "Documenter",
                 (ICommand command, ref CommandStatus status, object instance) => { received.Add((Tuple<IDataConnection, string>)instance); status = CommandStatus.Supported; }, null)))
