@@ -102,7 +102,7 @@ namespace DatabaseDocumentation {
                     if(cuids[index] != null) {
                         cuids[index] = server.Name;
                     }
-                    server.AddProperty(new Property("ConnectionName", controllers[index].GetDataConnection().DataConnection.Id, false));
+                    server.AddProperty(new Property("ConnectionName", controllers[index].Connection.DataConnection.Id, false));
                     index++;
                     SectionToIncludeUtils.ApplyObjectsIncluded(server, includedSection);
                     SectionToIncludeUtils.ApplyDatabaseObjectsIncluded(server, includedSection);
@@ -262,9 +262,9 @@ namespace DatabaseDocumentation {
 
                        // Source text may need decrypting before the builder reads it; this is
                        // skipped when no decryptor is registered.
-                       DecriptIfNeeded(models[i].Controller.GetDataConnection(), models[i].DbObject);
+                       DecriptIfNeeded(models[i].Controller.Connection, models[i].DbObject);
                        var dmodel = dmDirector.Build(models[i].DbObject, null, new BuilderContext(
-                       container, models[i].Controller.GetDataConnection()));
+                       container, models[i].Controller.Connection));
 
                         var textModel = (DocModel)models[i].Model;
                         // TransferTo overwrites the owner, so it is saved and put back to keep the
@@ -302,7 +302,7 @@ namespace DatabaseDocumentation {
 
                     var describer = new DependencyDocumenter(container);
                     try {
-                        describer.AddDependencyProperties(models[i].DbObject, models[i].Model, models[i].Model.Name, models[i].Controller.GetDataConnection());
+                        describer.AddDependencyProperties(models[i].DbObject, models[i].Model, models[i].Model.Name, models[i].Controller.Connection);
                         // The Described mark is what later steps check; a database whose
                         // dependencies failed stays unmarked.
                         models[i].Model.AddProperty(new Property("Described", true, false));

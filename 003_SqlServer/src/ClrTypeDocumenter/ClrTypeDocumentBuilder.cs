@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Devart.SytaTor;
-using Devart.SytaTor.Data.Interfaces;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Devart.SytaTor.Documenter;
 using Devart.SytaTor.Documenter.SqlServer.ModelBuilder;
 using Devart.SytaTor.SqlServer;
-using Devart.SytaTor.Resources.SqlServer;
 using Formatting;
 
 namespace ClrTypeDocumenter

@@ -161,7 +161,7 @@ namespace DatabaseDocumenter
             // that is offline is displayed as "Sales (OFFLINE)".
             if (databaseStatusString != SqlDatabaseModelBuilder.OnlineStatus)
                 model.DisplayName = String.Format("{0} ({1})", model.Name, (databaseModel.IsRecoveryPending ? "RECOVERY PENDING" : databaseStatusString));
-            databaseProperties.Add(new IncludableProperty("MaxSize", ModelHelpers.FormatSize(databaseModel.MaxSize), PresentationType.Text, SqlDocumenterSR.PropertyNameMaxSize));
+            databaseProperties.Add(new IncludableProperty("MaxSize", ModelHelpers.FormatUnitByte(databaseModel.MaxSize), PresentationType.Text, SqlDocumenterSR.PropertyNameMaxSize));
             // Size figures appear only when the database has file members. Otherwise the two size
             // rows are absent rather than zero.
             if (databaseModel.Members.HasMemberOfType(DbObjectType.DatabaseFile))
@@ -248,11 +248,11 @@ namespace DatabaseDocumenter
                     var m = new DocModel("DatabaseFile");
                     m.AddProperty(new IncludableProperty("DatabaseFileName", dbFile.Name, PresentationType.Text, SqlDocumenterSR.PropertyNameName));
                     m.AddProperty(new IncludableProperty("Type", dbFile.FileType, PresentationType.Text, SqlDocumenterSR.PropertyNameType));
-                    m.AddProperty(new IncludableProperty("Size", ModelHelpers.FormatSize(dbFile.Size), PresentationType.Text, SqlDocumenterSR.PropertyNameSize));
+                    m.AddProperty(new IncludableProperty("Size", ModelHelpers.FormatUnitByte(dbFile.Size), PresentationType.Text, SqlDocumenterSR.PropertyNameSize));
                     m.AddProperty(new IncludableProperty("MaxSize", dbFile.MaxSize.GetValueOrNotAvailable(), PresentationType.Text, SqlDocumenterSR.PropertyNameMaxSize));
                     // The autogrowth value is stored under the key "Persisted". Templates or
                     // readers that look up this key depend on that name.
-                    m.AddProperty(new IncludableProperty("Persisted", ModelHelpers.FormatSize(dbFile.Filegrowth), PresentationType.Text, SqlDocumenterSR.PropertyNameAutogrowth));
+                    m.AddProperty(new IncludableProperty("Persisted", ModelHelpers.FormatUnitByte(dbFile.Filegrowth), PresentationType.Text, SqlDocumenterSR.PropertyNameAutogrowth));
                     m.AddProperty(new IncludableProperty("FileName", dbFile.FileName, PresentationType.Text, SqlDocumenterSR.PropertyNameFileName));
                     docModels.Add(m);
                 }

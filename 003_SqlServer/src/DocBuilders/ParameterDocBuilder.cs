@@ -7,7 +7,6 @@ using Devart.SytaTor;
 using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.Utils;
 using Devart.SytaTor.Documenter;
-using Devart.SytaTor.Resources;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using Formatting;

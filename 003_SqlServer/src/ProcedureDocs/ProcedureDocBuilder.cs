@@ -8,7 +8,6 @@ using Devart.SytaTor.SqlServer;
 using Devart.SytaTor.Utils;
 using Devart.SytaTor.Documenter;
 using Devart.SytaTor.Documenter.SqlServer.ModelBuilder;
-using Devart.SytaTor.Resources;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
 using DocBuilders;

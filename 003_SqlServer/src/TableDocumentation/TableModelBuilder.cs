@@ -128,7 +128,7 @@ namespace TableDocumentation
 			docModel.AddMember(new IncludableProperty("Indexes", indexBuilder.BuildNonFullTextIndexDocs(tableModel.Members.GetMembersOfType(DbObjectType.Index), docModel), PresentationType.Model, true, SqlDocumenterSR.PropertyNameIndexes));
 
 			var statisticBuilder = new StatisticDocumentBuilder();
-			docModel.AddMember(new IncludableProperty("Statistics", statisticBuilder.Build(tableModel.Members.GetMembersOfType(DbObjectType.Statistic), docModel), PresentationType.Model, true, SqlDocumenterSR.PropertyNameStatistics));
+			docModel.AddMember(new IncludableProperty("Statistics", statisticBuilder.GetStatisticCollection(tableModel.Members.GetMembersOfType(DbObjectType.Statistic), docModel), PresentationType.Model, true, SqlDocumenterSR.PropertyNameStatistics));
 
 			docModel.AddMember(new IncludableProperty("SpatialIndexes", indexBuilder.BuildSpatialIndexDocs(tableModel.Members.GetMembersOfType(DbObjectType.Index), docModel), PresentationType.Model, true, SqlDocumenterSR.PropertyNameSpatialIndexes));
 
@@ -138,8 +138,8 @@ namespace TableDocumentation
 			var checkConstraintBuilder = new CheckConstraintModelBuilder();
 			docModel.AddMember(new IncludableProperty("CheckConstraints", checkConstraintBuilder.BuildCheckConstraintDocs(tableModel.Members.GetMembersOfType(DbObjectType.CheckConstraint), docModel), PresentationType.Model, true, SqlDocumenterSR.PropertyNameCheckConstraints));
 
-			var foreignKeyBuilder = new ForeignKeyModelBuilder();
-			docModel.AddMember(new IncludableProperty("ForeignKeys", foreignKeyBuilder.Build(tableModel.Members.GetMembersOfType(DbObjectType.ForeignKey), docModel), PresentationType.Model, true, SqlDocumenterSR.PropertyNameForeignKeys));
+			var foreignKeyBuilder = new ForeignKeyBuilder();
+			docModel.AddMember(new IncludableProperty("ForeignKeys", foreignKeyBuilder.BuildReferencedKeys(tableModel.Members.GetMembersOfType(DbObjectType.ForeignKey), docModel), PresentationType.Model, true, SqlDocumenterSR.PropertyNameForeignKeys));
 
 			// Permissions are resolved against the grandparent object, which is the same object
 			// checked for IsSystem above.

@@ -88,7 +88,7 @@ namespace ViewDocumenter
 			// two builder calls pick their own subset from that same input.
 			docModel.AddMember(new IncludableProperty("Indexes", indexBuilder.BuildNonFullTextIndexDocs(model.Members.GetMembersOfType(DbObjectType.Index), docModel), PresentationType.Table, true, SqlDocumenterSR.PropertyNameIndexes));
 			var statisticBuilder = new App.Documenter.Statistics.StatisticDocumentBuilder();
-			docModel.AddMember(new IncludableProperty("Statistics", statisticBuilder.BuildStatistics(model.Members.GetMembersOfType(DbObjectType.Statistic), docModel), PresentationType.Table, true, SqlDocumenterSR.PropertyNameStatistics));
+			docModel.AddMember(new IncludableProperty("Statistics", statisticBuilder.GetStatisticCollection(model.Members.GetMembersOfType(DbObjectType.Statistic), docModel), PresentationType.Table, true, SqlDocumenterSR.PropertyNameStatistics));
 			docModel.AddMember(new IncludableProperty("SpatialIndexes", indexBuilder.BuildSpatialIndexDocs(model.Members.GetMembersOfType(DbObjectType.Index), docModel), PresentationType.Table, true, SqlDocumenterSR.PropertyNameSpatialIndexes));
 			var triggerBuilder = new TriggerDocs.TriggerModelBuilder();
 			docModel.AddMember(new IncludableProperty("DmlTriggers", triggerBuilder.BuildTriggers(model.Triggers, docModel), PresentationType.Table, true, SqlDocumenterSR.PropertyNameTriggers));

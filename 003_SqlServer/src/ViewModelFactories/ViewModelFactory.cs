@@ -2,8 +2,7 @@ namespace ViewModelFactories
 {
 	using CollectionViewModels;
 	using ServerViewModels;
-	using hXlSOJk1bdeOvWN8NrM;
-	using iFeupqkqEU4BR9UuaeB;
+	using DatabaseViewModels;
 	using Devart.SytaTor.Documenter;
 	using System;
 	using System.ComponentModel;

@@ -178,6 +178,19 @@ namespace Devart.Shell.Resources
 	public sealed class ImageService
 	{
 		private readonly Dictionary<int, Image> images = new Dictionary<int, Image>();
+		private readonly List<Tuple<int, int>> listed = new List<Tuple<int, int>>();
+
+		/// <summary>
+		/// The index in the shell's image list of the image, with an overlay image drawn on it
+		/// (-1: none); an image not listed yet is added.
+		/// </summary>
+		public int GetImageIndex(int id, int overlay = -1)
+		{
+			Tuple<int, int> key = Tuple.Create(id, overlay);
+			if (!listed.Contains(key))
+				listed.Add(key);
+			return listed.IndexOf(key);
+		}
 
 		public Image GetImage(int id)
 		{

@@ -16,6 +16,12 @@ namespace Devart.SytaTor
 	public interface IDbObject
 	{
 		string Name { get; }
+		string FullName { get; }
+
+		/// <summary>
+		/// The kind of object, e.g. "Table".
+		/// </summary>
+		string ObjectType { get; }
 		IDataConnectionSupport ConnectionSupport { get; }
 	}
 }

@@ -155,21 +155,27 @@ namespace Devart.SytaTor
 		}
 
 		/// <summary>
-		/// The type's name for people, e.g. "Check Constraint", or "Check Constraints" in plural.
+		/// The type's kind names, e.g. "CheckConstraint"; with invariant false, the words for
+		/// people, e.g. "Check Constraint".
 		/// </summary>
-		public static string ToString(DbObjectType type, bool plural)
+		public static string ToString(DbObjectType type, bool invariant)
 		{
 			if (type == null || type.mask == 0)
-				return plural ? "Objects" : "Object";
-			return string.Join(", ", type.Kinds.Select(n =>
-			{
-				string words = Regex.Replace(n, "(?<=[a-z])(?=[A-Z])", " ");
-				if (!plural)
-					return words;
-				if (words.EndsWith("y") && !words.EndsWith("ey"))
-					return words.Substring(0, words.Length - 1) + "ies";
-				return words.EndsWith("x") || words.EndsWith("s") ? words + "es" : words + "s";
-			}));
+				return invariant ? "Unknown" : "Object";
+			return string.Join(", ", type.Kinds.Select(n => invariant ? n : Words(n, false)));
+		}
+
+		/// <summary>
+		/// A kind name in words, e.g. "Check Constraint", or "Check Constraints" in plural.
+		/// </summary>
+		internal static string Words(string name, bool plural)
+		{
+			string words = Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
+			if (!plural)
+				return words;
+			if (words.EndsWith("y") && !words.EndsWith("ey"))
+				return words.Substring(0, words.Length - 1) + "ies";
+			return words.EndsWith("x") || words.EndsWith("s") ? words + "es" : words + "s";
 		}
 	}
 }

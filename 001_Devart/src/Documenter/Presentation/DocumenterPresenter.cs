@@ -33,7 +33,7 @@ namespace Documenter.Presentation
         private PreviewPresenter _controller;
         private DocumentationPresenter _api;
         private ITextCache _cache;
-        private DatabaseDocumenter _update;
+        private DatabaseDocumentation.DatabaseDocumenter _update;
         private DocumenterView _view;
 
         #endregion
@@ -224,7 +224,7 @@ namespace Documenter.Presentation
             // controllers are reinitialised from the current connections every time.
             if (_update == null)
             {
-                _update = new DatabaseDocumenter(document.GetIocContainer(), cache);
+                _update = new DatabaseDocumentation.DatabaseDocumenter(document.GetIocContainer(), cache);
                 _update.ErrorOccurred += OnErrorOccurred;
             }
 

@@ -51,7 +51,7 @@ namespace App.SchemaDocs
       docModel1.AddProperty((IProperty) new IncludableProperty("DatabaseOwner", (object) (sqlSchemaModel.Owner == null ? string.Empty : sqlSchemaModel.Owner.Name), (PresentationType) 1, SqlDocumenterSR.PropertyNameOwner));
       ModelHelpers.AddPermissions(sqlSchemaModel, sqlSchemaModel.Parent.Object, docModel1);
       ModelHelpers.AddExtendedProperties(sqlSchemaModel, docModel1);
-      ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, this.textCache, (IDbObjectModel) sqlSchemaModel, (IDocModel) docModel1);
+      ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, this.textCache, (IDbObjectModel) sqlSchemaModel, docModel1);
       return (IDocModel) docModel1;
     }
 

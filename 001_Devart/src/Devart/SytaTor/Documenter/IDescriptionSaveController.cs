@@ -1,4 +1,3 @@
-using Devart.SytaTor.Data.Interfaces;
 
 namespace Devart.SytaTor.Documenter
 {

@@ -4,7 +4,6 @@ using Devart.SytaTor.Compare;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.Documenter.Html;
 using Devart.SytaTor.Documenter.SqlServer;
-using Devart.SytaTor.Documenter.SqlServer.ContainerModels;
 using TextCaching;
 
 namespace Devart.SytaTor.Documenter.SqlServer.ModelBuilder
