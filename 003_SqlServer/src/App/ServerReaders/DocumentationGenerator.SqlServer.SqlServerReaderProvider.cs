@@ -339,6 +339,7 @@ namespace App.ServerReaders
             {
                 context.AddReader(new DatabaseBackupProperties.DatabaseBackupFetcher());
             }
+            context.AddReader(new DatabaseReaders.DatabaseFileReader());
 
             var currentSchema = new SchemasReader();
 

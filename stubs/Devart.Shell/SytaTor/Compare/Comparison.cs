@@ -21,8 +21,9 @@ namespace Devart.SytaTor.DbObjects
 	}
 
 	/// <summary>
-	/// A database object standing for a model: its type name is the model's kind ("Table") and
-	/// its full name the model's ("Sales.Customer").
+	/// A database object standing for a model: its type name is the SQL Server kind of object
+	/// ("Table", "ScalarFunction", "DdlTrigger" for a trigger on the database) and its full name
+	/// the model's ("Sales.Customer").
 	/// </summary>
 	public sealed class ModelDbObject : IDbObject
 	{
@@ -34,7 +35,23 @@ namespace Devart.SytaTor.DbObjects
 		public IDbObjectModel Model { get; private set; }
 		public string Name { get { return Model.Name; } }
 		public string FullName { get { return Model.FullName; } }
-		public string ObjectType { get { return DbObjectType.ToString(Model.Type, true); } }
+		public string ObjectType
+		{
+			get
+			{
+				if (Model.Type == DbObjectType.Function)
+					return "ScalarFunction";
+				if (Model.Type == DbObjectType.Aggregate)
+					return "AggregateFunction";
+				if (Model.Type == DbObjectType.UserTableType)
+					return "TableType";
+				if (Model.Type == DbObjectType.ClrDataType)
+					return "ClrType";
+				if (Model.Type == DbObjectType.Trigger && Model.Parent != null && Model.Parent.Type == DbObjectType.Database)
+					return "DdlTrigger";
+				return DbObjectType.ToString(Model.Type, true);
+			}
+		}
 		public IDataConnectionSupport ConnectionSupport { get { return null; } }
 
 		public override bool Equals(object obj)

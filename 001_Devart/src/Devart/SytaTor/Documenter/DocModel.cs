@@ -127,7 +127,7 @@ namespace Devart.SytaTor.Documenter
 			target.Included = Included;
 			foreach (IProperty member in members)
 			{
-				IEnumerable<IDocModel> children = member.Value as IEnumerable<IDocModel> ?? new[] { member.Value as IDocModel };
+				IEnumerable<IDocModel> children = member.Value is IDocModel ? new[] { (IDocModel)member.Value } : member.Value as IEnumerable<IDocModel> ?? new IDocModel[0];
 				foreach (DocModel child in children.OfType<DocModel>())
 				{
 					if (child.Owner == this)

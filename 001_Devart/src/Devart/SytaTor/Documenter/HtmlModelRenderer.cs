@@ -132,18 +132,19 @@ namespace Devart.SytaTor.Documenter
 		}
 
 		/// <summary>
-		/// One row per model and one column per property shown in any of them; a name column
-		/// comes first when no model shows its "Name" property.
+		/// One row per model and one column per property shown in any of them, then one per
+		/// member holding a single value (such as a column's description); a name column comes
+		/// first when no model shows its "Name" property and some model has a name.
 		/// </summary>
 		private void WriteModelTable(HtmlTextWriter writer, IList<IDocModel> models)
 		{
 			List<IProperty> columns = new List<IProperty>();
-			foreach (IProperty property in models.SelectMany(m => m.Properties).Where(IsShown))
+			foreach (IProperty property in models.SelectMany(m => m.Properties.Concat(m.Members.Where(p => !(p.Value is IEnumerable) || p.Value is string))).Where(IsShown))
 			{
 				if (!columns.Any(c => c.Name == property.Name))
 					columns.Add(property);
 			}
-			bool nameColumn = !columns.Any(c => c.Name == "Name");
+			bool nameColumn = !columns.Any(c => c.Name == "Name") && models.Any(m => !String.IsNullOrEmpty(m.Name));
 			HtmlWriterHelper.AddBeginTag(writer, "table", "table members");
 			writer.WriteFullBeginTag("tr");
 			if (nameColumn)
@@ -159,7 +160,7 @@ namespace Devart.SytaTor.Documenter
 					WriteCell(writer, "td", model);
 				foreach (IProperty column in columns)
 				{
-					IProperty property = model.GetProperty(column.Name);
+					IProperty property = model.GetProperty(column.Name) ?? model.GetMember(column.Name);
 					WriteCell(writer, "td", property != null && IsShown(property) ? property.Value : null);
 				}
 				writer.WriteEndTag("tr");
