@@ -1,8 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Devart.Shell;
 using Devart.SytaTor;
@@ -15,15 +16,19 @@ using Xunit;
 namespace Documenter.Tests
 {
     /// <summary>
-    /// Documenting a database: servers loaded and databases described through DatabaseDocumenter
-    /// with the services the SQL Server module registers, then written as HTML.
+    /// Documenting a database of a server folder: servers loaded and the chosen database described
+    /// through DatabaseDocumenter with the services the SQL Server module registers, then written
+    /// as HTML; what the included flags leave out; the server's version and SQL Azure.
     /// </summary>
     [Collection("SQL Server root")]
     public class DatabaseDocumenterTests
     {
-        /// <summary>
-        /// The included flags of a document.
-        /// </summary>
+        private const string Books = "Servers/TEST/UserDatabases/Books/";
+
+        // Books (described from DatabaseReaderTests' catalog), Old (offline) and master.
+        private const string ServerScript = @"
+INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_sid) VALUES ('master', 1, 110, 0, X'01'), ('Books', 5, 110, 0, X'01'), ('Old', 6, 110, 6, X'01');";
+
         private sealed class IncludedSection : Dictionary<string, bool>, IIncludedSection
         {
             public void AddIncluded(string uid, bool includedState) { this[uid] = includedState; }
@@ -31,9 +36,8 @@ namespace Documenter.Tests
         }
 
         /// <summary>
-        /// A container with the services the SQL Server module's IocModuleRegistration registers
-        /// (its file, which also holds the module, is not in the build yet), the repository's and
-        /// the comparison's.
+        /// The services the SQL Server module's IocModuleRegistration registers (its file, which
+        /// also holds the module, is not in the build), with the repository's and the comparison's.
         /// </summary>
         private static IIocContainer Container()
         {
@@ -48,35 +52,168 @@ namespace Documenter.Tests
             return container;
         }
 
-        private static async Task<DocModel> Document(IIocContainer container, string connectionString, string database, IncludedSection section, Progress progress)
+        private static async Task<DocModel> LoadServer(DatabaseDocumentation.DatabaseDocumenter documenter, IncludedSection section, Progress progress)
         {
-            var documenter = new DatabaseDocumentation.DatabaseDocumenter(container, new TextCache(new ProductConfig.ProductInfo2()));
             documenter.ErrorOccurred += (sender, e) => progress.SetMessage(e.Value);
-            documenter.InitializeControllers(new IDataConnection[] { new DataConnection(Constants.SqlProviderId, connectionString) });
-            DocModel root = await documenter.BuildModelAsync(section, new IProgress[] { progress });
-            IDocModel model = root.GetMemberValue<DocModelCollection>("Servers").SelectMany(s => s.GetMemberValue<DocModelCollection>("UserDatabases")).Single(d => d.Name == database);
-            section.AddIncluded(UidHelper.CreateUid(model), true);
-            ((DocModel)model).Included = true;
-            await documenter.DescribeAsync(DocModelUtils.GetDatabasesForDocumentation(root).ToArray(), section, progress);
-            documenter.DisposeControllers();
-            return root;
+            documenter.InitializeControllers(new IDataConnection[] { new DataConnection(Constants.SqlProviderId, "Data Source=TEST;User ID=reader;Password=Books.2024") });
+            return await documenter.BuildModelAsync(section, new IProgress[] { progress });
         }
 
-        [Fact]
-        public async Task SampleShopIsDocumented()
+        private static IEnumerable<IDocModel> Databases(DocModel root, string collection)
         {
-            Environment.SetEnvironmentVariable("DOCUMENTER_SQLSERVER_ROOT", Path.GetFullPath("../../../../stubs/SampleServers"));
-            IIocContainer container = Container();
-            Progress progress = new Progress();
-            DocModel root = await Document(container, "Data Source=SAMPLE;Initial Catalog=Shop;User ID=sa;Password=Sample.2012", "Shop", new IncludedSection(), progress);
-            string folder = "/tmp/shopdoc";
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
+            return root.GetMemberValue<DocModelCollection>("Servers").Single().GetMemberValue<DocModelCollection>(collection);
+        }
+
+        /// <summary>
+        /// Documents Books, chosen as the tree does it, into a new folder.
+        /// </summary>
+        private static async Task<string> Document(IIocContainer container, IncludedSection section, Progress progress)
+        {
+            var documenter = new DatabaseDocumentation.DatabaseDocumenter(container, new TextCache(new ProductConfig.ProductInfo2()));
+            DocModel root = await LoadServer(documenter, section, progress);
+            DocModel books = (DocModel)Databases(root, "UserDatabases").Single(d => d.Name == "Books");
+            section.AddIncluded(UidHelper.CreateUid(books), true);
+            books.Included = true;
+            await documenter.DescribeAsync(DocModelUtils.GetDatabasesForDocumentation(root).ToArray(), section, progress);
+            documenter.DisposeControllers();
+            string folder = Path.Combine(Path.GetTempPath(), "books-doc-" + Guid.NewGuid().ToString("N"));
             var generator = new DocumentationGenerator(container);
             generator.SetDocumentationPath(folder);
             generator.Generate(root, progress);
-            File.WriteAllLines("/tmp/shopdoc.log", progress.Messages);
-            Environment.SetEnvironmentVariable("DOCUMENTER_SQLSERVER_ROOT", null);
+            return folder;
+        }
+
+        /// <summary>
+        /// A page's text: its elements apart, the coloured words of its SQL together.
+        /// </summary>
+        private static string Text(string folder, string page)
+        {
+            string html = Regex.Replace(File.ReadAllText(Path.Combine(folder, page)), "</?font[^>]*>", string.Empty);
+            return WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]+>", " ")).Replace('\u00A0', ' ');
+        }
+
+        [Fact]
+        public async Task DatabaseIsDocumentedWithItsObjectsInTheirGroupsScriptsAndDependencies()
+        {
+            using (ServerFolder folder = new ServerFolder("11.0.2100.60", 3, ServerScript, "Books", DatabaseReaderTests.BooksScript))
+            {
+                Progress progress = new Progress();
+                string output = await Document(Container(), new IncludedSection(), progress);
+                try
+                {
+                    string customer = Text(output, Books + "Tables/Sales.Customer.html");
+                    string order = File.ReadAllText(Path.Combine(output, Books + "Tables/Sales.Order.html"));
+                    string procedure = Text(output, Books + "Programmability/Procedures/Sales.AddOrder.html");
+
+                    Assert.Empty(folder.Errors);
+                    Assert.DoesNotContain(progress.Messages, m => m.Contains("could not"));
+                    Assert.Contains("A buyer.", customer);
+                    Assert.Matches(@"Primary key PK_Customer; Clustered index PK_Customer\s+Id\s+int", customer);
+                    Assert.Matches(@"Name\s+nvarchar\s+100.*Full name\.", customer);
+                    Assert.Contains("CREATE TABLE [Sales].[Customer]", customer);
+                    Assert.Contains("Foreign key FK_Order_Customer to Sales.Customer", Text(output, Books + "Tables/Sales.Order.html"));
+                    Assert.Contains("href=\"../../../../../Servers/TEST/UserDatabases/Books/Tables/Sales.Customer.html\"", order);
+                    Assert.Contains("Programmability/Procedures/Sales.AddOrder.html\"", order);
+                    Assert.Matches(@"@CustomerId\s+int\s+4\s+@Qty\s+int\s+4\s+Permissions", procedure);
+                    Assert.Contains("CREATE PROCEDURE Sales.AddOrder @CustomerId int, @Qty int OUTPUT AS", procedure);
+                    Assert.Matches(@"Depends On\s+Sales\.Order\s", procedure);
+                    Assert.Matches(@"Depends On\s+Sales\.Order\s", Text(output, Books + "Programmability/Functions/ScalarValuedFunctions/Sales.OrderCount.html"));
+                    Assert.Matches(@"Depends On\s+Sales\.Customer\s", Text(output, Books + "Views/dbo.Customer.html"));
+                    Assert.Contains("Buyer names.", Text(output, Books + "Views/dbo.Customer.html"));
+                    Assert.Contains("CREATE SYNONYM [dbo].[Clients] FOR [Sales].[Customer]", Text(output, Books + "Synonyms/dbo.Clients.html"));
+                    Assert.Contains("CREATE SEQUENCE [Sales].[OrderNo] AS int START WITH 1", Text(output, Books + "Programmability/Sequences/Sales.OrderNo.html"));
+                    Assert.Contains("Selling.", Text(output, Books + "Security/Schemas/Sales.html"));
+                    Assert.True(File.Exists(Path.Combine(output, Books + "Security/Users/clerk.html")));
+                    Assert.True(File.Exists(Path.Combine(output, Books + "Security/Roles/DatabaseRoles/Clerks.html")));
+                    Assert.Empty(Directory.GetFiles(output, "*Old*", SearchOption.AllDirectories));
+                    // Every page's links, and the tree's, lead to files of the output.
+                    foreach (string page in Directory.GetFiles(output, "*.html", SearchOption.AllDirectories).Concat(new[] { Path.Combine(output, "scripts", "treeview-data.js") }))
+                    {
+                        string from = page.EndsWith(".js") ? output : Path.GetDirectoryName(page);
+                        foreach (Match link in Regex.Matches(File.ReadAllText(page), "(?:src|href|icon)\"?[=:] ?\"([^\"#]+)\""))
+                            Assert.True(File.Exists(Path.Combine(from, link.Groups[1].Value)), page + " refers to a missing " + link.Groups[1].Value);
+                    }
+                }
+                finally
+                {
+                    Directory.Delete(output, true);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task DatabaseThatIsNotOnlineIsRefusedWithItsStatus()
+        {
+            using (ServerFolder folder = new ServerFolder("11.0.2100.60", 3, ServerScript))
+            {
+                IIocContainer container = Container();
+                DocModel root = await LoadServer(new DatabaseDocumentation.DatabaseDocumenter(container, new TextCache(new ProductConfig.ProductInfo2())), new IncludedSection(), new Progress());
+                IDocModel old = Databases(root, "UserDatabases").Single(d => d.Name == "Old");
+                string message;
+
+                Assert.False(container.Resolve<DocModelUtils>().IsValidDocModel(old, out message));
+                Assert.Equal("The database \"Old\" cannot be documented: its status is OFFLINE, not ONLINE.", message);
+                Assert.True(container.Resolve<DocModelUtils>().IsValidDocModel(Databases(root, "UserDatabases").Single(d => d.Name == "Books"), out message));
+                Assert.Equal("Old (OFFLINE)", old.DisplayName);
+            }
+        }
+
+        /// <summary>
+        /// An object flagged out is not written, nor linked to; a section switched off for a kind
+        /// of object leaves that member out of their pages; databases not chosen are not described.
+        /// </summary>
+        [Fact]
+        public async Task IncludedFlagsLeaveObjectsAndSectionsOut()
+        {
+            using (ServerFolder folder = new ServerFolder("11.0.2100.60", 3, ServerScript, "Books", DatabaseReaderTests.BooksScript))
+            {
+                IncludedSection section = new IncludedSection();
+                section.AddIncluded("Root[Project].List[Servers].Server[TEST].List[UserDatabases].Database[Books].List[Tables].Table[Sales.Order]", false);
+                section.AddIncluded("Tables.Columns", false);
+                string output = await Document(Container(), section, new Progress());
+                try
+                {
+                    string customer = File.ReadAllText(Path.Combine(output, Books + "Tables/Sales.Customer.html"));
+
+                    Assert.False(File.Exists(Path.Combine(output, Books + "Tables/Sales.Order.html")));
+                    Assert.Contains("<span class=\"text-muted\">Sales.Order</span>", File.ReadAllText(Path.Combine(output, Books + "Programmability/Procedures/Sales.AddOrder.html")));
+                    Assert.DoesNotContain(">Columns</h2>", customer);
+                    Assert.Contains(">Indexes</h2>", customer);
+                    Assert.False(Directory.Exists(Path.Combine(output, "Servers/TEST/SystemDatabases/master")));
+                }
+                finally
+                {
+                    Directory.Delete(output, true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Servers before 2005 are marked not supported; 2005 has no encryption algorithm to show,
+        /// 2008 R2 has; on SQL Azure only the default database (the login's, Books) is documented.
+        /// </summary>
+        [Theory]
+        [InlineData("8.00.2039", 3, "TEST (Not Supported)", null, null)]
+        [InlineData("9.00.5000.00", 3, "TEST", "master, Books, Old", false)]
+        [InlineData("10.50.2500.0", 3, "TEST", "master, Books, Old", true)]
+        [InlineData("11.0.2100.60", 5, "TEST", "Books", true)]
+        public async Task ServerVersionAndSqlAzureShapeTheServer(string version, int engineEdition, string name, string databases, bool? encryption)
+        {
+            using (ServerFolder folder = new ServerFolder(version, engineEdition, ServerScript))
+            {
+                DocModel root = await LoadServer(new DatabaseDocumentation.DatabaseDocumenter(Container(), new TextCache(new ProductConfig.ProductInfo2())), new IncludedSection(), new Progress());
+                IDocModel server = root.GetMemberValue<DocModelCollection>("Servers").Single();
+                List<IDocModel> all = server.GetMemberValue<List<DocModel>>("Databases").Cast<IDocModel>().ToList();
+
+                Assert.Equal(name, server.Name);
+                Assert.Equal(databases, all.Count == 0 ? null : string.Join(", ", all.Select(d => d.Name)));
+                foreach (IDocModel database in all)
+                {
+                    IProperty algorithm = database.GetMemberValue<IncludableList<IProperty>>("DatabaseProperties").Single(p => p.Name == "EncryptionAlgorithm");
+                    Assert.Equal(encryption, ((IIncludable)algorithm).Included);
+                    Assert.Equal(encryption == true ? "N/A" : "N/S", algorithm.Value.ToString());
+                }
+            }
         }
     }
 }

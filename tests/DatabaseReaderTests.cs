@@ -24,7 +24,7 @@ INSERT INTO sys.server_principals (name, principal_id, sid, type, type_desc) VAL
         // Schema Sales (owned by dbo) holds tables Customer and Order, a view, a procedure and a
         // function; schema Archive belongs to a certificate user, so the schema reader leaves it
         // and everything in it out. Object ids: tables 10x, keys 11x, checks/defaults 12x.
-        private const string BooksScript = @"
+        internal const string BooksScript = @"
 INSERT INTO sys.database_principals (name, principal_id, type, type_desc, default_schema_name, sid) VALUES
   ('dbo', 1, 'S', 'SQL_USER', 'dbo', X'01'), ('clerk', 5, 'S', 'SQL_USER', 'Sales', X'0A'), ('archiver', 7, 'C', 'CERTIFICATE_MAPPED_USER', NULL, X'0C');
 INSERT INTO sys.database_principals (name, principal_id, type, type_desc, owning_principal_id) VALUES ('Clerks', 6, 'R', 'DATABASE_ROLE', 1);

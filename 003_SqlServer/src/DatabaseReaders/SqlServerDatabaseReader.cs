@@ -62,11 +62,8 @@ namespace DatabaseReaders
             model.IsSystem = reader.Get("database_id", 0) <= 4;
             model.CreateDate = reader.Get("create_date", DateTime.MinValue);
             model.CompatibilityLevel = reader.Get("compatibility_level", 0);
-            string owner = reader.Get<string>("principal_name", null);
-            if (owner != null)
-            {
-                model.Owner = CreateReference(owner, DbObjectType.Login, "DatabaseOwner");
-            }
+            // SQL Azure names no owner; the reference is there all the same, without a name.
+            model.Owner = CreateReference(reader.Get<string>("principal_name", null), DbObjectType.Login, "DatabaseOwner");
             model.CollationName = reader.Get<string>("collation_name", null);
             model.Edition = reader.Get<string>("Edition", null);
             model.MaxSize = new UnitByte(reader.Get("MaxSize", 0L) / 1048576, "MB");

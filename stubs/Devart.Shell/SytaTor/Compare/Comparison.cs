@@ -276,9 +276,10 @@ namespace Devart.SytaTor.Compare
 	}
 
 	/// <summary>
-	/// An object uses the objects its model, or a member of it, refers to, and those whose names
-	/// its module text holds (with or without the schema, in brackets or quotes or not; in the
-	/// case they are written in, so that a table Order is not taken from ORDER BY).
+	/// An object uses the objects its model, or a member of it, refers to, and the objects of a
+	/// schema whose names its module text holds (with or without the schema, in brackets or
+	/// quotes or not; in the case they are written in, so that a table Order is not taken from
+	/// ORDER BY).
 	/// </summary>
 	internal sealed class DependencyBuilder : IDependencyBuilder
 	{
@@ -333,11 +334,10 @@ namespace Devart.SytaTor.Compare
 
 		private static bool Names(IDbObjectModel model, string text)
 		{
-			if (model.Type == DbObjectType.Database || model.Type == DbObjectType.Schema)
+			if (model.Parent == null || model.Parent.Type != DbObjectType.Schema)
 				return false;
-			string name = Part(model.Name);
-			string schema = model.Parent != null && model.Parent.Type == DbObjectType.Schema ? Part(model.Parent.Name) + @"\s*\.\s*" : string.Empty;
-			return Regex.IsMatch(text, @"(?<![\w@#$.\]])(" + schema + ")?" + name + @"(?![\w$\[])");
+			string schema = Part(model.Parent.Name) + @"\s*\.\s*";
+			return Regex.IsMatch(text, @"(?<![\w@#$.\]])(" + schema + ")?" + Part(model.Name) + @"(?![\w$\[])");
 		}
 
 		private static string Part(string name)

@@ -32,8 +32,7 @@ namespace Devart.SytaTor.Documenter.SectionToInclude
 		/// </summary>
 		public static void ApplyObjectsIncluded(IDocModel model, IIncludedSection includedSection)
 		{
-			Dictionary<string, bool> flags = GetFlags(includedSection);
-			Apply(model, flags, GetNearestFlag(model.Owner, flags));
+			Apply(model, GetFlags(includedSection), new HashSet<IDocModel>());
 		}
 
 		/// <summary>
@@ -73,9 +72,16 @@ namespace Devart.SytaTor.Documenter.SectionToInclude
 			}
 		}
 
+		/// <summary>
+		/// Adds a section for the model, when it is a collection of objects, and for each such
+		/// collection below it.
+		/// </summary>
 		public static void CreateSectionsToInclude(Dictionary<IDocModelCollection, Section> sections, IDocModel model)
 		{
 			List<IDocModelCollection> collections = new List<IDocModelCollection>();
+			IDocModelCollection own = model as IDocModelCollection;
+			if (own != null && own.ObjectsCount > 0)
+				collections.Add(own);
 			DocModelUtils.ExtractCollections(collections, model);
 			foreach (IDocModelCollection collection in collections.Where(c => !sections.ContainsKey(c)))
 				sections.Add(collection, new Section(collection));
@@ -146,12 +152,13 @@ namespace Devart.SytaTor.Documenter.SectionToInclude
 		}
 
 		/// <summary>
-		/// Walks the objects the model owns: those its members hold that have it as owner.
+		/// Walks the models held by the members of model, and by theirs, each once.
 		/// </summary>
-		private static void Apply(IDocModel model, Dictionary<string, bool> flags, bool? inherited)
+		private static void Apply(IDocModel model, Dictionary<string, bool> flags, HashSet<IDocModel> visited)
 		{
-			bool flag;
-			bool? included = flags.TryGetValue(UidHelper.CreateUid(model), out flag) ? flag : inherited;
+			if (!visited.Add(model))
+				return;
+			bool? included = GetNearestFlag(model, flags);
 			IIncludable includable = model as IIncludable;
 			if (included.HasValue && includable != null)
 				includable.Included = included.Value;
@@ -159,8 +166,8 @@ namespace Devart.SytaTor.Documenter.SectionToInclude
 			{
 				IDocModel single = member.Value as IDocModel;
 				IEnumerable<IDocModel> children = single != null ? new[] { single } : member.Value as IEnumerable<IDocModel> ?? Enumerable.Empty<IDocModel>();
-				foreach (IDocModel child in children.Where(c => c.Owner == model))
-					Apply(child, flags, included);
+				foreach (IDocModel child in children)
+					Apply(child, flags, visited);
 			}
 		}
 	}
