@@ -1,7 +1,15 @@
-// Stand-in for the embedded browser (Devart.Cef): the page's load event and the named events the
-// page's script raises. No script engine runs here, so scripts sent to the page do nothing.
+// Stand-in for the embedded browser (Devart.Cef, Devart.Cef.WinForms): a control that takes a
+// page's HTML and shows its text (headings, table rows, clickable links), raises its load event
+// after a load and finds text in it. No script engine runs here, so scripts sent to the page do
+// nothing and the page raises no named events of its own.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace Devart.Cef
@@ -25,11 +33,178 @@ namespace Devart.Cef
 		public string[] Parameters { get; private set; }
 	}
 
+	/// <summary>
+	/// A link of the page is about to be followed; Cancel keeps the page.
+	/// </summary>
+	public class BeforeBrowseEventArgs : EventArgs
+	{
+		public BeforeBrowseEventArgs(string url)
+		{
+			Url = url;
+		}
+
+		/// <summary>
+		/// The link's address as the page gives it.
+		/// </summary>
+		public string Url { get; private set; }
+		public bool Cancel { get; set; }
+	}
+
+	/// <summary>
+	/// The page's context menu about to open; a menu left empty is not shown.
+	/// </summary>
+	public class BeforeContextMenuEventArgs : EventArgs
+	{
+		public BeforeContextMenuEventArgs(ToolStripItemCollection model)
+		{
+			Model = model;
+		}
+
+		public ToolStripItemCollection Model { get; private set; }
+	}
+
+	public struct KeyEvent
+	{
+		public int WindowsKeyCode { get; set; }
+		public int NativeKeyCode { get; set; }
+		public bool FocusOnEditableField { get; set; }
+	}
+
+	/// <summary>
+	/// A key pressed in the page, before the page handles it.
+	/// </summary>
+	public class KeyboardEventArgs : EventArgs
+	{
+		public KeyboardEventArgs(KeyEvent keyEvent)
+		{
+			Event = keyEvent;
+		}
+
+		public KeyEvent Event { get; private set; }
+	}
+
+	/// <summary>
+	/// Shows the text of the loaded page; matches of the last search are coloured and the current
+	/// one is selected.
+	/// </summary>
 	public class WebBrowser : Control
 	{
+		private enum RunKind
+		{
+			Heading,
+			Bold,
+			Link
+		}
+
+		private sealed class Run
+		{
+			public int Start;
+			public int Length;
+			public RunKind Kind;
+			public string Href;
+		}
+
+		private static readonly Regex Tokens = new Regex(@"<!--.*?-->|<(/?)([a-zA-Z][a-zA-Z0-9]*)([^>]*)>|[^<]+|<", RegexOptions.Singleline);
+		private static readonly Regex HrefAttribute = new Regex(@"\bhref\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+))", RegexOptions.IgnoreCase);
+		private static readonly HashSet<string> Blocks = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+		{
+			"p", "div", "ul", "ol", "li", "table", "tr", "thead", "tbody", "tfoot", "pre", "hr", "section", "header",
+			"footer", "nav", "dl", "dt", "dd", "blockquote", "caption", "form", "h1", "h2", "h3", "h4", "h5", "h6"
+		};
+
 		private readonly Dictionary<string, EventHandler<HandlerEventArgs>> handlers = new Dictionary<string, EventHandler<HandlerEventArgs>>();
+		private readonly RichTextBox view;
+		private readonly List<Run> runs = new List<Run>();
+		private readonly List<int> matches = new List<int>();
+		private readonly Font linkFont;
+		private readonly Font boldFont;
+		private readonly Font headingFont;
+		private string matchText;
+		private bool matchCase;
+		private int current = -1;
+		private string address;
+
+		public WebBrowser()
+		{
+			view = new RichTextBox
+			{
+				Dock = DockStyle.Fill,
+				ReadOnly = true,
+				BackColor = Color.White,
+				BorderStyle = BorderStyle.None,
+				HideSelection = false,
+				DetectUrls = false,
+				ContextMenu = new ContextMenu()
+			};
+			linkFont = new Font(view.Font, FontStyle.Underline);
+			boldFont = new Font(view.Font, FontStyle.Bold);
+			headingFont = new Font(view.Font.FontFamily, view.Font.Size * 1.4f, FontStyle.Bold);
+			view.MouseUp += OnViewMouseUp;
+			view.MouseMove += (sender, e) => view.Cursor = FindLink(e.Location) != null ? Cursors.Hand : Cursors.IBeam;
+			view.KeyDown += (sender, e) => PreKeyEvent?.Invoke(this, new KeyboardEventArgs(new KeyEvent { WindowsKeyCode = (int)e.KeyCode }));
+			Controls.Add(view);
+		}
 
 		public event EventHandler<LoadEndEventArgs> LoadEnd;
+		public event EventHandler<BeforeBrowseEventArgs> BeforeBrowse;
+		public event EventHandler<BeforeContextMenuEventArgs> BeforeContextMenu;
+		public event EventHandler<KeyboardEventArgs> PreKeyEvent;
+
+		public string StartUrl { get; set; }
+
+		/// <summary>
+		/// Kept only: the browser keeps no pages behind the shown one to go back to.
+		/// </summary>
+		public bool DisableNextBackButtonNavigation { get; set; }
+
+		/// <summary>
+		/// Shows the page as if it had been loaded from url; LoadEnd follows.
+		/// </summary>
+		public void LoadString(string html, string url)
+		{
+			address = url;
+			view.Text = ToText(html ?? string.Empty);
+			matches.Clear();
+			matchText = null;
+			current = -1;
+			Format();
+			view.Select(0, 0);
+			if (IsHandleCreated)
+				BeginInvoke((MethodInvoker)(() => LoadEnd?.Invoke(this, new LoadEndEventArgs())));
+			else
+				LoadEnd?.Invoke(this, new LoadEndEventArgs());
+		}
+
+		/// <summary>
+		/// Colours every match of searchText and selects the first (the last going backward); with
+		/// findNext, the same search selects the match after (before) the selected one, wrapping
+		/// round. An empty text clears the search.
+		/// </summary>
+		public void Find(int identifier, string searchText, bool forward, bool matchCase, bool findNext)
+		{
+			StringComparison comparison = matchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+			if (!findNext || matchCase != this.matchCase || !string.Equals(searchText, matchText, comparison))
+			{
+				matchText = searchText;
+				this.matchCase = matchCase;
+				current = -1;
+				matches.Clear();
+				for (int i = string.IsNullOrEmpty(searchText) ? -1 : view.Text.IndexOf(searchText, comparison); i >= 0; i = view.Text.IndexOf(searchText, i + searchText.Length, comparison))
+					matches.Add(i);
+				Format();
+			}
+			if (matches.Count == 0)
+			{
+				view.Select(view.SelectionStart, 0);
+				return;
+			}
+			if (current < 0)
+				current = forward ? 0 : matches.Count - 1;
+			else
+				current = (current + (forward ? 1 : matches.Count - 1)) % matches.Count;
+			view.Select(matches[current], searchText.Length);
+			view.ScrollToCaret();
+		}
 
 		public void AddEventHandler(string name, EventHandler<HandlerEventArgs> handler)
 		{
@@ -45,6 +220,197 @@ namespace Devart.Cef
 
 		public void ExecuteJavaScript(string script)
 		{
+		}
+
+		/// <summary>
+		/// The page's text, a line for each block and a tab between table cells; runs keep where
+		/// headings, bold text and links stand in it.
+		/// </summary>
+		private string ToText(string html)
+		{
+			runs.Clear();
+			StringBuilder text = new StringBuilder();
+			Stack<Tuple<string, Run>> open = new Stack<Tuple<string, Run>>();
+			string skipUntil = null;
+			int pre = 0;
+			bool space = false;
+			bool firstCell = true;
+			foreach (Match token in Tokens.Matches(html))
+			{
+				string tag = token.Groups[2].Value.ToLowerInvariant();
+				bool closing = token.Groups[1].Value.Length > 0;
+				if (skipUntil != null)
+				{
+					if (closing && tag == skipUntil)
+						skipUntil = null;
+					continue;
+				}
+				if (token.Value.StartsWith("<!--"))
+					continue;
+				if (tag.Length == 0)
+				{
+					string value = WebUtility.HtmlDecode(token.Value);
+					if (pre > 0)
+						text.Append(value.Replace("\r\n", "\n"));
+					else
+					{
+						foreach (string word in value.Split(new[] { ' ', '\t', '\r', '\n' }))
+						{
+							if (word.Length == 0)
+							{
+								space = true;
+								continue;
+							}
+							if (space && text.Length > 0 && !char.IsWhiteSpace(text[text.Length - 1]))
+								text.Append(' ');
+							text.Append(word);
+							space = false;
+						}
+					}
+					continue;
+				}
+				if (!closing && (tag == "head" || tag == "script" || tag == "style"))
+				{
+					if (!token.Groups[3].Value.TrimEnd().EndsWith("/"))
+						skipUntil = tag;
+					continue;
+				}
+				if (tag == "br")
+					text.Append('\n');
+				else if (Blocks.Contains(tag))
+				{
+					NewLine(text);
+					if (!closing && tag.Length == 2 && tag[0] == 'h' && char.IsDigit(tag[1]) && text.Length > 1 && text[text.Length - 2] != '\n')
+						text.Append('\n');
+				}
+				if (tag == "pre")
+					pre = Math.Max(0, pre + (closing ? -1 : 1));
+				else if (tag == "tr")
+					firstCell = true;
+				else if ((tag == "td" || tag == "th") && !closing)
+				{
+					if (!firstCell)
+						text.Append('\t');
+					firstCell = false;
+				}
+				else if (tag == "li" && !closing)
+					text.Append("• ");
+				RunKind kind;
+				if (tag == "a")
+					kind = RunKind.Link;
+				else if (tag == "b" || tag == "strong" || tag == "th")
+					kind = RunKind.Bold;
+				else if (tag.Length == 2 && tag[0] == 'h' && tag[1] >= '1' && tag[1] <= '4')
+					kind = RunKind.Heading;
+				else
+					continue;
+				if (!closing)
+				{
+					Match href = HrefAttribute.Match(token.Groups[3].Value);
+					if (kind != RunKind.Link || href.Success)
+						open.Push(Tuple.Create(tag, new Run { Start = text.Length, Kind = kind, Href = href.Success ? WebUtility.HtmlDecode(href.Groups[1].Value + href.Groups[2].Value + href.Groups[3].Value) : null }));
+				}
+				else if (open.Any(o => o.Item1 == tag))
+				{
+					Tuple<string, Run> run;
+					do
+						run = open.Pop();
+					while (run.Item1 != tag);
+					run.Item2.Length = text.Length - run.Item2.Start;
+					if (run.Item2.Length > 0)
+						runs.Add(run.Item2);
+				}
+			}
+			return text.ToString().TrimEnd();
+		}
+
+		private static void NewLine(StringBuilder text)
+		{
+			if (text.Length > 0 && text[text.Length - 1] != '\n')
+				text.Append('\n');
+		}
+
+		/// <summary>
+		/// Plain text, then the runs' fonts and colours, then the matches of the search.
+		/// </summary>
+		private void Format()
+		{
+			view.SelectAll();
+			view.SelectionFont = view.Font;
+			view.SelectionColor = ForeColor;
+			view.SelectionBackColor = view.BackColor;
+			foreach (Run run in runs.Where(r => r.Start + r.Length <= view.TextLength))
+			{
+				view.Select(run.Start, run.Length);
+				view.SelectionFont = run.Kind == RunKind.Link ? linkFont : run.Kind == RunKind.Bold ? boldFont : headingFont;
+				if (run.Kind == RunKind.Link)
+					view.SelectionColor = Color.Blue;
+			}
+			foreach (int match in matches)
+			{
+				view.Select(match, matchText.Length);
+				view.SelectionBackColor = Color.Yellow;
+				view.SelectionColor = Color.OrangeRed;
+			}
+		}
+
+		private Run FindLink(Point location)
+		{
+			int index = view.GetCharIndexFromPosition(location);
+			Point start = view.GetPositionFromCharIndex(index);
+			if (location.X < start.X - 1 || location.X > start.X + view.Font.Height)
+				return null;
+			return runs.FirstOrDefault(r => r.Kind == RunKind.Link && index >= r.Start && index < r.Start + r.Length);
+		}
+
+		/// <summary>
+		/// A left click on a link follows it unless BeforeBrowse cancels: a link to a file beside
+		/// the page's file is loaded. A right click opens the context menu.
+		/// </summary>
+		private void OnViewMouseUp(object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Right)
+			{
+				ContextMenuStrip menu = new ContextMenuStrip();
+				menu.Items.Add("Copy", null, (s, a) => view.Copy());
+				menu.Items.Add("Select All", null, (s, a) => view.SelectAll());
+				BeforeContextMenu?.Invoke(this, new BeforeContextMenuEventArgs(menu.Items));
+				if (menu.Items.Count > 0)
+					menu.Show(view, e.Location);
+				return;
+			}
+			Run link = e.Button == MouseButtons.Left && view.SelectionLength == 0 ? FindLink(e.Location) : null;
+			if (link == null)
+				return;
+			BeforeBrowseEventArgs args = new BeforeBrowseEventArgs(link.Href);
+			BeforeBrowse?.Invoke(this, args);
+			Uri page, target;
+			if (!args.Cancel && Uri.TryCreate(address, UriKind.Absolute, out page) && page.IsFile
+				&& Uri.TryCreate(page, link.Href, out target) && target.IsFile && File.Exists(target.LocalPath))
+				LoadString(File.ReadAllText(target.LocalPath), target.LocalPath);
+		}
+	}
+}
+
+namespace Devart.Cef.WinForms
+{
+	/// <summary>
+	/// Holds the browser over its whole area.
+	/// </summary>
+	public class BrowserHost : Control
+	{
+		public BrowserHost()
+		{
+			WebBrowser = new WebBrowser { Dock = DockStyle.Fill };
+			Controls.Add(WebBrowser);
+		}
+
+		public WebBrowser WebBrowser { get; private set; }
+
+		public string StartUrl
+		{
+			get { return WebBrowser.StartUrl; }
+			set { WebBrowser.StartUrl = value; }
 		}
 	}
 }

@@ -17,7 +17,8 @@ namespace DevExpress.XtraEditors
 	public enum ImageLocation
 	{
 		Default,
-		MiddleCenter
+		MiddleCenter,
+		MiddleLeft
 	}
 
 	public class LabelControl : Label
@@ -92,6 +93,7 @@ namespace DevExpress.XtraEditors.Controls
 	public enum ButtonPredefines
 	{
 		Ellipsis,
+		Glyph,
 		Close,
 		Left,
 		Right

@@ -14,6 +14,19 @@ namespace Devart.Shell
 	{
 	}
 
+	/// <summary>
+	/// What a document is made with: the provider whose container it uses.
+	/// </summary>
+	public class BaseDocData : IPropertyProvider
+	{
+		public Guid Provider { get; set; }
+	}
+
+	public enum SaveOptions
+	{
+		NoSave
+	}
+
 	public interface IHierarchy
 	{
 	}
@@ -174,6 +187,14 @@ namespace Devart.Shell
 			(document as IDisposable)?.Dispose();
 		}
 
+		/// <summary>
+		/// Closes the document without saving it, the one option there is.
+		/// </summary>
+		public void CloseDocument(IDocument document, SaveOptions options)
+		{
+			CloseDocument(document);
+		}
+
 		public IEnumerator GetEnumerator()
 		{
 			return documents.GetEnumerator();
@@ -195,6 +216,21 @@ namespace Devart.Shell
 				bool used = ServiceManager.Documents.OpenDocuments.Any(d => string.Equals(Path.GetFileName(d.Moniker), name, StringComparison.OrdinalIgnoreCase));
 				if (!used && !File.Exists(path))
 					return fullPath ? Path.GetFullPath(path) : path;
+			}
+		}
+
+		/// <summary>
+		/// name with the extension, characters that file names refuse replaced by '_'; a name an
+		/// open document has takes the first free number, e.g. "SAMPLE1.ddoc".
+		/// </summary>
+		public static string GenerateMoniker(string name, string extension)
+		{
+			string baseName = new string(name.Select(c => c < ' ' || "\\/:*?\"<>|".IndexOf(c) >= 0 ? '_' : c).ToArray());
+			for (int i = 0; ; i++)
+			{
+				string moniker = baseName + (i == 0 ? string.Empty : i.ToString()) + extension;
+				if (!ServiceManager.Documents.OpenDocuments.Any(d => string.Equals(Path.GetFileName(d.Moniker), moniker, StringComparison.OrdinalIgnoreCase)))
+					return moniker;
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 // Stand-in for the shell framework's product information: what the studio shows of the product
-// (name, version, edition, links) and the attribute an assembly names its product with.
+// (name, version, edition, links), the attribute an assembly names its product with, and the shell's
+// texts.
 using System;
 using System.Drawing;
 using System.IO;
@@ -214,6 +215,13 @@ namespace Devart.Shell
 	{
 		public const string RefreshCmdText = "Refresh";
 		public const string RefreshCmdTooltip = "Refresh";
+	}
+
+	public static class GlossaryRes
+	{
+		public const string YesButton = "&Yes";
+		public const string NoButton = "&No";
+		public const string PdfFileFilter = "PDF files (*.pdf)|*.pdf|All files (*.*)|*.*";
 	}
 }
 

@@ -39,6 +39,9 @@ namespace Devart.Shell
 		public static IUIShell UIShell { get { return Documents; } }
 		public static ImageService Images { get; } = new ImageService();
 		public static Studio.WindowService Windows { get; internal set; }
+		public static MessageService Messages { get; } = new MessageService();
+		public static ErrorListService ErrorList { get; private set; } = new ErrorListService();
+		public static ShortcutService Shortcuts { get; private set; } = new ShortcutService();
 
 		/// <summary>
 		/// Raised when a service is added, with the service's id and the service.
@@ -108,6 +111,8 @@ namespace Devart.Shell
 			Commands = new CommandService();
 			CommandBars = new CommandBarService();
 			Documents = new DocumentService();
+			ErrorList = new ErrorListService();
+			Shortcuts = new ShortcutService();
 			Events.Clear();
 		}
 	}

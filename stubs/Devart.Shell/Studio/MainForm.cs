@@ -1,5 +1,6 @@
 // Stand-in for the shell framework's main window: menus and the standard toolbar built from the
-// command bars, and the tabbed area that holds tool windows and documents.
+// command bars, the tabbed area that holds tool windows and documents, the error list under it,
+// and the commands' shortcut keys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,6 +16,7 @@ namespace Devart.Shell.Studio
 		private static readonly KeyValuePair<string, string>[] Menus =
 		{
 			new KeyValuePair<string, string>("CRFileMenu", "&File"),
+			new KeyValuePair<string, string>("CREditMenu", "&Edit"),
 			new KeyValuePair<string, string>("CRViewMenu", "&View"),
 			new KeyValuePair<string, string>("CRDatabaseMenu", "&Database"),
 			new KeyValuePair<string, string>("CRToolsMenu", "&Tools"),
@@ -32,7 +34,13 @@ namespace Devart.Shell.Studio
 			StartPosition = FormStartPosition.CenterScreen;
 			TabControl tabs = new TabControl { Name = "documents", Dock = DockStyle.Fill };
 			Windows = new WindowService(shell, tabs);
+			ErrorListWindow errorList = new ErrorListWindow { Name = "errorList", Dock = DockStyle.Bottom, Height = 160, Visible = false };
+			Splitter splitter = new Splitter { Dock = DockStyle.Bottom, Visible = false };
+			errorList.VisibleChanged += (sender, e) => splitter.Visible = errorList.Visible;
+			ServiceManager.ErrorList.Window = errorList;
 			Controls.Add(tabs);
+			Controls.Add(splitter);
+			Controls.Add(errorList);
 			Controls.Add(toolbar);
 			Controls.Add(menu);
 			MainMenuStrip = menu;
@@ -79,6 +87,8 @@ namespace Devart.Shell.Studio
 						? (ToolStripItem)new ToolStripButton(command.Text.Replace("&", string.Empty)) { DisplayStyle = ToolStripItemDisplayStyle.Text }
 						: new ToolStripMenuItem(command.Text);
 					item.Name = command.Group + "." + command.Name;
+					if (item is ToolStripMenuItem)
+						((ToolStripMenuItem)item).ShortcutKeyDisplayString = ServiceManager.Shortcuts.GetText(command);
 					item.ToolTipText = command.ToolTip;
 					item.Tag = command;
 					item.Visible = command.Visible;
@@ -113,6 +123,11 @@ namespace Devart.Shell.Studio
 			}
 		}
 
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			return ServiceManager.Shortcuts.Process(keyData) || base.ProcessCmdKey(ref msg, keyData);
+		}
+
 		protected override void OnFormClosed(FormClosedEventArgs e)
 		{
 			Application.Idle -= UpdateToolbar;
@@ -137,6 +152,14 @@ namespace Devart.Shell.Studio
 		public IDocument ActiveDocument
 		{
 			get { return tabs.SelectedTab?.Tag as IDocument; }
+		}
+
+		/// <summary>
+		/// The control of the selected tool window or document.
+		/// </summary>
+		public Control ActiveWindow
+		{
+			get { return tabs.SelectedTab != null && tabs.SelectedTab.Controls.Count > 0 ? tabs.SelectedTab.Controls[0] : null; }
 		}
 
 		public void ShowToolWindow(Guid id)

@@ -1,6 +1,6 @@
 // Stand-in for the shell framework's studio: the main window with menus, toolbar and a tabbed
-// document area, module discovery, the shell's own commands (open, save, close, options, about,
-// help), the splash and the default layout.
+// document area, module discovery, the shell's own commands (open, save, close, find, error list,
+// connections, options, about, help), the splash and the default layout.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,6 +21,7 @@ namespace Devart.Shell.Studio
 		private readonly List<IModule> modules = new List<IModule>();
 		private SytaTorShellOptionGroup options;
 		private MainForm mainForm;
+		private FindDialog findDialog;
 
 		protected StudioShellBase(StudioInitParameters parameters)
 		{
@@ -190,7 +191,11 @@ namespace Devart.Shell.Studio
 			AddCommand("Save", "Standard", "&Save", SaveDocument, () => mainForm.Windows.ActiveDocument != null);
 			AddCommand("Close", "Standard", "&Close", () => mainForm.Windows.CloseActive(), () => mainForm.Windows.ActiveDocument != null);
 			AddCommand("Exit", "Standard", "E&xit", () => mainForm.Close());
+			AddCommand("Find", "Edit", "&Find...", () => GetFindDialog().Open(mainForm));
+			AddCommand("FindNext", "Edit", "Find &Next", () => GetFindDialog().FindNext());
 			AddCommand("StartPage", "View", "&Start Page", () => mainForm.Windows.ShowToolWindow(ShellToolWindows.StartPage));
+			AddCommand("ErrorList", "View", "&Error List", () => ServiceManager.ErrorList.Window.Activate());
+			AddCommand("Connections", "Tools", "&Connections...", ShowConnections);
 			AddCommand("Options", "Tools", "&Options...", ShowOptions);
 			AddCommand("ShowContents", "Help", "&Contents", () => MiscUtils.OpenLinkNewWindow(ProductInfo, ProductInfo.GetString(ProductInfoString.Product_Documentation_Url), "help"));
 			AddCommand("About", "Help", "&About", () => new AboutForm(ProductInfo).ShowDialog(mainForm));
@@ -198,7 +203,13 @@ namespace Devart.Shell.Studio
 			bars.AddBarControl(CommandBarControlType.Button, "Save", "Standard", "CRFileMenu", 400, CommandBarItemFlags.BeginGroup);
 			bars.AddBarControl(CommandBarControlType.Button, "Close", "Standard", "CRFileMenu", 500, null);
 			bars.AddBarControl(CommandBarControlType.Button, "Exit", "Standard", "CRFileMenu", 900, CommandBarItemFlags.BeginGroup);
+			bars.AddBarControl(CommandBarControlType.Button, "Find", "Edit", "CREditMenu", 100, null);
+			bars.AddBarControl(CommandBarControlType.Button, "FindNext", "Edit", "CREditMenu", 200, null);
 			bars.AddBarControl(CommandBarControlType.Button, "StartPage", "View", "CRViewMenu", 100, null);
+			bars.AddBarControl(CommandBarControlType.Button, "ErrorList", "View", "CRViewMenu", 200, null);
+			bars.AddBarControl(CommandBarControlType.Button, "Connections", "Tools", "CRToolsMenu", 100, null);
+			ServiceManager.Shortcuts.Register(Keys.Control | Keys.F, "Find", "Edit");
+			ServiceManager.Shortcuts.Register(Keys.F3, "FindNext", "Edit");
 			bars.AddBarControl(CommandBarControlType.Button, "Options", "Tools", "CRToolsMenu", 900, null);
 			bars.AddBarControl(CommandBarControlType.Button, "ShowContents", "Help", "CRHelpMenu", 100, null);
 			bars.AddBarControl(CommandBarControlType.Button, "About", "Help", "CRHelpMenu", 900, CommandBarItemFlags.BeginGroup);
@@ -251,6 +262,19 @@ namespace Devart.Shell.Studio
 			}
 			ServiceManager.Documents.SaveDocument(document, fileName);
 			mainForm.Windows.UpdateCaption(document);
+		}
+
+		private FindDialog GetFindDialog()
+		{
+			if (findDialog == null || findDialog.IsDisposed)
+				findDialog = new FindDialog();
+			return findDialog;
+		}
+
+		private void ShowConnections()
+		{
+			using (ConnectionManagerForm form = new ConnectionManagerForm(ServiceManager.GetService<IDataConnectionService>()))
+				form.ShowDialog(mainForm);
 		}
 
 		private void ShowOptions()

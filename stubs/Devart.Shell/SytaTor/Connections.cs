@@ -1,8 +1,10 @@
 // Stand-ins for the product family's connection layer: a connection to a server with its pool of
 // open provider connections and what the server tells about itself, kept by the shell's
-// connection service, which asks the user for new connections in a small dialog.
+// connection service, which asks the user for new connections in a small dialog, tells when
+// connections are changed or removed, and lists them in the Connections window to do so.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
@@ -59,9 +61,7 @@ namespace Devart.SytaTor
 		{
 			Id = Guid.NewGuid();
 			ProviderId = providerId;
-			ConnectionString = connectionString;
-			string server = new SqlConnectionStringBuilder(connectionString).DataSource;
-			Name = server.Length > 0 ? server : connectionString;
+			SetConnectionString(connectionString);
 		}
 
 		public Guid Id { get; private set; }
@@ -72,6 +72,26 @@ namespace Devart.SytaTor
 		public IDataConnectionSupport ConnectionSupport
 		{
 			get { return this; }
+		}
+
+		/// <summary>
+		/// Points the connection at another server or login: the pool's idle connections are
+		/// closed and the server is asked about itself again.
+		/// </summary>
+		internal void SetConnectionString(string connectionString)
+		{
+			ConnectionString = connectionString;
+			string server = new SqlConnectionStringBuilder(connectionString).DataSource;
+			Name = server.Length > 0 ? server : connectionString;
+			serverInformation = null;
+			IDbConnection[] idle;
+			lock (free)
+			{
+				idle = free.ToArray();
+				free.Clear();
+			}
+			foreach (IDbConnection connection in idle)
+				connection.Dispose();
 		}
 
 		IDataConnection IDataConnectionSupport.DataConnection
@@ -177,11 +197,53 @@ namespace Devart.Shell
 		/// user cancels. With test, the dialog stays open until the server accepts the connection.
 		/// </summary>
 		IDataConnection PromptAndAddConnection(Guid providerId, bool test);
+
+		/// <summary>
+		/// Forgets the connections unless a handler of ConnectionRemoving cancels; then raises
+		/// ConnectionRemoved for each.
+		/// </summary>
+		bool RemoveConnections(IDataConnection[] connections);
+
+		/// <summary>
+		/// Gives the connection another connection string unless a handler of ConnectionModifying
+		/// cancels; then raises ConnectionModified.
+		/// </summary>
+		bool ModifyConnection(IDataConnection connection, string connectionString);
+
+		event EventHandler<ConnectionsCancelEventArgs> ConnectionRemoving;
+		event EventHandler<IDataConnection> ConnectionRemoved;
+		event EventHandler<ConnectionCancelEventArgs> ConnectionModifying;
+		event EventHandler<IDataConnection> ConnectionModified;
+	}
+
+	public class ConnectionCancelEventArgs : CancelEventArgs
+	{
+		public ConnectionCancelEventArgs(IDataConnection connection)
+		{
+			Connection = connection;
+		}
+
+		public IDataConnection Connection { get; private set; }
+	}
+
+	public class ConnectionsCancelEventArgs : CancelEventArgs
+	{
+		public ConnectionsCancelEventArgs(IDataConnection[] connections)
+		{
+			Connections = connections;
+		}
+
+		public IDataConnection[] Connections { get; private set; }
 	}
 
 	internal sealed class DataConnectionService : IDataConnectionService
 	{
 		private readonly List<IDataConnection> connections = new List<IDataConnection>();
+
+		public event EventHandler<ConnectionsCancelEventArgs> ConnectionRemoving;
+		public event EventHandler<IDataConnection> ConnectionRemoved;
+		public event EventHandler<ConnectionCancelEventArgs> ConnectionModifying;
+		public event EventHandler<IDataConnection> ConnectionModified;
 
 		public IEnumerable<IDataConnection> Connections
 		{
@@ -208,6 +270,31 @@ namespace Devart.Shell
 				return AddConnection(providerId, dialog.ConnectionString);
 			}
 		}
+
+		public bool RemoveConnections(IDataConnection[] connections)
+		{
+			ConnectionsCancelEventArgs args = new ConnectionsCancelEventArgs(connections);
+			ConnectionRemoving?.Invoke(this, args);
+			if (args.Cancel)
+				return false;
+			foreach (IDataConnection connection in connections)
+			{
+				this.connections.Remove(connection);
+				ConnectionRemoved?.Invoke(this, connection);
+			}
+			return true;
+		}
+
+		public bool ModifyConnection(IDataConnection connection, string connectionString)
+		{
+			ConnectionCancelEventArgs args = new ConnectionCancelEventArgs(connection);
+			ConnectionModifying?.Invoke(this, args);
+			if (args.Cancel)
+				return false;
+			((DataConnection)connection).SetConnectionString(connectionString);
+			ConnectionModified?.Invoke(this, connection);
+			return true;
+		}
 	}
 
 	/// <summary>
@@ -218,7 +305,7 @@ namespace Devart.Shell
 		private readonly TextBox[] boxes = new TextBox[4];
 		private readonly bool test;
 
-		public ConnectionDialog(bool test)
+		public ConnectionDialog(bool test, string connectionString = null)
 		{
 			this.test = test;
 			Text = "Connect to Server";
@@ -240,6 +327,14 @@ namespace Devart.Shell
 			Controls.Add(cancel);
 			AcceptButton = ok;
 			CancelButton = cancel;
+			if (connectionString != null)
+			{
+				SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(connectionString);
+				boxes[0].Text = builder.DataSource;
+				boxes[1].Text = builder.InitialCatalog;
+				boxes[2].Text = builder.UserID;
+				boxes[3].Text = builder.Password;
+			}
 		}
 
 		public string ConnectionString
@@ -278,6 +373,67 @@ namespace Devart.Shell
 				}
 			}
 			DialogResult = DialogResult.OK;
+		}
+	}
+
+	/// <summary>
+	/// The kept connections, to change or remove (Tools > Connections).
+	/// </summary>
+	internal sealed class ConnectionManagerForm : Form
+	{
+		private readonly ListBox list = new ListBox { Name = "connections", Location = new Point(12, 12), Size = new Size(300, 216), SelectionMode = SelectionMode.MultiExtended };
+		private readonly IDataConnectionService service;
+		private IDataConnection[] shown;
+
+		public ConnectionManagerForm(IDataConnectionService service)
+		{
+			this.service = service;
+			Text = "Connections";
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			MinimizeBox = MaximizeBox = false;
+			StartPosition = FormStartPosition.CenterParent;
+			ClientSize = new Size(420, 240);
+			Button edit = new Button { Name = "edit", Text = "&Edit...", Location = new Point(324, 12), Width = 84 };
+			Button remove = new Button { Name = "remove", Text = "&Remove", Location = new Point(324, 44), Width = 84 };
+			Button close = new Button { Name = "close", Text = "Close", Location = new Point(324, 204), Width = 84, DialogResult = DialogResult.Cancel };
+			edit.Click += OnEdit;
+			remove.Click += (sender, e) =>
+			{
+				if (list.SelectedIndices.Count > 0)
+					service.RemoveConnections(list.SelectedIndices.Cast<int>().Select(i => shown[i]).ToArray());
+				Fill();
+			};
+			Controls.AddRange(new Control[] { list, edit, remove, close });
+			CancelButton = close;
+			Fill();
+		}
+
+		private void Fill()
+		{
+			shown = service.Connections.ToArray();
+			list.Items.Clear();
+			foreach (IDataConnection connection in shown)
+			{
+				string database = new SqlConnectionStringBuilder(connection.ConnectionString).InitialCatalog;
+				list.Items.Add(connection.Name + (database.Length > 0 ? " - " + database : string.Empty));
+			}
+		}
+
+		/// <summary>
+		/// The connection dialog with the selected connection's settings; what it accepts is the
+		/// connection's new connection string.
+		/// </summary>
+		private void OnEdit(object sender, EventArgs e)
+		{
+			if (list.SelectedIndex < 0)
+				return;
+			IDataConnection connection = shown[list.SelectedIndex];
+			using (ConnectionDialog dialog = new ConnectionDialog(true, connection.ConnectionString))
+			{
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+					service.ModifyConnection(connection, dialog.ConnectionString);
+			}
+			Fill();
 		}
 	}
 }
