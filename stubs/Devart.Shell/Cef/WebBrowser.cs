@@ -104,7 +104,7 @@ namespace Devart.Cef
 			public string Href;
 		}
 
-		private static readonly Regex Tokens = new Regex(@"<!--.*?-->|<(/?)([a-zA-Z][a-zA-Z0-9]*)([^>]*)>|[^<]+|<", RegexOptions.Singleline);
+		private static readonly Regex Tokens = new Regex(@"<!--.*?-->|<![^>]*>|<(/?)([a-zA-Z][a-zA-Z0-9]*)([^>]*)>|[^<]+|<", RegexOptions.Singleline);
 		private static readonly Regex HrefAttribute = new Regex(@"\bhref\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+))", RegexOptions.IgnoreCase);
 		private static readonly HashSet<string> Blocks = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
 		{
@@ -116,9 +116,7 @@ namespace Devart.Cef
 		private readonly RichTextBox view;
 		private readonly List<Run> runs = new List<Run>();
 		private readonly List<int> matches = new List<int>();
-		private readonly Font linkFont;
-		private readonly Font boldFont;
-		private readonly Font headingFont;
+		private string pageText = string.Empty;
 		private string matchText;
 		private bool matchCase;
 		private int current = -1;
@@ -136,9 +134,6 @@ namespace Devart.Cef
 				DetectUrls = false,
 				ContextMenu = new ContextMenu()
 			};
-			linkFont = new Font(view.Font, FontStyle.Underline);
-			boldFont = new Font(view.Font, FontStyle.Bold);
-			headingFont = new Font(view.Font.FontFamily, view.Font.Size * 1.4f, FontStyle.Bold);
 			view.MouseUp += OnViewMouseUp;
 			view.MouseMove += (sender, e) => view.Cursor = FindLink(e.Location) != null ? Cursors.Hand : Cursors.IBeam;
 			view.KeyDown += (sender, e) => PreKeyEvent?.Invoke(this, new KeyboardEventArgs(new KeyEvent { WindowsKeyCode = (int)e.KeyCode }));
@@ -163,7 +158,7 @@ namespace Devart.Cef
 		public void LoadString(string html, string url)
 		{
 			address = url;
-			view.Text = ToText(html ?? string.Empty);
+			pageText = ToText(html ?? string.Empty);
 			matches.Clear();
 			matchText = null;
 			current = -1;
@@ -189,7 +184,7 @@ namespace Devart.Cef
 				this.matchCase = matchCase;
 				current = -1;
 				matches.Clear();
-				for (int i = string.IsNullOrEmpty(searchText) ? -1 : view.Text.IndexOf(searchText, comparison); i >= 0; i = view.Text.IndexOf(searchText, i + searchText.Length, comparison))
+				for (int i = string.IsNullOrEmpty(searchText) ? -1 : pageText.IndexOf(searchText, comparison); i >= 0; i = pageText.IndexOf(searchText, i + searchText.Length, comparison))
 					matches.Add(i);
 				Format();
 			}
@@ -245,7 +240,7 @@ namespace Devart.Cef
 						skipUntil = null;
 					continue;
 				}
-				if (token.Value.StartsWith("<!--"))
+				if (token.Value.StartsWith("<!"))
 					continue;
 				if (tag.Length == 0)
 				{
@@ -254,16 +249,15 @@ namespace Devart.Cef
 						text.Append(value.Replace("\r\n", "\n"));
 					else
 					{
-						foreach (string word in value.Split(new[] { ' ', '\t', '\r', '\n' }))
+						string[] words = value.Split(new[] { ' ', '\t', '\r', '\n' });
+						for (int i = 0; i < words.Length; i++)
 						{
-							if (word.Length == 0)
-							{
-								space = true;
+							space |= i > 0;
+							if (words[i].Length == 0)
 								continue;
-							}
 							if (space && text.Length > 0 && !char.IsWhiteSpace(text[text.Length - 1]))
 								text.Append(' ');
-							text.Append(word);
+							text.Append(words[i]);
 							space = false;
 						}
 					}
@@ -274,6 +268,23 @@ namespace Devart.Cef
 					if (!token.Groups[3].Value.TrimEnd().EndsWith("/"))
 						skipUntil = tag;
 					continue;
+				}
+				RunKind? kind = null;
+				if (tag == "a")
+					kind = RunKind.Link;
+				else if (tag == "b" || tag == "strong" || tag == "th")
+					kind = RunKind.Bold;
+				else if (tag.Length == 2 && tag[0] == 'h' && tag[1] >= '1' && tag[1] <= '4')
+					kind = RunKind.Heading;
+				if (closing && open.Any(o => o.Item1 == tag))
+				{
+					Tuple<string, Run> run;
+					do
+						run = open.Pop();
+					while (run.Item1 != tag);
+					run.Item2.Length = text.Length - run.Item2.Start;
+					if (run.Item2.Length > 0)
+						runs.Add(run.Item2);
 				}
 				if (tag == "br")
 					text.Append('\n');
@@ -295,31 +306,9 @@ namespace Devart.Cef
 				}
 				else if (tag == "li" && !closing)
 					text.Append("• ");
-				RunKind kind;
-				if (tag == "a")
-					kind = RunKind.Link;
-				else if (tag == "b" || tag == "strong" || tag == "th")
-					kind = RunKind.Bold;
-				else if (tag.Length == 2 && tag[0] == 'h' && tag[1] >= '1' && tag[1] <= '4')
-					kind = RunKind.Heading;
-				else
-					continue;
-				if (!closing)
-				{
-					Match href = HrefAttribute.Match(token.Groups[3].Value);
-					if (kind != RunKind.Link || href.Success)
-						open.Push(Tuple.Create(tag, new Run { Start = text.Length, Kind = kind, Href = href.Success ? WebUtility.HtmlDecode(href.Groups[1].Value + href.Groups[2].Value + href.Groups[3].Value) : null }));
-				}
-				else if (open.Any(o => o.Item1 == tag))
-				{
-					Tuple<string, Run> run;
-					do
-						run = open.Pop();
-					while (run.Item1 != tag);
-					run.Item2.Length = text.Length - run.Item2.Start;
-					if (run.Item2.Length > 0)
-						runs.Add(run.Item2);
-				}
+				Match href = HrefAttribute.Match(token.Groups[3].Value);
+				if (!closing && kind != null && (kind != RunKind.Link || href.Success))
+					open.Push(Tuple.Create(tag, new Run { Start = text.Length, Kind = kind.Value, Href = href.Success ? WebUtility.HtmlDecode(href.Groups[1].Value + href.Groups[2].Value + href.Groups[3].Value) : null }));
 			}
 			return text.ToString().TrimEnd();
 		}
@@ -331,27 +320,43 @@ namespace Devart.Cef
 		}
 
 		/// <summary>
-		/// Plain text, then the runs' fonts and colours, then the matches of the search.
+		/// The text again, as RTF in one piece (formatting a rich text box piece by piece is slow
+		/// under Mono): runs in their fonts and colours, matches of the search highlighted.
 		/// </summary>
 		private void Format()
 		{
-			view.SelectAll();
-			view.SelectionFont = view.Font;
-			view.SelectionColor = ForeColor;
-			view.SelectionBackColor = view.BackColor;
-			foreach (Run run in runs.Where(r => r.Start + r.Length <= view.TextLength))
-			{
-				view.Select(run.Start, run.Length);
-				view.SelectionFont = run.Kind == RunKind.Link ? linkFont : run.Kind == RunKind.Bold ? boldFont : headingFont;
-				if (run.Kind == RunKind.Link)
-					view.SelectionColor = Color.Blue;
-			}
+			int[] styles = new int[pageText.Length];
+			foreach (Run run in runs)
+				for (int i = run.Start; i < run.Start + run.Length && i < pageText.Length; i++)
+					styles[i] |= 1 << (int)run.Kind;
 			foreach (int match in matches)
+				for (int i = match; i < match + matchText.Length; i++)
+					styles[i] |= 8;
+			StringBuilder rtf = new StringBuilder(@"{\rtf1\ansi\deff0{\fonttbl{\f0 " + view.Font.FontFamily.Name + @";}}{\colortbl;\red0\green0\blue255;\red255\green69\blue0;}");
+			int size = (int)Math.Round(view.Font.SizeInPoints * 2);
+			for (int i = 0; i < pageText.Length; i++)
 			{
-				view.Select(match, matchText.Length);
-				view.SelectionBackColor = Color.Yellow;
-				view.SelectionColor = Color.OrangeRed;
+				if (i > 0 && pageText[i] == '\n')
+					styles[i] = styles[i - 1];
+				if (i == 0 || styles[i] != styles[i - 1])
+				{
+					int style = styles[i];
+					rtf.Append(@"\fs").Append((style & 1) != 0 ? size * 7 / 5 : size).Append((style & 3) != 0 ? @"\b" : @"\b0")
+						.Append((style & 4) != 0 ? @"\ul" : @"\ulnone").Append((style & 8) != 0 ? @"\cf2 " : (style & 4) != 0 ? @"\cf1 " : @"\cf0 ");
+				}
+				char c = pageText[i];
+				if (c == '\\' || c == '{' || c == '}')
+					rtf.Append('\\').Append(c);
+				else if (c == '\n')
+					rtf.Append("\\par\n");
+				else if (c == '\t')
+					rtf.Append(@"\tab ");
+				else if (c > 127)
+					rtf.Append(@"\u").Append((int)(short)c).Append('?');
+				else
+					rtf.Append(c);
 			}
+			view.Rtf = rtf.Append('}').ToString();
 		}
 
 		private Run FindLink(Point location)

@@ -214,7 +214,8 @@ namespace DevExpress.XtraEditors
 	}
 
 	/// <summary>
-	/// A text box with buttons beside it; a click on an enabled button raises ButtonClick.
+	/// A text box with buttons beside it, at least as high as the buttons' text needs; a click on
+	/// an enabled button raises ButtonClick.
 	/// </summary>
 	public class ButtonEdit : Panel, ISupportInitialize
 	{
@@ -228,6 +229,7 @@ namespace DevExpress.XtraEditors
 			box.Validating += (sender, e) => OnValidating(e);
 			box.Validated += (sender, e) => OnValidated(e);
 			Controls.Add(box);
+			MinimumSize = new Size(0, box.PreferredHeight + 2);
 		}
 
 		public event ButtonPressedEventHandler ButtonClick;

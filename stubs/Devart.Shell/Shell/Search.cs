@@ -235,6 +235,19 @@ namespace Devart.Shell.Studio
 			return new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(Descendants));
 		}
 
+		/// <summary>
+		/// Once hidden, the main window takes the keys again (Find Next's F3 among them).
+		/// </summary>
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			if (!Visible && Owner != null)
+			{
+				Owner.Activate();
+				Owner.ActiveControl?.Focus();
+			}
+		}
+
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			if (e.CloseReason == CloseReason.UserClosing)
