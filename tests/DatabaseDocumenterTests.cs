@@ -33,22 +33,19 @@ INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_
         {
             public void AddIncluded(string uid, bool includedState) { this[uid] = includedState; }
             public void RemoveIncluded(string uid) { Remove(uid); }
+            public bool? GetIncluded(string uid) { bool value; return TryGetValue(uid, out value) ? value : (bool?)null; }
         }
 
         /// <summary>
-        /// The services the SQL Server module's IocModuleRegistration registers (its file, which
-        /// also holds the module, is not in the build), with the repository's and the comparison's.
+        /// The services the SQL Server module registers, with the repository's and the comparison's,
+        /// as the studio registers them when it starts.
         /// </summary>
         private static IIocContainer Container()
         {
             IIocContainer container = ServiceManager.Container.CreateChild();
             new RepositoryRegistration().Register(container);
             new CompareRegistration().Register(container);
-            container.Register<App.ServerReaders.ServerReaderProvider, IServerReaderProvider>("DocumenterReaderProvider");
-            container.Register<ModelBuilders.ModelDirector, DocModelDirector>();
-            container.RegisterSingletone<SqlServerImageProvider, IHtmlImageProvider>();
-            container.RegisterSingletone<DatabaseValidation.DatabaseStatusValidator, DocModelUtils>();
-            container.RegisterSingletone<SourceDecryptor, ISourceDecryptor>();
+            new Devart.SytaTor.Documenter.SqlServer.IocModuleRegistration().Register(container);
             return container;
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Devart.SytaTor.Studio;
@@ -32,6 +33,11 @@ namespace Documenter.Tests
             {
                 try
                 {
+                    // Mono's WinForms context posts every continuation to one control, made on the
+                    // first UI thread that used it and gone with that studio: this thread takes it.
+                    Control marshal = new Control();
+                    marshal.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, marshal);
                     using (Shell = new StudioShell(Startup.CreateStudioParameters()))
                     {
                         beforeStart?.Invoke(Shell);

@@ -4,13 +4,13 @@ using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Syndication;
-using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using Devart.Shell;
 using Devart.SytaTor;
 using Devart.SytaTor.Studio;
 using Devart.SytaTor.Wcf.Documenter.SqlServer;
+using DocumenterHost;
 using StartPage;
 using Xunit;
 
@@ -62,7 +62,6 @@ namespace Documenter.Tests
             {
                 using (RunningStudio studio = new RunningStudio(shell =>
                 {
-                    ServiceManager.Documents.RegisterDocumentFactory(Guid.NewGuid(), new TextDocumentFactory());
                     foreach (string file in new[] { older, newest, script, Path.Combine(folder, "missing.ddoc") })
                         ServiceManager.Documents.AddRecentFile(file);
                 }))
@@ -107,44 +106,19 @@ namespace Documenter.Tests
         }
 
         [Fact]
-        public void DocumenterServiceHandsTheRequestsToTheRunningStudiosDocumenterCommand()
+        public void DocumenterServiceOpensTheDocumentationOfTheDatabaseInTheRunningStudio()
         {
-            var received = new List<Tuple<IDataConnection, string>>();
-            using (RunningStudio studio = new RunningStudio(shell => ServiceManager.Commands.RegisterHandlers("Documenter", "Documenter",
-                (ICommand command, ref CommandStatus status, object instance) => { received.Add((Tuple<IDataConnection, string>)instance); status = CommandStatus.Supported; }, null)))
+            using (RunningStudio studio = new RunningStudio())
             {
                 // No studio program lies beside the tests: the client can only use the running one.
                 DocumenterService client = new DocumenterService();
-                client.GenerateDocumentation("Data Source=SAMPLE;Initial Catalog=Shop", "Shop");
-                client.GenerateDocumentation("Data Source=SAMPLE;Initial Catalog=Shop", "Staff");
+                client.GenerateDocumentation("Data Source=SAMPLE;Initial Catalog=Shop;User ID=sa;Password=Sample.2012", "Shop");
+                DesignDocument document = DocumentationScreen.Loaded(studio);
 
-                Assert.Equal(new[] { "SAMPLE Shop", "SAMPLE Staff" }, received.Select(r => r.Item1.Name + " " + r.Item2));
-                Assert.Same(received[0].Item1, received[1].Item1);
+                Assert.Equal("SAMPLE.ddoc", document.Moniker);
+                Assert.Equal("SAMPLE", document.Properties.Connections.Single().Name);
+                Assert.Equal(new[] { "Shop" }, studio.Invoke(() => DocumentationScreen.Node(document, "User Databases").Nodes.Where(n => n.Checked).Select(n => n.Text).ToArray()));
             }
-        }
-
-        /// <summary>
-        /// Opens .ddoc files as plain text documents.
-        /// </summary>
-        private sealed class TextDocumentFactory : IDocumentFactory
-        {
-            public Type GetDocumentType(string filename) { return Path.GetExtension(filename) == ".ddoc" ? typeof(TextDocument) : null; }
-            public bool IsDocumentViewSupported(string fileName, string viewKind) { return true; }
-            public IPropertyProvider CreateDocData() { return null; }
-
-            public IDocument CreateDocument(string filename, ref string editorCaption, bool createEmpty, Encoding encoding, IHierarchy hierarchy, INode itemId, IPropertyProvider provider)
-            {
-                return new TextDocument { Moniker = filename };
-            }
-        }
-
-        private sealed class TextDocument : IDocument
-        {
-            public Guid EditorFactoryId { get; set; }
-            public string Moniker { get; set; }
-            public Control Control { get; } = new TextBox();
-            public void Load(string fileName) { Control.Text = File.ReadAllText(fileName); }
-            public void Save(string fileName) { File.WriteAllText(fileName, Control.Text); }
         }
     }
 }

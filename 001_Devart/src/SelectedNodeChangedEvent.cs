@@ -5,6 +5,6 @@ using Devart.SytaTor.Documenter.ViewModel;
 /// <summary>
 /// Class to support the Selected Node Changed event
 /// </summary>
-internal class SelectedNodeChangedEvent : CompositePresentationEvent<Tuple<DocumenterConnection, TreeNodeViewModel>>
+internal class SelectedNodeChangedEvent : CompositePresentationEvent<Tuple<TreePresenter, TreeNodeViewModel>>
 {
 }

@@ -5,6 +5,6 @@ using System;
 /// <summary>
 /// Class to support the TreeNode events
 /// </summary>
-internal class TreeNodeRenameEvent : CompositePresentationEvent<Tuple<DocumenterConnection, TreeNodeViewModel>>
+internal class TreeNodeRenameEvent : CompositePresentationEvent<Tuple<TreePresenter, TreeNodeViewModel>>
 {
 }

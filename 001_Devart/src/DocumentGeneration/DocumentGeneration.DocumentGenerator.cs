@@ -4,14 +4,13 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Devart.SytaTor.Data.Interfaces;
+using DocFileFormat = Devart.SytaTor.Documenter.FileFormat;
 using Devart.SytaTor.Documenter;
 using Devart.SytaTor.LanguageService;
 using Devart.SytaTor.Repository;
 using Devart.Shell;
-using DocumentGenerators;
 using DocumentUtilities;
-using HtmlDocumentation;
+using HtmlDocumentationGenerator = global::DocumentationGenerator;
 
 namespace DocumentGeneration {
     /// <summary>
@@ -51,28 +50,28 @@ namespace DocumentGeneration {
                     progress.CancellationToken.ThrowIfCancellationRequested();
 
                     DocumentGeneratorBase generator = null;
-                    if (document.Properties.GetOutputOptions().FileFormat == DocFileFormat.Html)
+                    if (document.Properties.GetOptions().FileFormat == DocFileFormat.Html)
                         generator = new HtmlDocumentationGenerator(this.iocContainer);
                     else
                         generator = new DocumentationExport.DocumentationGenerator(this.iocContainer);
-                    generator.SetDocumentationPath(document.Properties.GetOutputOptions().FileName);
+                    generator.SetDocumentationPath(document.Properties.GetOptions().FileName);
                     // The timestamp is added only when a path is set. HTML gets it appended to the
                     // whole name, for example "Docs" becomes "Docs_2024-01-05_14-30-00". Other
                     // formats get it before the extension, for example "C:\out\db.pdf" becomes
                     // "C:\out\db_2024-01-05_14-30-00.pdf".
-                    if (document.Properties.GetOutputOptions().AppendTimestamp && !String.IsNullOrEmpty(generator.GetDocumentationPath())) {
-                        if (document.Properties.GetOutputOptions().FileFormat == DocFileFormat.Html)
-                            generator.SetDocumentationPath(document.Properties.GetOutputOptions().FileName + DateTime.Now.ToString("_yyyy-MM-dd_HH-mm-ss", CultureInfo.InvariantCulture));
+                    if (document.Properties.GetOptions().AppendTimestamp && !String.IsNullOrEmpty(generator.GetDocumentationPath())) {
+                        if (document.Properties.GetOptions().FileFormat == DocFileFormat.Html)
+                            generator.SetDocumentationPath(document.Properties.GetOptions().FileName + DateTime.Now.ToString("_yyyy-MM-dd_HH-mm-ss", CultureInfo.InvariantCulture));
                         else {
-                            if (String.IsNullOrEmpty(document.Properties.GetOutputOptions().FileName)) {
+                            if (String.IsNullOrEmpty(document.Properties.GetOptions().FileName)) {
                                 generator.SetDocumentationPath(null);
                             }
                             else {
-                                generator.SetDocumentationPath(String.Format("{0}\\{1}{2}{3}",
-                                Path.GetDirectoryName(document.Properties.GetOutputOptions().FileName),
-                                Path.GetFileNameWithoutExtension(document.Properties.GetOutputOptions().FileName),
+                                generator.SetDocumentationPath(String.Format("{0}{4}{1}{2}{3}",
+                                Path.GetDirectoryName(document.Properties.GetOptions().FileName),
+                                Path.GetFileNameWithoutExtension(document.Properties.GetOptions().FileName),
                                 DateTime.Now.ToString("_yyyy-MM-dd_HH-mm-ss", CultureInfo.InvariantCulture),
-                                Path.GetExtension(document.Properties.GetOutputOptions().FileName)));
+                                Path.GetExtension(document.Properties.GetOptions().FileName), Path.DirectorySeparatorChar));
                             }
                         }
                     }
@@ -87,10 +86,10 @@ namespace DocumentGeneration {
 
                     progress.CancellationToken.ThrowIfCancellationRequested();
 
-                    if (document.Properties.GetOutputOptions().OpenAfterGeneration) {
+                    if (document.Properties.GetOptions().OpenAfterGeneration) {
                         // HTML output is a folder opened through its main.html page. In every
                         // other case the path itself is opened.
-                        if (document.Properties.GetOutputOptions().FileFormat == DocFileFormat.Html &&
+                        if (document.Properties.GetOptions().FileFormat == DocFileFormat.Html &&
                             Directory.Exists(generator.GetDocumentationPath()))
                             OpenFile(Path.Combine(generator.GetDocumentationPath(), "main.html"));
                         else
@@ -108,24 +107,11 @@ namespace DocumentGeneration {
         }
 
         /// <summary>
-        /// Opens the path with the shell's default handler. Start failures are shown as warnings
-        /// instead of being thrown.
+        /// Opens the path with the shell's default handler, its link opener: Mono's Process starts
+        /// no document by its type. The opener shows a failure to start itself.
         /// </summary>
         private void OpenFile(string path) {
-            using (Process process = new Process()) {
-                process.StartInfo.FileName = path;
-                try {
-                    process.Start();
-                }
-                catch (Win32Exception ex) {
-                    // This native error code shows only the path. Any other code shows the
-                    // exception message.
-                    if (ex.NativeErrorCode == -2147221003)
-                        Devart.Shell.ServiceManager.Messages.ShowWarning((System.Windows.Forms.IWin32Window)null, path);
-                    else
-                        Devart.Shell.ServiceManager.Messages.ShowWarning((System.Windows.Forms.IWin32Window)null, ex.Message);
-                }
-            }
+            Devart.Shell.Common.Utils.MiscUtils.OpenLinkNewWindow(Devart.Shell.ServiceManager.Shell.ProductInfo, path, null);
         }
 
     }

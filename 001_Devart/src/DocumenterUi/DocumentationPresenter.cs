@@ -79,7 +79,7 @@ namespace DocumenterUi
 
         public bool IsHostReady()
         {
-            return host.Wh4UEHeTr2();
+            return host.HasHandle;
         }
 
         /// <summary>
@@ -93,9 +93,9 @@ namespace DocumenterUi
             {
                 // The first step of the runner identifies whose steps are on screen; if they
                 // already are, the view is only shown again, without rebuilding the list.
-                if (tasks.Contains(runner.vUCcwJbKpK().FirstOrDefault()))
+                if (tasks.Contains(runner.GetSteps().FirstOrDefault()))
                 {
-                    host.HZmUtFYwAR(View);
+                    host.AddListener(View);
                     return;
                 }
 
@@ -109,9 +109,9 @@ namespace DocumenterUi
                     View.CancelEnabled = !runner.CancellationToken.IsCancellationRequested;
 
                     tasks.Clear();
-                    tasks.AddRange(runner.vUCcwJbKpK());
+                    tasks.AddRange(runner.GetSteps());
 
-                    host.HZmUtFYwAR(View);
+                    host.AddListener(View);
                 }
                 finally
                 {
@@ -132,7 +132,7 @@ namespace DocumenterUi
 
             foreach (var item in runners)
             {
-                item.Value.ldkc0C6rJh();
+                item.Value.CancelProgress();
             }
 
             if (generationProgress != null)
@@ -142,7 +142,7 @@ namespace DocumenterUi
             {
                 foreach (var item in loaders)
                 {
-                    item.wFW2S8c7ws();
+                    item.CancelProgress();
                 }
             }
         }
@@ -158,7 +158,7 @@ namespace DocumenterUi
                 // View.Tag must hold the name of a model that has a runner, otherwise the
                 // dictionary lookup throws KeyNotFoundException.
                 if (runners.Count > 0)
-                    runners[View.Tag as string].ldkc0C6rJh();
+                    runners[View.Tag as string].CancelProgress();
 
                 if (generationProgress != null)
                     generationProgress.CancelProgress();
@@ -167,7 +167,7 @@ namespace DocumenterUi
                 {
                     foreach (var item in loaders)
                     {
-                        item.wFW2S8c7ws();
+                        item.CancelProgress();
                     }
                 }
             }
@@ -184,7 +184,7 @@ namespace DocumenterUi
                     try
                     {
                         tasks.Clear();
-                        host.pIxUzkQjNQ(View);
+                        host.RemoveListener(View);
                     }
                     finally
                     {
@@ -218,7 +218,7 @@ namespace DocumenterUi
                 DocumentRunner value;
                 if (runners.TryGetValue(name, out value))
                 {
-                    foreach (var item in value.vUCcwJbKpK())
+                    foreach (var item in value.GetSteps())
                     {
                         if (item.Status == TaskState.Failed)
                             return true;
@@ -248,7 +248,7 @@ namespace DocumenterUi
                 for (int i = 0; i < connections.Length; i++)
                 {
                     ConnectionLoader loader = new ConnectionLoader(connections[i].Name);
-                    tasks.Add(loader.fDO2MSvhyJ());
+                    tasks.Add(loader.GetStep());
                     loaders[i] = loader;
                 }
             }
@@ -257,7 +257,7 @@ namespace DocumenterUi
                 View.EndUpdate();
             }
 
-            host.HZmUtFYwAR(View);
+            host.AddListener(View);
 
             return loaders;
         }
@@ -282,9 +282,9 @@ namespace DocumenterUi
                 tasks.Clear();
                 runner = new DocumentRunner(model.Name);
 
-                for (int i = 0; i < runner.vUCcwJbKpK().Length; i++)
+                for (int i = 0; i < runner.GetSteps().Length; i++)
                 {
-                    tasks.Add(runner.vUCcwJbKpK()[i]);
+                    tasks.Add(runner.GetSteps()[i]);
                 }
 
                 // The runner is added only after its steps are listed; if Add throws, the steps
@@ -296,7 +296,7 @@ namespace DocumenterUi
                 View.EndUpdate();
             }
 
-            host.HZmUtFYwAR(View);
+            host.AddListener(View);
 
             return runner;
         }
@@ -328,7 +328,7 @@ namespace DocumenterUi
                 View.EndUpdate();
             }
 
-            host.HZmUtFYwAR(View);
+            host.AddListener(View);
 
             return progress;
         }
@@ -343,7 +343,7 @@ namespace DocumenterUi
             try
             {
                 tasks.Clear();
-                host.pIxUzkQjNQ(View);
+                host.RemoveListener(View);
 
                 loaders = null;
             }
@@ -366,7 +366,7 @@ namespace DocumenterUi
                 try
                 {
                     tasks.Clear();
-                    host.pIxUzkQjNQ(View);
+                    host.RemoveListener(View);
                 }
                 finally
                 {
@@ -376,13 +376,13 @@ namespace DocumenterUi
             else
             {
                 // Indexer throws KeyNotFoundException when the model has no runner.
-                var value = runners[model.Name].vUCcwJbKpK().FirstOrDefault();
+                var value = runners[model.Name].GetSteps().FirstOrDefault();
                 runners.Remove(model.Name);
 
                 if (tasks.Contains(value))
                 {
                     tasks.Clear();
-                    host.pIxUzkQjNQ(View);
+                    host.RemoveListener(View);
                 }
             }
         }

@@ -33,7 +33,7 @@ namespace HtmlOptions {
 
       [MethodImpl(MethodImplOptions.NoInlining)]
       public HtmlOptionsViewModel(DesignDocument powerSource) {
-        options = powerSource.Properties.LQKmwrIT4k();
+        options = powerSource.Properties.GetOptions();
         // Fallback folder: the Documenter default path plus the document moniker without
         // extension.
         folderPath = Path.Combine(SytaTorUtils.GetFeatureDefaultPath("Documenter"), Path.GetFileNameWithoutExtension(powerSource.Moniker));

@@ -77,6 +77,7 @@ namespace Devart.Shell
 		public CommandBehaviour Behaviour { get; set; }
 		public bool Visible { get; set; } = true;
 		public bool Enabled { get; set; }
+		public bool Added;
 		public CommandHandler Invoke;
 		public CommandHandler Update;
 	}
@@ -86,9 +87,13 @@ namespace Devart.Shell
 		private readonly List<Command> commands = new List<Command>();
 		private readonly Dictionary<string, Guid> groups = new Dictionary<string, Guid>();
 
+		/// <summary>
+		/// Only a command that was added; one that has handlers only is not found.
+		/// </summary>
 		public ICommand FindCommand(string name, string group)
 		{
-			return Find(name, group);
+			Command command = Find(name, group);
+			return command != null && command.Added ? command : null;
 		}
 
 		private Command Find(string name, string group)
@@ -109,6 +114,7 @@ namespace Devart.Shell
 				command = new Command { Name = name, Group = group };
 				commands.Add(command);
 			}
+			command.Added = true;
 			command.MenuGroup = menuGroup;
 			command.Text = text;
 			command.ToolTip = toolTip;

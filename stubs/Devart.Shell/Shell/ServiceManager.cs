@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using Devart.Shell.Resources;
 
@@ -92,14 +93,22 @@ namespace Devart.Shell
 		}
 
 		/// <summary>
-		/// Reports an error nobody else handled: in a message box when the shell runs, else on the
-		/// error output.
+		/// The provider whose container it is; Guid.Empty for the shell's own.
+		/// </summary>
+		public static Guid GetContainerId(IIocContainer container)
+		{
+			return containers.Where(c => c.Value == container).Select(c => c.Key).FirstOrDefault();
+		}
+
+		/// <summary>
+		/// Reports an error nobody else handled (the UI thread's among them): in a message box when
+		/// the shell runs, else on the error output.
 		/// </summary>
 		public static void HandleException(object sender, Exception exc)
 		{
 			Console.Error.WriteLine(exc);
 			if (MainWindow != null && !MainWindow.IsDisposed)
-				MessageBox.Show(MainWindow, exc.Message, Shell?.ProductInfo?.GetString(ProductInfoString.ProductName), MessageBoxButtons.OK, MessageBoxIcon.Error);
+				Messages.ShowCustomMessage(MainWindow, exc.Message, Messages.DefaultCaption, new[] { "OK" }, 0, 0, MessageBoxIcon.Error);
 		}
 
 		internal static void Reset()

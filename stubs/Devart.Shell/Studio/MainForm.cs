@@ -200,11 +200,18 @@ namespace Devart.Shell.Studio
 				page.Text = Path.GetFileName(document.Moniker);
 		}
 
+		/// <summary>
+		/// The tab before (or else after) a removed selected tab is selected first: Mono's tab
+		/// control keeps the removed tab's index selected.
+		/// </summary>
 		internal void Remove(IDocument document)
 		{
 			TabPage page = FindPage(document);
 			if (page != null)
 			{
+				int index = tabs.TabPages.IndexOf(page);
+				if (tabs.SelectedTab == page && tabs.TabPages.Count > 1)
+					tabs.SelectedIndex = index > 0 ? index - 1 : 1;
 				tabs.TabPages.Remove(page);
 				page.Dispose();
 			}

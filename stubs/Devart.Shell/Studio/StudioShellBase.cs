@@ -109,6 +109,12 @@ namespace Devart.Shell.Studio
 			mainForm.Shown += (sender, e) => splash?.Close();
 			mainForm.FormClosing += (sender, e) => OnBeforeIdeClosed();
 			TrialChecks_B756C9E27B9A634C8983AED4ABE0C9BF.Check();
+			// An error no one caught on the UI thread is shown; work that was cancelled is none.
+			Application.ThreadException += (sender, e) =>
+			{
+				if (!(e.Exception is OperationCanceledException))
+					ServiceManager.HandleException(sender, e.Exception);
+			};
 			Application.Run(mainForm);
 		}
 
@@ -130,7 +136,8 @@ namespace Devart.Shell.Studio
 		}
 
 		/// <summary>
-		/// The studio's own assembly and the assemblies beside it that it references.
+		/// The studio's own assembly and the assemblies beside it that it references (this one
+		/// among them, for the product family's libraries it stands in for).
 		/// </summary>
 		private IEnumerable<Assembly> GetProgramAssemblies()
 		{
@@ -139,11 +146,8 @@ namespace Devart.Shell.Studio
 			yield return own;
 			foreach (AssemblyName name in own.GetReferencedAssemblies())
 			{
-				if (!File.Exists(Path.Combine(folder, name.Name + ".dll")))
-					continue;
-				Assembly assembly = Assembly.Load(name);
-				if (assembly != typeof(StudioShellBase).Assembly)
-					yield return assembly;
+				if (File.Exists(Path.Combine(folder, name.Name + ".dll")))
+					yield return Assembly.Load(name);
 			}
 		}
 

@@ -59,14 +59,14 @@ namespace Documenter.Presentation
             // Every document has its own presenter, and all of them receive these shared events.
             // The filter passes only events raised by this presenter's own tree, preview or
             // documentation presenter.
-            ServiceManager.Events.GetEvent<TreeNodeSelectedEvent>().Subscribe(OnTreeNodeSelected, ThreadOption.UI, true,
+            ServiceManager.Events.GetEvent<SelectedNodeChangedEvent>().Subscribe(OnTreeNodeSelected, ThreadOption.UI, true,
                                                                               // Filter the events published by the events publishers not from this document
                                                                               IsOwnSelection);
-            ServiceManager.Events.GetEvent<TreeNodeCheckedEvent>().Subscribe(OnTreeNodeChecked, ThreadOption.UI,
+            ServiceManager.Events.GetEvent<TreeNodeRenameEvent>().Subscribe(OnTreeNodeChecked, ThreadOption.UI,
                                                                              true,
                                                                              // Filter the events published by the events publishers not from this document
                                                                              IsOwnCheck);
-            ServiceManager.Events.GetEvent<DocumentLinkClickedEvent>().Subscribe(OnDocumentLinkClicked, ThreadOption.UI, true,
+            ServiceManager.Events.GetEvent<TreeNodeEvents>().Subscribe(OnDocumentLinkClicked, ThreadOption.UI, true,
                                                                               // Filter the events published by the events publishers not from this document
                                                                               IsOwnLink);
             // Only the creation event for the document passed to this constructor opens the
@@ -111,9 +111,9 @@ namespace Documenter.Presentation
 
         public void Dispose()
         {
-            ServiceManager.Events.GetEvent<TreeNodeSelectedEvent>().Unsubscribe(OnTreeNodeSelected);
-            ServiceManager.Events.GetEvent<TreeNodeCheckedEvent>().Unsubscribe(OnTreeNodeChecked);
-            ServiceManager.Events.GetEvent<DocumentLinkClickedEvent>().Unsubscribe(OnDocumentLinkClicked);
+            ServiceManager.Events.GetEvent<SelectedNodeChangedEvent>().Unsubscribe(OnTreeNodeSelected);
+            ServiceManager.Events.GetEvent<TreeNodeRenameEvent>().Unsubscribe(OnTreeNodeChecked);
+            ServiceManager.Events.GetEvent<TreeNodeEvents>().Unsubscribe(OnDocumentLinkClicked);
             ServiceManager.Events.GetEvent<DocumentCreatedEvent>().Unsubscribe(ShowConnectionsDialog);
             ServiceManager.ServiceCreated -= OnServiceCreated;
 
@@ -176,7 +176,7 @@ namespace Documenter.Presentation
         {
             // Style files are read from Html/Styles/Bootstrap beside the executing assembly.
             // GetFiles throws if the folder does not exist.
-            string resourcesPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Html//Styles//Bootstrap");
+            string resourcesPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Html//styles//bootstrap");
             return Directory.GetFiles(resourcesPath);
         }
 
@@ -205,7 +205,7 @@ namespace Documenter.Presentation
                         // and CompleteDocument is then skipped for a model that has failures.
                         throw new OperationCanceledException();
                     }
-                    _api.CompleteDocument(model);
+                    _api.RemoveDocument(model);
                 }
                 // Goes back to Normal only if nothing else changed the state during the await, for
                 // example Stopping from WaitForLoadingAsync.

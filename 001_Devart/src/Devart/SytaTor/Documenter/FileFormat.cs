@@ -6,6 +6,10 @@ namespace Devart.SytaTor.Documenter
   public enum FileFormat
   {
     Html,
-    Pdf
+    Pdf,
+    /// <summary>
+    /// Not chosen yet: the extension of the file name tells, ".pdf" for PDF, else HTML.
+    /// </summary>
+    AutodetectFromFileExtension
   }
 }

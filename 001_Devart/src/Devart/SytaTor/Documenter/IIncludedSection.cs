@@ -10,5 +10,10 @@ namespace Devart.SytaTor.Documenter
     void AddIncluded(string uid, bool includedState);
 
     void RemoveIncluded(string uid);
+
+    /// <summary>
+    /// The flag stored for the uid, or null when it has none.
+    /// </summary>
+    bool? GetIncluded(string uid);
   }
 }

@@ -1,4 +1,3 @@
-using Devart.SytaTor.Common.SqlServer.Interfaces;
 using Devart.SytaTor.Data.SqlServer;
 using Devart.SytaTor.Documenter;
 using Devart.SytaTor.Documenter.SqlServer;
