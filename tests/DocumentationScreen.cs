@@ -47,9 +47,9 @@ namespace Documenter.Tests
             studio.Shell.MainForm.BeginInvoke(action);
         }
 
-        public static T Form<T>(RunningStudio studio) where T : Form
+        public static T Form<T>(RunningStudio studio, Func<T, bool> match = null) where T : Form
         {
-            return WaitFor(studio, () => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible));
+            return WaitFor(studio, () => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f))));
         }
 
         public static IEnumerable<Control> All(Control control)

@@ -18,6 +18,7 @@ using ResourceLocators;
 internal class PreviewPresenter : IProgressHost, IDisposable
 {
 	private readonly PreviewControl control;
+	private readonly Devart.Cef.WebBrowser browser;
 	private readonly DesignDocument document;
 	private DocModel model;
 	private Control listener;
@@ -26,7 +27,8 @@ internal class PreviewPresenter : IProgressHost, IDisposable
 	{
 		this.control = control;
 		this.document = document;
-		control.GetWebBrowser().BeforeBrowse += OnBeforeBrowse;
+		browser = control.GetWebBrowser();
+		browser.BeforeBrowse += OnBeforeBrowse;
 	}
 
 	public DocModel Model
@@ -130,7 +132,8 @@ internal class PreviewPresenter : IProgressHost, IDisposable
 
 	public void Dispose()
 	{
-		control.GetWebBrowser().BeforeBrowse -= OnBeforeBrowse;
+		// Called also after the control was disposed, when a load had to stop first.
+		browser.BeforeBrowse -= OnBeforeBrowse;
 	}
 
 	/// <summary>

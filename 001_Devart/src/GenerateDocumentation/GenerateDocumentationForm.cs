@@ -18,7 +18,7 @@ namespace GenerateDocumentation
 	/// Asks for the documentation's format and, on that format's options page, where it goes;
 	/// Generate applies the page's options and closes, unless the folder or file name is not
 	/// valid. The format first shown is the document's, or, not chosen yet, the one the file
-	/// name's extension tells.
+	/// name's extension tells, which the document then takes.
 	/// </summary>
 	internal class GenerateDocumentationForm : Form
 	{
@@ -49,10 +49,10 @@ namespace GenerateDocumentation
 		{
 			document = value;
 			GenerationOptions options = document.Properties.GetOptions();
-			FileFormat format = options.FileFormat;
-			if (format == FileFormat.AutodetectFromFileExtension)
-				format = string.Equals(Path.GetExtension(options.FileName), ".pdf", StringComparison.OrdinalIgnoreCase) ? FileFormat.Pdf : FileFormat.Html;
-			(format == FileFormat.Pdf ? pdf : html).Checked = true;
+			// Not chosen yet, a ".pdf" name is taken for PDF; any other is the HTML folder as it is.
+			if (options.FileFormat == FileFormat.AutodetectFromFileExtension && string.Equals(Path.GetExtension(options.FileName), ".pdf", StringComparison.OrdinalIgnoreCase))
+				options.FileFormat = FileFormat.Pdf;
+			(options.FileFormat == FileFormat.Pdf ? pdf : html).Checked = true;
 			ShowPage();
 		}
 

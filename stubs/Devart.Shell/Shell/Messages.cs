@@ -18,7 +18,7 @@ namespace Devart.Shell
 
 		public void ShowWarning(IWin32Window owner, string message)
 		{
-			MessageBox.Show(owner ?? ServiceManager.MainWindow, message, DefaultCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			ShowCustomMessage(owner, message, DefaultCaption, new[] { "OK" }, 0, 0, MessageBoxIcon.Warning);
 		}
 
 		/// <summary>

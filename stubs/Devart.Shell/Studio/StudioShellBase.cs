@@ -9,6 +9,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Devart.Shell.Common.Utils;
@@ -94,6 +95,13 @@ namespace Devart.Shell.Studio
 		/// </summary>
 		public void Start()
 		{
+			// Mono's WinForms context posts to a control of the first thread that used it and keeps
+			// the errors of what it runs for an EndInvoke no one calls: the shell posts to a control
+			// of its own thread and reports those errors as the UI thread's.
+			WindowsFormsSynchronizationContext.AutoInstall = false;
+			Control marshal = new Control();
+			marshal.CreateControl();
+			SynchronizationContext.SetSynchronizationContext(new ShellSynchronizationContext(marshal));
 			Application.EnableVisualStyles();
 			SplashForm splash = SplashForm.Show(parameters);
 			ServiceManager.AddService(typeof(IDataConnectionService).GUID, new DataConnectionService());
@@ -109,13 +117,52 @@ namespace Devart.Shell.Studio
 			mainForm.Shown += (sender, e) => splash?.Close();
 			mainForm.FormClosing += (sender, e) => OnBeforeIdeClosed();
 			TrialChecks_B756C9E27B9A634C8983AED4ABE0C9BF.Check();
-			// An error no one caught on the UI thread is shown; work that was cancelled is none.
-			Application.ThreadException += (sender, e) =>
-			{
-				if (!(e.Exception is OperationCanceledException))
-					ServiceManager.HandleException(sender, e.Exception);
-			};
+			Application.ThreadException += (sender, e) => ReportException(sender, e.Exception);
 			Application.Run(mainForm);
+		}
+
+		/// <summary>
+		/// An error no one caught on the UI thread is shown; work that was cancelled is none.
+		/// </summary>
+		private static void ReportException(object sender, Exception exception)
+		{
+			if (!(exception is OperationCanceledException))
+				ServiceManager.HandleException(sender, exception);
+		}
+
+		private sealed class ShellSynchronizationContext : SynchronizationContext
+		{
+			private readonly Control control;
+
+			public ShellSynchronizationContext(Control control)
+			{
+				this.control = control;
+			}
+
+			public override void Post(SendOrPostCallback d, object state)
+			{
+				control.BeginInvoke((Action)(() =>
+				{
+					try
+					{
+						d(state);
+					}
+					catch (Exception exc)
+					{
+						ReportException(this, exc);
+					}
+				}));
+			}
+
+			public override void Send(SendOrPostCallback d, object state)
+			{
+				control.Invoke(d, state);
+			}
+
+			public override SynchronizationContext CreateCopy()
+			{
+				return this;
+			}
 		}
 
 		/// <summary>
