@@ -75,11 +75,8 @@ namespace Documenter.Tests
                 GenerateDocumentationForm dialog = Dialog(studio, document);
                 Run(studio, () =>
                 {
-                    ButtonEdit path = Find<ButtonEdit>(dialog, "edPath");
-                    path.Text = output;
-                    path.DataBindings[0].WriteValue();
+                    Find<ButtonEdit>(dialog, "edPath").Text = output;
                     Find<CheckEdit>(dialog, "chkOpen").Checked = true;
-                    Find<CheckEdit>(dialog, "chkOpen").DataBindings[0].WriteValue();
                 });
                 string[] steps = Generate(studio, document, dialog);
                 Ok(studio, document);
@@ -154,12 +151,7 @@ INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_
             {
                 DesignDocument document = Open(studio, "Old", "Data Source=TEST;User ID=reader;Password=Books.2024");
                 GenerateDocumentationForm dialog = Dialog(studio, document);
-                Run(studio, () =>
-                {
-                    ButtonEdit path = Find<ButtonEdit>(dialog, "edPath");
-                    path.Text = " ";
-                    path.DataBindings[0].WriteValue();
-                });
+                Run(studio, () => Find<ButtonEdit>(dialog, "edPath").Text = " ");
                 Start(studio, () => Click(dialog, "generate"));
                 Form invalid = Form<Form>(studio, f => Find<Label>(f, "message") != null);
                 string[] messages = { studio.Invoke(() => Find<Label>(invalid, "message").Text) };
@@ -167,7 +159,6 @@ INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_
                 {
                     Click(invalid, "button0");
                     Find<ButtonEdit>(dialog, "edPath").Text = folder;
-                    Find<ButtonEdit>(dialog, "edPath").DataBindings[0].WriteValue();
                 });
                 Start(studio, () => Click(dialog, "generate"));
                 Form refused = Form<Form>(studio, f => Find<Label>(f, "message") != null);

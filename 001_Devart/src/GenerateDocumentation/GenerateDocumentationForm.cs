@@ -83,6 +83,9 @@ namespace GenerateDocumentation
 
 		private void OnGenerate(object sender, EventArgs e)
 		{
+			// The page's editors write their bindings when validated; the one last edited may
+			// not have lost its focus (Mono leaves it focused when a button is clicked).
+			ValidateChildren();
 			page.ApplyOptions();
 			if (!FileUtils.IsFileOrFolderPathValid(document.Properties.GetOptions().FileName))
 			{
