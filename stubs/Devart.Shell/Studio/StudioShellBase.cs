@@ -286,9 +286,11 @@ namespace Devart.Shell.Studio
 				});
 		}
 
+		private const string DocumentFilter = "Documentation (*.ddoc)|*.ddoc|All files (*.*)|*.*";
+
 		private void OpenFile()
 		{
-			using (OpenFileDialog dialog = new OpenFileDialog { Filter = "Documentation (*.ddoc)|*.ddoc|All files (*.*)|*.*" })
+			using (OpenFileDialog dialog = new OpenFileDialog { Filter = DocumentFilter })
 			{
 				if (dialog.ShowDialog(mainForm) == DialogResult.OK)
 					ServiceManager.UIShell.OpenEditor(dialog.FileName, null, Guid.Empty, null, null, null, true);
@@ -304,7 +306,7 @@ namespace Devart.Shell.Studio
 			string fileName = document.Moniker;
 			if (!Path.IsPathRooted(fileName))
 			{
-				using (SaveFileDialog dialog = new SaveFileDialog { FileName = fileName, DefaultExt = Path.GetExtension(fileName) })
+				using (SaveFileDialog dialog = new SaveFileDialog { FileName = fileName, DefaultExt = Path.GetExtension(fileName), Filter = DocumentFilter })
 				{
 					if (dialog.ShowDialog(mainForm) != DialogResult.OK)
 						return;
