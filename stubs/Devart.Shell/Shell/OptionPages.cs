@@ -70,8 +70,6 @@ namespace Devart.Shell.Studio
 			new KeyValuePair<string, string>("EnvDocumentCategoriesSql", "Environment: Document Categories")
 		};
 
-		private readonly List<IOptionPage> created = new List<IOptionPage>();
-
 		public OptionsForm(StudioShellBase shell)
 		{
 			Text = "Options";
@@ -96,17 +94,17 @@ namespace Devart.Shell.Studio
 			{
 				int index = pageList.SelectedIndex;
 				if (pages[index] == null)
-				{
 					pages[index] = shell.CreateOptionPage(Pages[index].Key);
-					if (pages[index] != null)
-						created.Add(pages[index]);
-				}
 				host.Controls.Clear();
 				if (pages[index] != null)
 					host.Controls.Add(pages[index].Control);
 			};
 			pageList.SelectedIndex = 0;
-			ok.Click += (sender, e) => created.ForEach(p => p.Apply());
+			ok.Click += (sender, e) =>
+			{
+				foreach (IOptionPage p in pages)
+					p?.Apply();
+			};
 		}
 	}
 }

@@ -26,9 +26,9 @@ namespace Devart.Shell.Studio
 		private readonly MenuStrip menu = new MenuStrip { Name = "menu" };
 		private readonly ToolStrip toolbar = new ToolStrip { Name = "ToolbarStandard" };
 
-		public MainForm(StudioShellBase shell)
+		public MainForm(StudioShellBase shell, StudioInitParameters parameters)
 		{
-			Text = ((StudioInitParameters)GetParameters(shell)).MainFormCaption ?? shell.ProductInfo.GetString(ProductInfoString.ProductName);
+			Text = parameters.MainFormCaption ?? shell.ProductInfo.GetString(ProductInfoString.ProductName);
 			Icon = shell.ProductInfo.Icon;
 			Size = new Size(1200, 800);
 			StartPosition = FormStartPosition.CenterScreen;
@@ -45,11 +45,6 @@ namespace Devart.Shell.Studio
 			Controls.Add(menu);
 			MainMenuStrip = menu;
 			Application.Idle += UpdateToolbar;
-		}
-
-		private static object GetParameters(StudioShellBase shell)
-		{
-			return typeof(StudioShellBase).GetField("parameters", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(shell);
 		}
 
 		public WindowService Windows { get; private set; }

@@ -65,11 +65,6 @@ namespace Devart.Shell.Studio
 			get { return mainForm; }
 		}
 
-		public SytaTorShellOptionGroup Options
-		{
-			get { return options; }
-		}
-
 		protected virtual SytaTorShellOptionGroup CreateShellOptionGroup()
 		{
 			return new SytaTorShellOptionGroup();
@@ -107,7 +102,7 @@ namespace Devart.Shell.Studio
 			ServiceManager.AddService(typeof(IDataConnectionService).GUID, new DataConnectionService());
 			options = CreateShellOptionGroup();
 			FindModules();
-			mainForm = new MainForm(this);
+			mainForm = new MainForm(this, parameters);
 			ServiceManager.MainWindow = mainForm;
 			ServiceManager.SyncInvoke = mainForm;
 			ServiceManager.Windows = mainForm.Windows;
