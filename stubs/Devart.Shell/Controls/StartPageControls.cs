@@ -140,11 +140,6 @@ namespace Devart.Shell.Controls
 			get { return items.Count; }
 		}
 
-		public IList<DocumentItem> Items
-		{
-			get { return items.AsReadOnly(); }
-		}
-
 		public void Fill()
 		{
 			items.Clear();
@@ -228,16 +223,10 @@ namespace Devart.Shell.Controls
 		private readonly int spacing;
 		private readonly List<Button> buttons = new List<Button>();
 		private float fontSize = 12;
-		private Color separatorColor = Color.Gray;
 
 		public DocumentToolbar(object owner, object images, int spacing)
 		{
 			this.spacing = spacing;
-		}
-
-		public IList<Button> Buttons
-		{
-			get { return buttons.AsReadOnly(); }
 		}
 
 		public void SetTitleFontSize(float size)
@@ -285,9 +274,11 @@ namespace Devart.Shell.Controls
 				button.ForeColor = color;
 		}
 
+		/// <summary>
+		/// Accepted; the buttons here stand without separators.
+		/// </summary>
 		public void SetSeparatorColor(Color color)
 		{
-			separatorColor = color;
 		}
 	}
 

@@ -114,12 +114,6 @@ namespace DevExpress.XtraEditors.Controls
 
 	public class ButtonPressedEventArgs : EventArgs
 	{
-		public ButtonPressedEventArgs(EditorButton button)
-		{
-			Button = button;
-		}
-
-		public EditorButton Button { get; private set; }
 	}
 }
 
@@ -266,7 +260,7 @@ namespace DevExpress.XtraEditors
 				string text = button.Kind == ButtonPredefines.Glyph ? button.Caption : "…";
 				Button control = new Button { Text = text, Enabled = button.Enabled, Dock = button.IsLeft ? DockStyle.Left : DockStyle.Right };
 				control.Width = button.Width > 0 ? button.Width : TextRenderer.MeasureText(text, Font).Width + 16;
-				control.Click += (sender, e) => ButtonClick?.Invoke(this, new ButtonPressedEventArgs(button));
+				control.Click += (sender, e) => ButtonClick?.Invoke(this, new ButtonPressedEventArgs());
 				Controls.Add(control);
 			}
 			box.BringToFront();

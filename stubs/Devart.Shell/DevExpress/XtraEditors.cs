@@ -1,7 +1,6 @@
 // Stand-ins for the control library's editors that the studio's pages use: WinForms controls of
 // the same names with the members called.
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
 
@@ -75,10 +74,6 @@ namespace DevExpress.XtraEditors
 
 	public class ListBoxDrawItemEventArgs : EventArgs
 	{
-		public Graphics Graphics { get; set; }
-		public Rectangle Bounds { get; set; }
-		public int Index { get; set; }
-		public bool Handled { get; set; }
 	}
 }
 

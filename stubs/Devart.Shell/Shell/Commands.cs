@@ -26,7 +26,6 @@ namespace Devart.Shell
 		string MenuGroup { get; }
 		string Text { get; }
 		string ToolTip { get; }
-		int ImageIndex { get; }
 		CommandBehaviour Behaviour { get; }
 		bool Visible { get; set; }
 		bool Enabled { get; set; }
@@ -73,7 +72,6 @@ namespace Devart.Shell
 		public string MenuGroup { get; set; }
 		public string Text { get; set; }
 		public string ToolTip { get; set; }
-		public int ImageIndex { get; set; }
 		public CommandBehaviour Behaviour { get; set; }
 		public bool Visible { get; set; } = true;
 		public bool Enabled { get; set; }
@@ -85,7 +83,6 @@ namespace Devart.Shell
 	internal sealed class CommandService : ICommandService
 	{
 		private readonly List<Command> commands = new List<Command>();
-		private readonly Dictionary<string, Guid> groups = new Dictionary<string, Guid>();
 
 		/// <summary>
 		/// Only a command that was added; one that has handlers only is not found.
@@ -101,9 +98,11 @@ namespace Devart.Shell
 			return commands.FirstOrDefault(c => c.Name == name && c.Group == group);
 		}
 
+		/// <summary>
+		/// Accepted; nothing here asks a group's owner.
+		/// </summary>
 		public void RegisterCommandGroup(string group, Guid owner)
 		{
-			groups[group] = owner;
 		}
 
 		public ICommand AddCommand(string name, string group, string menuGroup, string text, string toolTip, int imageIndex, CommandBehaviour behaviour = CommandBehaviour.Default)
@@ -118,7 +117,6 @@ namespace Devart.Shell
 			command.MenuGroup = menuGroup;
 			command.Text = text;
 			command.ToolTip = toolTip;
-			command.ImageIndex = imageIndex;
 			command.Behaviour = behaviour;
 			return command;
 		}

@@ -1,7 +1,6 @@
 // Stand-in for the shell framework's documents: factories that make documents from files,
 // document windows in the main form's tabs, and the list of recent files.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -74,7 +73,7 @@ namespace Devart.Shell
 	/// The document service: factories, open documents and recent files, kept in
 	/// RecentFiles.txt of the studio's settings folder.
 	/// </summary>
-	public sealed class DocumentService : IUIShell, IRecentFileProvider, IEnumerable
+	public sealed class DocumentService : IUIShell, IRecentFileProvider
 	{
 		private const int MaxRecentFiles = 10;
 		private readonly Dictionary<Guid, IDocumentFactory> factories = new Dictionary<Guid, IDocumentFactory>();
@@ -193,11 +192,6 @@ namespace Devart.Shell
 		public void CloseDocument(IDocument document, SaveOptions options)
 		{
 			CloseDocument(document);
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return documents.GetEnumerator();
 		}
 	}
 

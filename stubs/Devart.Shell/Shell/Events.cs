@@ -1,5 +1,5 @@
 // Stand-in for the shell framework's event aggregator: events by type, published to
-// subscribers on the publisher's thread or on the UI thread.
+// subscribers on the UI thread.
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +7,6 @@ namespace Devart.Shell
 {
 	public enum ThreadOption
 	{
-		PublisherThread,
 		UI
 	}
 
@@ -23,25 +22,19 @@ namespace Devart.Shell
 		private sealed class Subscription
 		{
 			public Action<T> Action;
-			public ThreadOption Thread;
 			public Predicate<T> Filter;
 		}
 
 		private readonly List<Subscription> subscriptions = new List<Subscription>();
 
-		public void Subscribe(Action<T> action)
-		{
-			Subscribe(action, ThreadOption.PublisherThread, true, null);
-		}
-
 		/// <summary>
-		/// keepSubscriberReferenceAlive is accepted for the callers' sake: every subscription is
-		/// held until Unsubscribe.
+		/// threadOption and keepSubscriberReferenceAlive are accepted for the callers' sake: every
+		/// subscriber runs on the UI thread and is held until Unsubscribe.
 		/// </summary>
 		public void Subscribe(Action<T> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive, Predicate<T> filter = null)
 		{
 			lock (subscriptions)
-				subscriptions.Add(new Subscription { Action = action, Thread = threadOption, Filter = filter });
+				subscriptions.Add(new Subscription { Action = action, Filter = filter });
 		}
 
 		public void Unsubscribe(Action<T> action)
@@ -60,7 +53,7 @@ namespace Devart.Shell
 				if (subscription.Filter != null && !subscription.Filter(payload))
 					continue;
 				var sync = ServiceManager.SyncInvoke;
-				if (subscription.Thread == ThreadOption.UI && sync != null && sync.InvokeRequired)
+				if (sync != null && sync.InvokeRequired)
 					sync.Invoke(subscription.Action, new object[] { payload });
 				else
 					subscription.Action(payload);

@@ -25,10 +25,8 @@ namespace Devart.Shell
 
 	public interface IIocContainer : IIocContainerBuilder
 	{
-		T Resolve<T>();
 		T Resolve<T>(params object[] arguments);
 		T Resolve<T>(string name, params object[] arguments);
-		object Resolve(Type service, string name, params object[] arguments);
 		IIocContainer CreateChild();
 	}
 
@@ -90,11 +88,6 @@ namespace Devart.Shell
 			if (registrations.TryGetValue(Tuple.Create(service, name), out registration))
 				return registration;
 			return parent?.Find(service, name);
-		}
-
-		public T Resolve<T>()
-		{
-			return (T)Resolve(typeof(T), null);
 		}
 
 		public T Resolve<T>(params object[] arguments)

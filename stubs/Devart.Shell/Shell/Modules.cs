@@ -16,7 +16,6 @@ namespace Devart.Shell
 		void Detach();
 		void SetupUI();
 		IToolWindowControl CreateToolWindowControl(Guid windowId);
-		object GetService(Guid serviceId);
 	}
 
 	public interface ICommandLineProvider

@@ -75,7 +75,6 @@ namespace Devart.Shell
 	public interface IProductInfo
 	{
 		string GetString(ProductInfoString id);
-		Image GetImage(ProductImage id);
 		Icon Icon { get; }
 		Version Version { get; }
 		BuildType BuildType { get; }
@@ -102,9 +101,6 @@ namespace Devart.Shell
 	public abstract class ProductInfoBase : IProductInfo
 	{
 		private readonly string[] strings = new string[Enum.GetValues(typeof(ProductInfoString)).Length];
-		private Guid productId;
-		private Guid registrationId;
-		private string registryKey;
 
 		protected ProductInfoBase()
 		{
@@ -128,11 +124,6 @@ namespace Devart.Shell
 		public Icon Icon
 		{
 			get { return SystemIcons.Application; }
-		}
-
-		public Image GetImage(ProductImage id)
-		{
-			return null;
 		}
 
 		public virtual string GetString(ProductInfoString id)
@@ -160,11 +151,11 @@ namespace Devart.Shell
 			Set(id, url);
 		}
 
+		/// <summary>
+		/// Accepted; nothing here asks for the product's ids.
+		/// </summary>
 		protected void SetProductIds(Guid productId, Guid registrationId, string registryKey)
 		{
-			this.productId = productId;
-			this.registrationId = registrationId;
-			this.registryKey = registryKey;
 		}
 
 		protected void SetProductCode(string code) { Set(ProductInfoString.ProductCode, code); }

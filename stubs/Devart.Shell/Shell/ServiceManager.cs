@@ -55,16 +55,11 @@ namespace Devart.Shell
 			ServiceCreated?.Invoke(serviceId, service);
 		}
 
-		public static object GetService(Guid serviceId)
-		{
-			object service;
-			services.TryGetValue(serviceId, out service);
-			return service;
-		}
-
 		public static T TryGetService<T>() where T : class
 		{
-			return GetService(typeof(T).GUID) as T;
+			object service;
+			services.TryGetValue(typeof(T).GUID, out service);
+			return service as T;
 		}
 
 		/// <summary>

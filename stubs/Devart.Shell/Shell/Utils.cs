@@ -97,19 +97,17 @@ namespace Devart.Shell.Common.Utils
 
 namespace Devart.Shell.Common.Gui
 {
+	/// <summary>
+	/// The studio's controls keep the system's look: there are no skins to find or register.
+	/// </summary>
 	public static class ShellUiSetup
 	{
-		/// <summary>
-		/// Skins are looked for in the Skins folder beside the program.
-		/// </summary>
 		public static void SetSkinsDirectory()
 		{
-			DevExpress.Skins.SkinManager.Default.SkinsDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Skins");
 		}
 
 		public static void RegisterDataGuideSkin()
 		{
-			DevExpress.Skins.SkinManager.Default.RegisterSkin("DataGuide");
 		}
 	}
 }
@@ -205,24 +203,10 @@ namespace Devart.Shell.Resources
 namespace DevExpress.Skins
 {
 	/// <summary>
-	/// Stand-in for the control library's skin registry.
+	/// Stand-in for the control library's skin registry, whose namespace the studio names; it
+	/// holds no skins (see ShellUiSetup).
 	/// </summary>
 	public sealed class SkinManager
 	{
-		public static readonly SkinManager Default = new SkinManager();
-		private readonly List<string> skins = new List<string>();
-
-		public string SkinsDirectory { get; set; }
-
-		public IList<string> Skins
-		{
-			get { return skins; }
-		}
-
-		public void RegisterSkin(string name)
-		{
-			if (!skins.Contains(name))
-				skins.Add(name);
-		}
 	}
 }
