@@ -23,10 +23,8 @@ namespace Devart.Shell
 	{
 		string Name { get; }
 		string Group { get; }
-		string MenuGroup { get; }
 		string Text { get; }
 		string ToolTip { get; }
-		CommandBehaviour Behaviour { get; }
 		bool Visible { get; set; }
 		bool Enabled { get; set; }
 	}

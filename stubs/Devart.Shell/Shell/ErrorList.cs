@@ -107,7 +107,7 @@ namespace Devart.Shell
 			list.BeginUpdate();
 			list.Items.Clear();
 			foreach (ErrorItem error in errors)
-				list.Items.Add(new ListViewItem(new[] { error.Category.ToString(), error.Description, error.Moniker }) { Tag = error });
+				list.Items.Add(new ListViewItem(new[] { error.Category.ToString(), error.Description, error.Moniker }));
 			list.EndUpdate();
 		}
 	}

@@ -46,9 +46,6 @@ namespace Devart.Shell
 	public interface IShellInitParameters
 	{
 		IProductInfo ProductInfo { get; set; }
-		string ApplicationName { get; set; }
-		string ConfigFolderName { get; set; }
-		string RegistryRoot { get; set; }
 		IdeType IdeType { get; set; }
 		IShellFeatures Features { get; }
 		IShellUISettings UI { get; }
