@@ -48,7 +48,7 @@ namespace Devart.Shell.Controls
 
 		public ButtonPredefines Kind { get; set; }
 
-		public new ImageLocation ImageLocation { get; set; }
+		public ImageLocation ImageLocation { get; set; }
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
