@@ -43,8 +43,7 @@ namespace Devart.Shell
 		/// </summary>
 		internal static Guid FromName(string name)
 		{
-			var field = typeof(ShellToolWindows).GetField(name);
-			return field == null ? Guid.Empty : (Guid)field.GetValue(null);
+			return name == nameof(StartPage) ? StartPage : Guid.Empty;
 		}
 
 		internal static string GetCaption(Guid id)
