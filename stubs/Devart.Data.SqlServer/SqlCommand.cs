@@ -18,8 +18,6 @@ namespace Devart.Data.SqlServer
         public SqlCommand()
         {
             CommandText = string.Empty;
-            CommandType = CommandType.Text;
-            CommandTimeout = 30;
         }
 
         public override string CommandText { get; set; }
@@ -78,8 +76,7 @@ namespace Devart.Data.SqlServer
         }
 
         /// <summary>
-        /// Runs the batch (a stored procedure's name alone when CommandType says so) and hands
-        /// OUTPUT variables back to their parameters.
+        /// Runs the batch with the command's parameters as its variables.
         /// </summary>
         private TSqlBatch Run()
         {
@@ -87,30 +84,16 @@ namespace Devart.Data.SqlServer
             {
                 throw new InvalidOperationException("ExecuteReader requires an open and available Connection.");
             }
-            SqlParameter[] list = parameters.Cast<SqlParameter>().ToArray();
-            string text = CommandText;
-            if (CommandType == CommandType.StoredProcedure)
-            {
-                text = "EXEC " + text + " " + string.Join(", ", list.Select(p => p.VariableName + " = " + p.VariableName + (p.Direction == ParameterDirection.Input ? string.Empty : " OUTPUT")));
-            }
-            TSqlBatch batch = new TSqlBatch(Connection, list);
+            TSqlBatch batch = new TSqlBatch(Connection, parameters.Cast<SqlParameter>());
             ServerCatalog previous = ServerCatalog.Current;
             ServerCatalog.Current = Connection.Catalog;
             try
             {
-                batch.Run(text);
+                batch.Run(CommandText);
             }
             finally
             {
                 ServerCatalog.Current = previous;
-            }
-            foreach (SqlParameter parameter in list.Where(p => p.Direction != ParameterDirection.Input))
-            {
-                object value;
-                if (batch.Variables.TryGetValue(parameter.VariableName, out value))
-                {
-                    parameter.Value = value ?? DBNull.Value;
-                }
             }
             return batch;
         }

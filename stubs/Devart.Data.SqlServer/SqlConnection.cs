@@ -18,10 +18,6 @@ namespace Devart.Data.SqlServer
         private string connectionString = string.Empty;
         private ServerCatalog catalog;
 
-        public SqlConnection()
-        {
-        }
-
         public SqlConnection(string connectionString)
         {
             ConnectionString = connectionString;
@@ -111,14 +107,9 @@ namespace Devart.Data.SqlServer
             catalog.Load(databaseName);
         }
 
-        public new SqlCommand CreateCommand()
-        {
-            return new SqlCommand { Connection = this };
-        }
-
         protected override DbCommand CreateDbCommand()
         {
-            return CreateCommand();
+            return new SqlCommand { Connection = this };
         }
 
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)

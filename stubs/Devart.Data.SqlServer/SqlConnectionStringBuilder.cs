@@ -1,24 +1,13 @@
 // Stands in for the SQL Server data provider's connection string builder (Devart.Data.SqlServer).
-using System;
 using System.Data.Common;
 
 namespace Devart.Data.SqlServer
 {
     /// <summary>
-    /// Reads and writes the keys of a SQL Server connection string; each property accepts the
-    /// usual synonyms of its key (Server for Data Source, Database for Initial Catalog, ...).
+    /// Reads and writes the keys of a SQL Server connection string.
     /// </summary>
     public class SqlConnectionStringBuilder : DbConnectionStringBuilder
     {
-        private static readonly string[][] Synonyms =
-        {
-            new[] { "Data Source", "Server", "Address", "Addr", "Network Address", "Host" },
-            new[] { "Initial Catalog", "Database" },
-            new[] { "User ID", "User Id", "UID", "User" },
-            new[] { "Password", "PWD" },
-            new[] { "Integrated Security", "Trusted_Connection" },
-        };
-
         public SqlConnectionStringBuilder()
         {
         }
@@ -30,26 +19,26 @@ namespace Devart.Data.SqlServer
 
         public string DataSource
         {
-            get { return Get(0); }
-            set { Set(0, value); }
+            get { return Get("Data Source"); }
+            set { Set("Data Source", value); }
         }
 
         public string InitialCatalog
         {
-            get { return Get(1); }
-            set { Set(1, value); }
+            get { return Get("Initial Catalog"); }
+            set { Set("Initial Catalog", value); }
         }
 
         public string UserID
         {
-            get { return Get(2); }
-            set { Set(2, value); }
+            get { return Get("User ID"); }
+            set { Set("User ID", value); }
         }
 
         public string Password
         {
-            get { return Get(3); }
-            set { Set(3, value); }
+            get { return Get("Password"); }
+            set { Set("Password", value); }
         }
 
         /// <summary>
@@ -59,34 +48,24 @@ namespace Devart.Data.SqlServer
         {
             get
             {
-                string value = Get(4).Trim().ToLowerInvariant();
+                string value = Get("Integrated Security").Trim().ToLowerInvariant();
                 return value == "true" || value == "yes" || value == "sspi";
             }
-            set { Set(4, value ? "True" : "False"); }
+            set { Set("Integrated Security", value ? "True" : "False"); }
         }
 
-        private string Get(int key)
+        private string Get(string key)
         {
-            foreach (string name in Synonyms[key])
-            {
-                object value;
-                if (TryGetValue(name, out value) && value != null)
-                {
-                    return value.ToString();
-                }
-            }
-            return string.Empty;
+            object value;
+            return TryGetValue(key, out value) && value != null ? value.ToString() : string.Empty;
         }
 
-        private void Set(int key, string value)
+        private void Set(string key, string value)
         {
-            foreach (string name in Synonyms[key])
-            {
-                Remove(name);
-            }
+            Remove(key);
             if (!string.IsNullOrEmpty(value))
             {
-                this[Synonyms[key][0]] = value;
+                this[key] = value;
             }
         }
     }
