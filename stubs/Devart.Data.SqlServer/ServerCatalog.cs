@@ -24,7 +24,7 @@ namespace Devart.Data.SqlServer
         /// </summary>
         internal const string RootSetting = "DOCUMENTER_SQLSERVER_ROOT";
 
-        private static readonly string[] Schemas = { "sys", "INFORMATION_SCHEMA", "msdb", "server" };
+        internal static readonly string[] Schemas = { "sys", "INFORMATION_SCHEMA", "msdb", "server" };
 
         // Rows given for a view that SQL Server derives from a base view (sys.tables from
         // sys.objects, ...) are copied into the base view after the scripts run, so each object
@@ -53,10 +53,9 @@ FROM sys.triggers t JOIN sys.objects p ON p.object_id = t.parent_id WHERE t.pare
         private readonly Dictionary<string, string> columnTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string> namedTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-        private ServerCatalog(string folder, string login)
+        private ServerCatalog(string folder)
         {
             Folder = folder;
-            Login = login;
         }
 
         /// <summary>
@@ -70,8 +69,6 @@ FROM sys.triggers t JOIN sys.objects p ON p.object_id = t.parent_id WHERE t.pare
 
         internal string Folder { get; private set; }
 
-        internal string Login { get; private set; }
-
         internal string Database { get; private set; }
 
         internal SqliteConnection Sqlite { get; private set; }
@@ -84,14 +81,6 @@ FROM sys.triggers t JOIN sys.objects p ON p.object_id = t.parent_id WHERE t.pare
         internal static ServerCatalog Open(SqlConnectionStringBuilder builder)
         {
             string server = builder.DataSource.Trim();
-            if (server.StartsWith("tcp:", StringComparison.OrdinalIgnoreCase))
-            {
-                server = server.Substring(4);
-            }
-            if (server.IndexOf(',') >= 0)
-            {
-                server = server.Substring(0, server.IndexOf(','));
-            }
             string folder = server.Length == 0 ? null : Path.Combine(Root, server);
             if (folder == null || !Directory.Exists(folder))
             {
@@ -99,7 +88,7 @@ FROM sys.triggers t JOIN sys.objects p ON p.object_id = t.parent_id WHERE t.pare
             }
 
             string login = builder.IntegratedSecurity ? Environment.UserDomainName + "\\" + Environment.UserName : builder.UserID;
-            ServerCatalog catalog = new ServerCatalog(folder, login);
+            ServerCatalog catalog = new ServerCatalog(folder);
             catalog.Load(null);
             try
             {
@@ -247,7 +236,7 @@ FROM sys.triggers t JOIN sys.objects p ON p.object_id = t.parent_id WHERE t.pare
         /// <summary>
         /// Refuses a SQL login that the server's rows lack, that is disabled, or whose password
         /// does not give the stored hash (SQL Server's form: a version word, a 4-byte salt, then
-        /// SHA-512, or SHA-1 for version 1, of the UTF-16 password followed by the salt).
+        /// SHA-512 of the UTF-16 password followed by the salt).
         /// </summary>
         private void CheckLogin(string user, string password)
         {
@@ -271,8 +260,7 @@ FROM sys.triggers t JOIN sys.objects p ON p.object_id = t.parent_id WHERE t.pare
         {
             byte[] salt = hash.Skip(2).Take(4).ToArray();
             byte[] input = Encoding.Unicode.GetBytes(password).Concat(salt).ToArray();
-            HashAlgorithm algorithm = hash[1] == 1 ? (HashAlgorithm)SHA1.Create() : SHA512.Create();
-            using (algorithm)
+            using (SHA512 algorithm = SHA512.Create())
             {
                 return algorithm.ComputeHash(input).SequenceEqual(hash.Skip(6));
             }

@@ -19,7 +19,7 @@ namespace Devart.Data.SqlServer
     }
 
     /// <summary>
-    /// Runs a T-SQL batch: DECLARE, SET, IF, USE, EXEC of xp_msver, xp_instance_regread and
+    /// Runs a T-SQL batch: DECLARE, IF, EXEC of xp_msver, xp_instance_regread and
     /// sp_fulltext_service, and queries (rewritten for SQLite), with @variables bound by name.
     /// </summary>
     internal sealed class TSqlBatch
@@ -42,11 +42,6 @@ namespace Devart.Data.SqlServer
 
         internal int RecordsAffected { get; private set; }
 
-        internal Dictionary<string, object> Variables
-        {
-            get { return variables; }
-        }
-
         internal void Run(string text)
         {
             List<List<Token>> statements = TSqlText.Statements(TSqlText.Tokenize(text));
@@ -58,77 +53,37 @@ namespace Devart.Data.SqlServer
                 if (first.IsWord("IF"))
                 {
                     List<Token> condition = statement.Skip(statement.IndexOf(first) + 1).ToList();
-                    if (Convert.ToInt64(Evaluate(condition, "CASE WHEN ", " THEN 1 ELSE 0 END") ?? 0L) != 1)
+                    if (Convert.ToInt64(Evaluate(condition) ?? 0L) != 1)
                     {
                         i++;
                     }
                 }
                 else if (first.IsWord("DECLARE"))
                 {
-                    Declare(statement);
-                }
-                else if (first.IsWord("SET"))
-                {
-                    if (words.Count > 2 && words[1].Kind == TokenKind.Variable && words[2].IsSymbol("="))
+                    // DECLARE @a type [, @b type]: the variables start as NULL.
+                    foreach (Token word in words.Where(w => w.Kind == TokenKind.Variable))
                     {
-                        int at = statement.IndexOf(words[2]) + 1;
-                        variables[words[1].Value] = Evaluate(statement.Skip(at).ToList(), string.Empty, string.Empty);
+                        variables[word.Value] = null;
                     }
-                }
-                else if (first.IsWord("USE"))
-                {
-                    connection.ChangeDatabase(words[1].Value);
                 }
                 else if (first.IsWord("EXEC") || first.IsWord("EXECUTE"))
                 {
                     Execute(words);
                 }
-                else if (!first.IsWord("PRINT"))
+                else
                 {
                     Query(statement);
                 }
             }
         }
 
-        private static int Depth(List<Token> statement, Token token)
+        private object Evaluate(List<Token> condition)
         {
-            int depth = 0;
-            foreach (Token t in statement)
-            {
-                if (t == token) return depth;
-                if (t.IsSymbol("(")) depth++;
-                if (t.IsSymbol(")")) depth--;
-            }
-            return depth;
-        }
-
-        private object Evaluate(List<Token> expression, string before, string after)
-        {
-            List<Token> query = TSqlText.Tokenize("SELECT " + before);
-            query.AddRange(expression);
-            query.AddRange(TSqlText.Tokenize(after));
+            List<Token> query = TSqlText.Tokenize("SELECT CASE WHEN ");
+            query.AddRange(condition);
+            query.AddRange(TSqlText.Tokenize(" THEN 1 ELSE 0 END"));
             ResultSet result = Select(TSqlDialect.Rewrite(query, connection.Catalog, null), null, variables);
             return result.Rows.Count == 0 ? null : result.Rows[0][0];
-        }
-
-        /// <summary>
-        /// DECLARE @a type [= value] [, @b type ...]: the variables start as NULL or their value.
-        /// </summary>
-        private void Declare(List<Token> statement)
-        {
-            List<Token> words = TSqlText.Significant(statement);
-            for (int i = 1; i < words.Count; i++)
-            {
-                if (words[i].Kind != TokenKind.Variable) continue;
-                variables[words[i].Value] = null;
-                int equals = words.FindIndex(i, t => t.IsSymbol("=") || t.IsSymbol(","));
-                if (equals > 0 && words[equals].IsSymbol("="))
-                {
-                    int end = words.FindIndex(equals, t => t.IsSymbol(",") && Depth(statement, t) == 0);
-                    List<Token> value = statement.GetRange(statement.IndexOf(words[equals]) + 1, (end < 0 ? statement.Count : statement.IndexOf(words[end])) - statement.IndexOf(words[equals]) - 1);
-                    variables[words[i].Value] = Evaluate(value, string.Empty, string.Empty);
-                }
-            }
         }
 
         /// <summary>
@@ -137,15 +92,10 @@ namespace Devart.Data.SqlServer
         /// </summary>
         private void Execute(List<Token> words)
         {
-            int at = 1;
-            if (words.Count > 3 && words[1].Kind == TokenKind.Variable && words[2].IsSymbol("="))
-            {
-                at = 3;
-            }
-            string procedure = (words[at].Parts != null ? words[at].Parts[words[at].Parts.Length - 1] : words[at].Value).ToLowerInvariant();
+            string procedure = (words[1].Parts != null ? words[1].Parts[words[1].Parts.Length - 1] : words[1].Value).ToLowerInvariant();
             List<KeyValuePair<string, Token>> arguments = new List<KeyValuePair<string, Token>>();
             List<Token> outputs = new List<Token>();
-            for (int i = at + 1; i < words.Count; i++)
+            for (int i = 2; i < words.Count; i++)
             {
                 string name = null;
                 if (words[i].Kind == TokenKind.Variable && i + 2 < words.Count && words[i + 1].IsSymbol("="))
@@ -165,12 +115,10 @@ namespace Devart.Data.SqlServer
             switch (procedure)
             {
                 case "xp_msver":
-                    object filter = Argument(arguments, 0, "@optname");
                     Results.Add(Lookup(@"SELECT ""index"" AS [Index], name AS [Name], internal_value AS [Internal_Value], character_value AS [Character_Value]
-FROM server.msver WHERE @p0 IS NULL OR name = @p0 ORDER BY ""index""", filter));
+FROM server.msver ORDER BY ""index"""));
                     break;
                 case "xp_instance_regread":
-                case "xp_regread":
                     ResultSet value = Lookup("SELECT value_name AS Value, data AS Data FROM server.registry WHERE rootkey = @p0 AND key = @p1 AND value_name = @p2",
                         Argument(arguments, 0, "@rootkey"), Argument(arguments, 1, "@key"), Argument(arguments, 2, "@value_name"));
                     Token output = arguments.Count > 3 ? arguments[3].Value : null;
@@ -191,24 +139,11 @@ FROM server.msver WHERE @p0 IS NULL OR name = @p0 ORDER BY ""index""", filter));
             }
         }
 
-        private object Argument(List<KeyValuePair<string, Token>> arguments, int position, string name)
+        private static object Argument(List<KeyValuePair<string, Token>> arguments, int position, string name)
         {
             int index = arguments.FindIndex(a => a.Key == name);
             Token token = index >= 0 ? arguments[index].Value : position < arguments.Count && arguments[position].Key == null ? arguments[position].Value : null;
-            if (token == null || token.IsWord("NULL") || token.IsWord("DEFAULT"))
-            {
-                return null;
-            }
-            if (token.Kind == TokenKind.Variable)
-            {
-                object value;
-                return variables.TryGetValue(token.Value, out value) ? value : null;
-            }
-            if (token.Kind == TokenKind.Number)
-            {
-                return token.Value.Contains(".") ? (object)double.Parse(token.Value, System.Globalization.CultureInfo.InvariantCulture) : long.Parse(token.Value);
-            }
-            return token.Value;
+            return token == null ? null : token.Value;
         }
 
         private void Query(List<Token> statement)

@@ -27,11 +27,6 @@ namespace Devart.Data.SqlServer
             "FROM", "WHERE", "GROUP", "ORDER", "HAVING", "UNION", "EXCEPT", "INTERSECT", "INTO"
         };
 
-        private static readonly HashSet<string> Hints = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        {
-            "NOLOCK", "READUNCOMMITTED", "READCOMMITTED", "HOLDLOCK", "ROWLOCK", "NOWAIT"
-        };
-
         private static readonly Dictionary<string, string> Functions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
             { "ISNULL", "ifnull" }, { "LEFT", "TSQL_LEFT" }
@@ -52,7 +47,7 @@ namespace Devart.Data.SqlServer
                 if (token.IsWord("WITH") && next >= 0 && tokens[next].IsSymbol("("))
                 {
                     int close = Close(tokens, next);
-                    if (close > next + 1 && Enumerable.Range(next + 1, close - next - 1).All(k => tokens[k].IsBlank || tokens[k].IsSymbol(",") || Hints.Contains(tokens[k].Value ?? string.Empty)))
+                    if (close > next + 1 && Enumerable.Range(next + 1, close - next - 1).All(k => tokens[k].IsBlank || tokens[k].IsWord("NOLOCK")))
                     {
                         tokens.RemoveRange(i, close - i + 1);
                         i--;
@@ -62,7 +57,7 @@ namespace Devart.Data.SqlServer
                 {
                     RewriteName(token, catalog);
                     int alias = next >= 0 && tokens[next].IsWord("AS") ? Next(tokens, next) : next;
-                    if (token.Parts.Length == 2 && alias >= 0 && IsAlias(tokens[alias]) && Array.Exists(new[] { "sys", "INFORMATION_SCHEMA", "msdb", "server" }, s => string.Equals(s, token.Parts[0], StringComparison.OrdinalIgnoreCase)))
+                    if (token.Parts.Length == 2 && alias >= 0 && IsAlias(tokens[alias]) && Array.Exists(ServerCatalog.Schemas, s => string.Equals(s, token.Parts[0], StringComparison.OrdinalIgnoreCase)))
                     {
                         aliases[tokens[alias].Value] = token.Value;
                     }
@@ -240,14 +235,8 @@ namespace Devart.Data.SqlServer
         private static void Top(List<Token> tokens, int select, int top)
         {
             int count = Next(tokens, top);
-            int end = count;
-            if (tokens[count].IsSymbol("("))
-            {
-                end = Close(tokens, count);
-                count = Next(tokens, count);
-            }
             string limit = tokens[count].Text;
-            tokens.RemoveRange(top, end - top + 1);
+            tokens.RemoveRange(top, count - top + 1);
 
             int depth = 0;
             bool from = false;

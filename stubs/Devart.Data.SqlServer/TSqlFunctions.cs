@@ -184,10 +184,6 @@ WHERE c.object_id = @p0 AND c.name = @p1", Map(
         {
             public DatabasePropertyEx() : base("SELECT {0} FROM sys.databases d WHERE d.name = @p0", Map(
                 "Collation", "d.collation_name",
-                "Status", "d.state_desc",
-                "Recovery", "d.recovery_model_desc",
-                "UserAccess", "d.user_access_desc",
-                "Updateability", "CASE WHEN d.is_read_only = 1 THEN 'READ_ONLY' ELSE 'READ_WRITE' END",
                 "Edition", "(SELECT p.value FROM server.properties p WHERE p.name = 'Edition')"))
             {
             }
@@ -197,8 +193,7 @@ WHERE c.object_id = @p0 AND c.name = @p1", Map(
         internal sealed class IndexKeyProperty : Property
         {
             public IndexKeyProperty() : base("SELECT {0} FROM sys.index_columns ic WHERE ic.object_id = @p0 AND ic.index_id = @p1 AND ic.key_ordinal = @p2", Map(
-                "IsDescending", "ic.is_descending_key",
-                "ColumnId", "ic.column_id"))
+                "IsDescending", "ic.is_descending_key"))
             {
             }
         }
@@ -207,9 +202,7 @@ WHERE c.object_id = @p0 AND c.name = @p1", Map(
         internal sealed class FileProperty : Property
         {
             public FileProperty() : base("SELECT {0} FROM sys.database_files f WHERE f.name = @p0", Map(
-                "SpaceUsed", "f.space_used",
-                "IsPrimaryFile", "f.file_id = 1",
-                "IsLogFile", "f.type = 1"))
+                "SpaceUsed", "f.space_used"))
             {
             }
         }
@@ -280,22 +273,19 @@ WHERE c.object_id = @p0 AND c.name = @p1", Map(
             public XmlSchemaNamespace() : base("SELECT x.schema_definition FROM sys.xml_schema_collections x JOIN sys.schemas s ON s.schema_id = x.schema_id WHERE s.name = @p0 AND x.name = @p1") { }
         }
 
-        [SqliteFunction(Name = "DB_NAME", Arguments = -1, FuncType = FunctionType.Scalar)]
+        [SqliteFunction(Name = "DB_NAME", Arguments = 0, FuncType = FunctionType.Scalar)]
         internal sealed class DbName : SqliteFunction
         {
             public override object Invoke(object[] args)
             {
-                return args.Length == 0 ? Catalog.Database : Catalog.Scalar("SELECT name FROM sys.databases WHERE database_id = @p0", args[0]);
+                return Catalog.Database;
             }
         }
 
-        [SqliteFunction(Name = "DB_ID", Arguments = -1, FuncType = FunctionType.Scalar)]
-        internal sealed class DbId : SqliteFunction
+        [SqliteFunction(Name = "DB_ID", Arguments = 1, FuncType = FunctionType.Scalar)]
+        internal sealed class DbId : Lookup
         {
-            public override object Invoke(object[] args)
-            {
-                return Catalog.Scalar("SELECT database_id FROM sys.databases WHERE name = @p0", args.Length == 0 ? Catalog.Database : args[0]);
-            }
+            public DbId() : base("SELECT database_id FROM sys.databases WHERE name = @p0") { }
         }
 
         /// <summary>
@@ -386,7 +376,6 @@ JOIN sys.schemas s ON s.schema_id = o.schema_id WHERE s.name = @p0 AND o.name = 
                     case "scale":
                         return 0;
                     case "maxlength":
-                    case "totalbytes":
                         return length;
                     case "collation":
                         return value is string ? Catalog.Scalar("SELECT collation_name FROM sys.databases WHERE name = @p0", Catalog.Database) : null;
@@ -405,7 +394,7 @@ JOIN sys.schemas s ON s.schema_id = o.schema_id WHERE s.name = @p0 AND o.name = 
             }
         }
 
-        [SqliteFunction(Name = "CHARINDEX", Arguments = -1, FuncType = FunctionType.Scalar)]
+        [SqliteFunction(Name = "CHARINDEX", Arguments = 2, FuncType = FunctionType.Scalar)]
         internal sealed class CharIndex : SqliteFunction
         {
             public override object Invoke(object[] args)
@@ -414,9 +403,7 @@ JOIN sys.schemas s ON s.schema_id = o.schema_id WHERE s.name = @p0 AND o.name = 
                 {
                     return null;
                 }
-                int start = args.Length > 2 ? Math.Max(Convert.ToInt32(args[2]) - 1, 0) : 0;
-                string text = Convert.ToString(args[1]);
-                return start > text.Length ? 0 : text.IndexOf(Convert.ToString(args[0]), start, StringComparison.OrdinalIgnoreCase) + 1;
+                return Convert.ToString(args[1]).IndexOf(Convert.ToString(args[0]), StringComparison.OrdinalIgnoreCase) + 1;
             }
         }
 

@@ -64,8 +64,7 @@ namespace Devart.Data.SqlServer
     /// </summary>
     internal static class TSqlText
     {
-        private static readonly string[] StatementWords = { "DECLARE", "EXEC", "EXECUTE", "IF", "USE", "SET", "PRINT" };
-        private static readonly string[] QueryWords = { "SELECT", "WITH", "INSERT", "UPDATE", "DELETE" };
+        private static readonly string[] StatementWords = { "DECLARE", "EXEC", "EXECUTE", "IF" };
 
         internal static List<Token> Tokenize(string text)
         {
@@ -147,7 +146,7 @@ namespace Devart.Data.SqlServer
 
         /// <summary>
         /// Splits a batch into statements: at semicolons, before the words that begin a statement
-        /// of their own (DECLARE, EXEC, IF, ...), which T-SQL lets stand without one, and before a
+        /// of their own (DECLARE, EXEC, IF), which T-SQL lets stand without one, and before a
         /// query that follows such a statement (an IF's body is then the next statement).
         /// </summary>
         internal static List<List<Token>> Statements(List<Token> tokens)
@@ -162,8 +161,7 @@ namespace Devart.Data.SqlServer
                 bool starts = depth == 0 && token.Kind == TokenKind.Word && Array.Exists(StatementWords, w => token.IsWord(w));
                 // After DECLARE, EXEC, IF ... a query begins a statement of its own.
                 List<Token> words = Significant(statement);
-                starts |= depth == 0 && words.Count > 0 && words[0].Kind == TokenKind.Word && Array.Exists(StatementWords, w => words[0].IsWord(w))
-                    && Array.Exists(QueryWords, w => token.IsWord(w));
+                starts |= depth == 0 && words.Count > 0 && Array.Exists(StatementWords, w => words[0].IsWord(w)) && token.IsWord("SELECT");
                 if (depth == 0 && (token.IsSymbol(";") || starts))
                 {
                     if (Significant(statement).Count > 0)
