@@ -42,28 +42,19 @@ namespace Devart.Data.SqlServer
                     return System.Convert.ToDouble(value, invariant);
                 case "decimal":
                 case "numeric":
-                case "money":
-                case "smallmoney":
                     return System.Convert.ToDecimal(value, invariant);
                 case "datetime":
-                case "datetime2":
-                case "smalldatetime":
-                case "date":
                     return value is DateTime ? value : DateTime.Parse(System.Convert.ToString(value, invariant), invariant);
                 case "uniqueidentifier":
                     return value is Guid ? value : value is byte[] ? new Guid((byte[])value) : new Guid(System.Convert.ToString(value, invariant));
                 case "binary":
                 case "varbinary":
                 case "image":
-                case "timestamp":
-                case "rowversion":
                     return value is byte[] ? value : value is Guid ? ((Guid)value).ToByteArray() : System.Text.Encoding.Unicode.GetBytes(System.Convert.ToString(value, invariant));
                 case "char":
                 case "nchar":
                 case "varchar":
                 case "nvarchar":
-                case "text":
-                case "ntext":
                 case "sysname":
                 case "xml":
                     return value is byte[] ? System.Text.Encoding.Unicode.GetString((byte[])value) : System.Convert.ToString(value, invariant);
