@@ -145,9 +145,9 @@ namespace Devart.Data.SqlServer
         }
 
         /// <summary>
-        /// Splits a batch into statements: at semicolons, before the words that begin a statement
-        /// of their own (DECLARE, EXEC, IF), which T-SQL lets stand without one, and before a
-        /// query that follows such a statement (an IF's body is then the next statement).
+        /// Splits a batch into statements: at semicolons and before the words that begin a
+        /// statement of their own (DECLARE, EXEC, IF), which T-SQL lets stand without one (an IF's
+        /// body is then the next statement).
         /// </summary>
         internal static List<List<Token>> Statements(List<Token> tokens)
         {
@@ -158,10 +158,7 @@ namespace Devart.Data.SqlServer
             {
                 if (token.IsSymbol("(")) depth++;
                 if (token.IsSymbol(")")) depth--;
-                bool starts = depth == 0 && token.Kind == TokenKind.Word && Array.Exists(StatementWords, w => token.IsWord(w));
-                // After DECLARE, EXEC, IF ... a query begins a statement of its own.
-                List<Token> words = Significant(statement);
-                starts |= depth == 0 && words.Count > 0 && Array.Exists(StatementWords, w => words[0].IsWord(w)) && token.IsWord("SELECT");
+                bool starts = depth == 0 && Array.Exists(StatementWords, w => token.IsWord(w));
                 if (depth == 0 && (token.IsSymbol(";") || starts))
                 {
                     if (Significant(statement).Count > 0)
