@@ -128,11 +128,9 @@ namespace Devart.SytaTor.DbObjectModels
 	{
 		public ObjectModelName(Devart.SytaTor.Repository.ISchemaObjectNameConverter converter)
 		{
-			Converter = converter;
 			Parts = new NameParts();
 		}
 
-		public Devart.SytaTor.Repository.ISchemaObjectNameConverter Converter { get; private set; }
 		public NameParts Parts { get; private set; }
 
 		public string Name
@@ -250,22 +248,17 @@ namespace Devart.SytaTor.DbObjectModels
 		}
 
 		/// <summary>
-		/// Keeps a long text in the cache (in the model when there is none), under this model and
-		/// the key.
+		/// Keeps a long text in the model under the key: the readers' context has no text cache
+		/// here, so the cache given is null.
 		/// </summary>
 		public void SetCachedString(byte key, string text, ITextCache cache)
 		{
-			if (cache == null)
-				texts[key] = text;
-			else
-				cache.AddObject(Tuple.Create(this, key), text);
+			texts[key] = text;
 		}
 
 		public string GetCachedString(byte key, ITextCache cache)
 		{
 			string text;
-			if (cache != null)
-				return cache.GetObjectText(Tuple.Create(this, key));
 			return texts.TryGetValue(key, out text) ? text : null;
 		}
 

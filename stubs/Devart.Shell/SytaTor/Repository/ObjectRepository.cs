@@ -118,17 +118,10 @@ namespace Devart.SytaTor.Repository
 	internal sealed class ServerObjectMapper : IServerObjectMapper
 	{
 		private readonly IDbObjectSourceConnection source;
-		private readonly ITextCache cache;
-
-		public ServerObjectMapper(IDbObjectSourceConnection source, ITextCache cache)
-		{
-			this.source = source;
-			this.cache = cache;
-		}
 
 		public ServerObjectMapper(IDbObjectSourceConnection source)
-			: this(source, null)
 		{
+			this.source = source;
 		}
 
 		public IServerReaderProvider ReaderProvider { get; set; }
@@ -136,13 +129,13 @@ namespace Devart.SytaTor.Repository
 		public IDbObjectModel Fill(IErrorHandler errorHandler, IProgress progress)
 		{
 			IDbObjectModel server = ReaderProvider.GetServerModel((IServerLocation)source);
-			Run(new ServerReaderContext(source, cache, server, server), errorHandler, progress);
+			Run(new ServerReaderContext(source, server, server), errorHandler, progress);
 			return server;
 		}
 
 		public void LoadUp(IDbObjectModel server, IDbObjectModel database, IErrorHandler errorHandler, IProgress progress)
 		{
-			Run(new ServerReaderContext(source, cache, server, database), errorHandler, progress);
+			Run(new ServerReaderContext(source, server, database), errorHandler, progress);
 		}
 
 		/// <summary>
@@ -263,12 +256,11 @@ namespace Devart.SytaTor.Repository
 		private readonly Dictionary<Guid, IDbObjectModel> byUid = new Dictionary<Guid, IDbObjectModel>();
 		private readonly List<IDbObjectModel> pending = new List<IDbObjectModel>();
 
-		public ServerReaderContext(IDbObjectSourceConnection source, ITextCache cache, IDbObjectModel server, IDbObjectModel parent)
+		public ServerReaderContext(IDbObjectSourceConnection source, IDbObjectModel server, IDbObjectModel parent)
 		{
 			this.source = source;
 			this.server = server;
 			Parent = parent;
-			TextCache = cache;
 			NameConverter = new SqlObjectNameConverter();
 			Readers = new List<IServerReader>();
 			byUid[server.UID] = server;
@@ -276,9 +268,16 @@ namespace Devart.SytaTor.Repository
 		}
 
 		public IDbObjectModel Parent { get; private set; }
-		public ITextCache TextCache { get; private set; }
 		public ISchemaObjectNameConverter NameConverter { get; private set; }
 		public List<IServerReader> Readers { get; private set; }
+
+		/// <summary>
+		/// None: the readers keep long texts in their models.
+		/// </summary>
+		public ITextCache TextCache
+		{
+			get { return null; }
+		}
 
 		public IServerInformation ServerInfo
 		{
