@@ -124,13 +124,13 @@ namespace Devart.SytaTor.Compare
 		IDictionary<IDbObject, IList<DependencyInfo>> BuildDependencies();
 	}
 
+	/// <summary>
+	/// Not kept: the scripts made here are the objects' own definitions, as the options ask.
+	/// </summary>
 	internal sealed class SchemaComparisonOptions : ISchemaComparisonOptions
 	{
-		private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
 		public void SetValue(string name, object value)
 		{
-			values[name] = value;
 		}
 	}
 
@@ -154,11 +154,16 @@ namespace Devart.SytaTor.Compare
 			if (target != null)
 				throw new NotSupportedException("Only creating scripts are made.");
 			IDbObjectModel model = ((ModelDbObject)source).Model;
-			DbObjectModel dbModel = model as DbObjectModel;
-			string text = dbModel == null ? null : dbModel.GetCachedString(ModuleTextKey, null);
+			string text = ModuleText(model);
 			if (!string.IsNullOrEmpty(text))
 				return text.Trim() + Environment.NewLine + "GO";
 			return Create(model) + Environment.NewLine + "GO";
+		}
+
+		internal static string ModuleText(IDbObjectModel model)
+		{
+			DbObjectModel dbModel = model as DbObjectModel;
+			return dbModel == null ? null : dbModel.GetCachedString(ModuleTextKey, null);
 		}
 
 		private static string Create(IDbObjectModel model)
@@ -283,7 +288,6 @@ namespace Devart.SytaTor.Compare
 	/// </summary>
 	internal sealed class DependencyBuilder : IDependencyBuilder
 	{
-		private const byte ModuleTextKey = 2;
 		private List<ModelDbObject> objects;
 
 		public bool UpdateStatusBar { get; set; }
@@ -309,7 +313,7 @@ namespace Devart.SytaTor.Compare
 							used.Add(target);
 					}
 				}
-				string text = item.Model is DbObjectModel ? ((DbObjectModel)item.Model).GetCachedString(ModuleTextKey, null) : null;
+				string text = ComparisonService.ModuleText(item.Model);
 				if (!string.IsNullOrEmpty(text))
 					used.UnionWith(objects.Where(o => Names(o.Model, text)));
 				used.Remove(item);
