@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace Devart.SytaTor
 {
-	public sealed class DbObjectType : IComparable<DbObjectType>, IComparable, IEquatable<DbObjectType>
+	public sealed class DbObjectType : IComparable<DbObjectType>, IEquatable<DbObjectType>
 	{
 		private static readonly List<KeyValuePair<string, ulong>> names = new List<KeyValuePair<string, ulong>>();
 		private static int next;
@@ -48,7 +48,6 @@ namespace Devart.SytaTor
 		public static readonly DbObjectType CheckConstraint = Kind("CheckConstraint");
 		public static readonly DbObjectType DefaultConstraint = Kind("DefaultConstraint");
 		public static readonly DbObjectType UniqueKey = Kind("UniqueKey");
-		public static readonly DbObjectType PrimaryKey = Kind("PrimaryKey");
 		public static readonly DbObjectType ForeignKey = Kind("ForeignKey");
 		public static readonly DbObjectType Default = Kind("Default");
 		public static readonly DbObjectType Rule = Kind("Rule");
@@ -85,7 +84,7 @@ namespace Devart.SytaTor
 		public static readonly DbObjectType ServerPrincipals = Login | ServerRole;
 		public static readonly DbObjectType AllDataTypes = UserDataType | UserTableType | ClrDataType;
 		public static readonly DbObjectType SchemaLevelObjects = Table | View | Procedure | Function | TableValuedFunction | Aggregate
-			| Trigger | CheckConstraint | DefaultConstraint | UniqueKey | PrimaryKey | ForeignKey | Default | Rule | Synonym | Sequence
+			| Trigger | CheckConstraint | DefaultConstraint | UniqueKey | ForeignKey | Default | Rule | Synonym | Sequence
 			| UserDataType | UserTableType | ClrDataType | XmlSchemaCollection | Queue | Service;
 
 		public static DbObjectType operator |(DbObjectType a, DbObjectType b)
@@ -129,11 +128,6 @@ namespace Devart.SytaTor
 		public int CompareTo(DbObjectType other)
 		{
 			return other == null ? 1 : mask.CompareTo(other.mask);
-		}
-
-		int IComparable.CompareTo(object obj)
-		{
-			return CompareTo(obj as DbObjectType);
 		}
 
 		/// <summary>

@@ -568,9 +568,7 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 	public enum FileType
 	{
 		ROWS,
-		LOG,
-		FILESTREAM,
-		FULLTEXT
+		LOG
 	}
 
 	public enum RestrictAccess

@@ -173,7 +173,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 			: base(name, location, DbObjectType.ApplicationRole)
 		{
 		}
-
 	}
 
 	public partial class SqlDatabaseRoleModel : SqlPrincipalModel
@@ -182,7 +181,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 			: base(name, location, DbObjectType.DatabaseRole)
 		{
 		}
-
 	}
 
 	public partial class SqlSchemaModel : DbObjectModel
@@ -191,7 +189,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 			: base(new ObjectModelName(null), location, DbObjectType.Schema)
 		{
 		}
-
 	}
 
 	public partial class SqlCertificateModel : DbObjectModel, ISqlAuthorizableModel
@@ -271,7 +268,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 			: base(name, location, DbObjectType.Service)
 		{
 		}
-
 	}
 
 	public partial class SqlQueueModel : DbObjectModel
@@ -441,7 +437,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 			: base(name, location, DbObjectType.PartitionScheme)
 		{
 		}
-
 	}
 
 	public partial class SqlTableTypeModel : TableModel
@@ -450,7 +445,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 			: base(name, location, DbObjectType.UserTableType)
 		{
 		}
-
 	}
 
 	public partial class SqlXmlSchemaCollectionModel : DbObjectModel
@@ -516,11 +510,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		{
 		}
 
-		protected SqlDataTypeModel(ObjectModelName name, ILocation location, DbObjectType type)
-			: base(name, location, type)
-		{
-		}
-
 		public bool IsXmlDocument { get; set; }
 		public int Length { get; set; }
 		public int Precision { get; set; }
@@ -533,10 +522,9 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 	public partial class SqlAliasDataTypeModel : SqlDataTypeModel
 	{
 		public SqlAliasDataTypeModel(ObjectModelName name, ILocation location)
-			: base(name, location, DbObjectType.UserDataType)
+			: base(name, location)
 		{
 		}
-
 	}
 
 	public partial class SqlTableModel : TableModel, IDataStorageModel
@@ -630,8 +618,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		{
 		}
 
-		public DateTime CreateDate { get; set; }
-		public DateTime ModifyDate { get; set; }
 		public bool AnsiQuotes { get; set; }
 		public bool AnsiNulls { get; set; }
 		public bool IsEncrypted { get; set; }
@@ -682,11 +668,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		{
 		}
 
-		protected SqlIndexModel(ObjectModelName name, ILocation location, DbObjectType type)
-			: base(name, location, type)
-		{
-		}
-
 		public bool IsClustered { get; set; }
 		public bool PadIndex { get; set; }
 		public int Fillfactor { get; set; }
@@ -701,7 +682,7 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 	public partial class SqlRelationalIndexModel : SqlIndexModel, IDataStorageModel
 	{
 		public SqlRelationalIndexModel(ObjectModelName name, ILocation location)
-			: base(name, location, DbObjectType.Index)
+			: base(name, location)
 		{
 		}
 
@@ -716,7 +697,7 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 	public partial class SqlXmlIndexModel : SqlIndexModel
 	{
 		public SqlXmlIndexModel(ObjectModelName name, ILocation location)
-			: base(name, location, DbObjectType.Index)
+			: base(name, location)
 		{
 		}
 
@@ -726,7 +707,7 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 	public partial class SqlColumnstoreIndexModel : SqlIndexModel
 	{
 		public SqlColumnstoreIndexModel(ObjectModelName name, ILocation location)
-			: base(name, location, DbObjectType.Index)
+			: base(name, location)
 		{
 		}
 
@@ -737,7 +718,7 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 	public partial class SqlSpatialIndexModel : SqlIndexModel
 	{
 		public SqlSpatialIndexModel(ObjectModelName name, ILocation location)
-			: base(name, location, DbObjectType.Index)
+			: base(name, location)
 		{
 		}
 
@@ -758,7 +739,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 			: base(name, location, DbObjectType.Index)
 		{
 		}
-
 	}
 
 	public partial class SqlUniqueKeyModel : UniqueKeyModel
@@ -801,7 +781,6 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 			: base(name, location, DbObjectType.ForeignKey)
 		{
 		}
-
 	}
 
 	public partial class SqlFullTextCatalogModel : DbObjectModel
@@ -839,5 +818,4 @@ namespace Devart.SytaTor.DbObjectModels.SqlServer
 		public IDbObjectReference Grantee { get; set; }
 		public IDbObjectReference Target { get; set; }
 	}
-
 }

@@ -20,14 +20,15 @@ namespace Devart.SytaTor.Repository
 		string Database { get; }
 	}
 
+	/// <summary>
+	/// The repository reads through its mapper, which has the source of its own.
+	/// </summary>
 	public sealed class RepositoryOptions
 	{
 		public RepositoryOptions(IDbObjectSourceConnection source)
 		{
-			Source = source;
 		}
 
-		public IDbObjectSourceConnection Source { get; private set; }
 		public IErrorHandler ErrorHandler { get; set; }
 		public bool DetectDependencies { get; set; }
 	}
@@ -148,8 +149,7 @@ namespace Devart.SytaTor.Repository
 
 	public enum ErrorCategory
 	{
-		Error,
-		Warning
+		Error
 	}
 
 	public interface IErrorHandler
