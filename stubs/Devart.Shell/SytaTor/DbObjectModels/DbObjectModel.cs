@@ -27,7 +27,6 @@ namespace Devart.SytaTor
 		Guid ParentUID { get; set; }
 		IDbObjectReference Parent { get; set; }
 		ObjectModelName ModelName { get; }
-		ILocation Location { get; }
 		DbObjectModelCollection Members { get; }
 		IList<IDbObjectReference> References { get; }
 		void AddReference(IDbObjectReference reference);
@@ -47,7 +46,6 @@ namespace Devart.SytaTor
 		string Name { get; set; }
 		DbObjectType Type { get; set; }
 		IDbObjectReference Parent { get; set; }
-		ILocation Location { get; set; }
 		object Data { get; set; }
 		string Description { get; set; }
 		IDbObjectModel Object { get; set; }

@@ -367,7 +367,7 @@ namespace Devart.SytaTor.Repository
 		{
 			parent.Members.Add(model);
 			if (model.Parent == null)
-				model.Parent = new DbObjectReference { Name = parent.Name, Type = parent.Type, Location = Location };
+				model.Parent = new DbObjectReference { Name = parent.Name, Type = parent.Type };
 			model.Parent.Object = parent;
 			if (model.ParentUID == Guid.Empty)
 				model.ParentUID = parent.UID;
