@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -23,18 +22,13 @@ namespace Devart.Cef
 	/// </summary>
 	public class HandlerEventArgs : EventArgs
 	{
-		public HandlerEventArgs(string name, string[] parameters)
-		{
-			Name = name;
-			Parameters = parameters;
-		}
-
 		public string Name { get; private set; }
 		public string[] Parameters { get; private set; }
 	}
 
 	/// <summary>
-	/// A link of the page is about to be followed; Cancel keeps the page.
+	/// A link of the page was clicked; Cancel keeps the page (here it is kept anyway: links are
+	/// not followed).
 	/// </summary>
 	public class BeforeBrowseEventArgs : EventArgs
 	{
@@ -112,7 +106,6 @@ namespace Devart.Cef
 			"footer", "nav", "dl", "dt", "dd", "blockquote", "caption", "form", "h1", "h2", "h3", "h4", "h5", "h6"
 		};
 
-		private readonly Dictionary<string, EventHandler<HandlerEventArgs>> handlers = new Dictionary<string, EventHandler<HandlerEventArgs>>();
 		private readonly RichTextBox view;
 		private readonly List<Run> runs = new List<Run>();
 		private readonly List<int> matches = new List<int>();
@@ -120,7 +113,6 @@ namespace Devart.Cef
 		private string matchText;
 		private bool matchCase;
 		private int current = -1;
-		private string address;
 
 		public WebBrowser()
 		{
@@ -153,11 +145,10 @@ namespace Devart.Cef
 		public bool DisableNextBackButtonNavigation { get; set; }
 
 		/// <summary>
-		/// Shows the page as if it had been loaded from url; LoadEnd follows.
+		/// Shows the page (nothing is loaded from url); LoadEnd follows.
 		/// </summary>
 		public void LoadString(string html, string url)
 		{
-			address = url;
 			pageText = ToText(html ?? string.Empty);
 			matches.Clear();
 			matchText = null;
@@ -203,14 +194,10 @@ namespace Devart.Cef
 
 		public void AddEventHandler(string name, EventHandler<HandlerEventArgs> handler)
 		{
-			EventHandler<HandlerEventArgs> existing;
-			handlers.TryGetValue(name, out existing);
-			handlers[name] = existing + handler;
 		}
 
 		public void ClearEvents()
 		{
-			handlers.Clear();
 		}
 
 		public void ExecuteJavaScript(string script)
@@ -290,7 +277,8 @@ namespace Devart.Cef
 					text.Append('\n');
 				else if (Blocks.Contains(tag))
 				{
-					NewLine(text);
+					if (text.Length > 0 && text[text.Length - 1] != '\n')
+						text.Append('\n');
 					if (!closing && tag.Length == 2 && tag[0] == 'h' && char.IsDigit(tag[1]) && text.Length > 1 && text[text.Length - 2] != '\n')
 						text.Append('\n');
 				}
@@ -311,12 +299,6 @@ namespace Devart.Cef
 					open.Push(Tuple.Create(tag, new Run { Start = text.Length, Kind = kind.Value, Href = href.Success ? WebUtility.HtmlDecode(href.Groups[1].Value + href.Groups[2].Value + href.Groups[3].Value) : null }));
 			}
 			return text.ToString().TrimEnd();
-		}
-
-		private static void NewLine(StringBuilder text)
-		{
-			if (text.Length > 0 && text[text.Length - 1] != '\n')
-				text.Append('\n');
 		}
 
 		/// <summary>
@@ -369,16 +351,14 @@ namespace Devart.Cef
 		}
 
 		/// <summary>
-		/// A left click on a link follows it unless BeforeBrowse cancels: a link to a file beside
-		/// the page's file is loaded. A right click opens the context menu.
+		/// A left click on a link raises BeforeBrowse. A right click opens the context menu with
+		/// what BeforeContextMenu puts on it.
 		/// </summary>
 		private void OnViewMouseUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Right)
 			{
 				ContextMenuStrip menu = new ContextMenuStrip();
-				menu.Items.Add("Copy", null, (s, a) => view.Copy());
-				menu.Items.Add("Select All", null, (s, a) => view.SelectAll());
 				BeforeContextMenu?.Invoke(this, new BeforeContextMenuEventArgs(menu.Items));
 				if (menu.Items.Count > 0)
 					menu.Show(view, e.Location);
@@ -387,12 +367,7 @@ namespace Devart.Cef
 			Run link = e.Button == MouseButtons.Left && view.SelectionLength == 0 ? FindLink(e.Location) : null;
 			if (link == null)
 				return;
-			BeforeBrowseEventArgs args = new BeforeBrowseEventArgs(link.Href);
-			BeforeBrowse?.Invoke(this, args);
-			Uri page, target;
-			if (!args.Cancel && Uri.TryCreate(address, UriKind.Absolute, out page) && page.IsFile
-				&& Uri.TryCreate(page, link.Href, out target) && target.IsFile && File.Exists(target.LocalPath))
-				LoadString(File.ReadAllText(target.LocalPath), target.LocalPath);
+			BeforeBrowse?.Invoke(this, new BeforeBrowseEventArgs(link.Href));
 		}
 	}
 }

@@ -106,7 +106,7 @@ namespace EvoPdf
 		internal readonly Document Document;
 		internal readonly PdfSharp.Pdf.PdfPage Page;
 		internal readonly List<HtmlRun> Runs = new List<HtmlRun>();
-		private readonly List<InternalLinkElement> links = new List<InternalLinkElement>();
+		internal readonly List<InternalLinkElement> Links = new List<InternalLinkElement>();
 
 		internal PdfPage(Document document, PdfSharp.Pdf.PdfPage page)
 		{
@@ -134,11 +134,6 @@ namespace EvoPdf
 			element.AddTo(this);
 		}
 
-		internal void AddLink(InternalLinkElement link)
-		{
-			links.Add(link);
-		}
-
 		internal void Draw()
 		{
 			using (XGraphics graphics = XGraphics.FromPdfPage(Page))
@@ -148,7 +143,7 @@ namespace EvoPdf
 				if (footer != null)
 					HtmlRun.Draw(graphics, footer.Runs, Margins.Left, Page.Height.Point - Margins.Bottom - footer.Height, footer.Scale);
 			}
-			foreach (InternalLinkElement link in links)
+			foreach (InternalLinkElement link in Links)
 			{
 				RectangleF r = link.Rectangle;
 				double bottom = Page.Height.Point - Margins.Top - r.Bottom;
@@ -217,7 +212,7 @@ namespace EvoPdf
 
 		internal override void AddTo(PdfPage page)
 		{
-			page.AddLink(this);
+			page.Links.Add(this);
 		}
 	}
 

@@ -263,8 +263,8 @@ namespace EvoPdf
 				}
 				if ((tag == "td" || tag == "th") && cells > 0)
 				{
-					double stop = left + (Width - left) * cell++ / cells;
-					lineX = line.Count > 0 && lineX + Em() > stop ? lineX + Em() : Math.Max(lineX, stop);
+					double stop = left + (Width - left) * cell++ / cells, em = Font().Size;
+					lineX = line.Count > 0 && lineX + em > stop ? lineX + em : Math.Max(lineX, stop);
 					indent = stop;
 					space = false;
 				}
@@ -441,11 +441,6 @@ namespace EvoPdf
 				Top -= shift;
 				page = next;
 				Height = page.ContentHeight;
-			}
-
-			private double Em()
-			{
-				return Font().Size;
 			}
 
 			private XFont Font()

@@ -68,11 +68,9 @@ namespace Devart.SytaTor.Integration
 	/// </summary>
 	public abstract class IntegrationModuleBase
 	{
-		private readonly CommandMap commands = new CommandMap();
-
 		public void Start(IIntegratedServiceProvider serviceProvider)
 		{
-			FillCommandMap(commands);
+			FillCommandMap(new CommandMap());
 			CreateShell(serviceProvider).Start();
 		}
 
@@ -82,7 +80,7 @@ namespace Devart.SytaTor.Integration
 	}
 
 	/// <summary>
-	/// An add-in shell runs in Visual Studio, with the IDE's automation object.
+	/// An add-in shell runs in Visual Studio; nothing here uses the IDE's automation object.
 	/// </summary>
 	public class AddInInitParameters : ShellInitParameters
 	{
@@ -90,10 +88,7 @@ namespace Devart.SytaTor.Integration
 		{
 			ProductInfo = productInfo;
 			IdeType = IdeType.Visual_Studio;
-			Dte = dte;
 		}
-
-		public DTE2 Dte { get; private set; }
 	}
 
 	/// <summary>
@@ -103,7 +98,6 @@ namespace Devart.SytaTor.Integration
 	public abstract class AddInShellBase : ShellBase
 	{
 		protected readonly IIntegratedServiceProvider serviceProvider;
-		private ObjectExplorerMenuHandler menuHandler;
 
 		protected AddInShellBase(AddInInitParameters initParams, IIntegratedServiceProvider serviceProvider)
 			: base(initParams)
@@ -126,7 +120,7 @@ namespace Devart.SytaTor.Integration
 		/// </summary>
 		protected IObjectExplorerMenuHandler GetExplorerMenuHandler()
 		{
-			return menuHandler ?? (menuHandler = new ObjectExplorerMenuHandler(GetExplorerHelper()));
+			return new ObjectExplorerMenuHandler(GetExplorerHelper());
 		}
 
 		protected IObjectExplorer GetExplorerHelper()

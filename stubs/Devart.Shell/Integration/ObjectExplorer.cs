@@ -11,7 +11,6 @@ namespace Devart.SytaTor.Integration.Interfaces
 {
 	public enum NodeType
 	{
-		Server,
 		Database,
 		Table
 	}
@@ -54,7 +53,6 @@ namespace Devart.SytaTor.Integration.Interfaces
 
 	public interface IDbExplorerMenuItem
 	{
-		string Text { get; }
 	}
 
 	public interface IObjectExplorerMenuHandler

@@ -22,22 +22,20 @@ namespace Devart.Shell.LanguageService
 	}
 
 	/// <summary>
-	/// A token: its type (-1 at the end of the text), its text, and the places (X column, Y line)
-	/// of its first and last characters.
+	/// A token: its type (-1 at the end of the text), its text, and the place (X column, Y line)
+	/// of its last character.
 	/// </summary>
 	public sealed class LexerToken
 	{
-		public LexerToken(int type, string text, Point start, Point end)
+		public LexerToken(int type, string text, Point end)
 		{
 			Type = type;
 			Text = text;
-			Start = start;
 			End = end;
 		}
 
 		public int Type { get; private set; }
 		public string Text { get; private set; }
-		public Point Start { get; private set; }
 		public Point End { get; private set; }
 	}
 

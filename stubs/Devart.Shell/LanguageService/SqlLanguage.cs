@@ -186,18 +186,17 @@ namespace Devart.SytaTor.LanguageService
 			if (position >= text.Length)
 			{
 				ended = true;
-				CurrentToken = new LexerToken(-1, string.Empty, new Point(column, line), new Point(column, line));
+				CurrentToken = new LexerToken(-1, string.Empty, new Point(column, line));
 				return true;
 			}
 			int type;
 			int length = Scan(out type);
-			Point start = new Point(column, line);
 			string tokenText = text.Substring(position, length);
 			for (int i = 0; i < length - 1; i++)
 				Advance();
 			Point end = new Point(column, line);
 			Advance();
-			CurrentToken = new LexerToken(type, tokenText, start, end);
+			CurrentToken = new LexerToken(type, tokenText, end);
 			if (skipWhitespace && type == (int)LexerTokenType.Text && tokenText.Trim().Length == 0)
 				return NextToken();
 			return true;

@@ -21,7 +21,6 @@ namespace Devart.SytaTor.Wcf
 	public abstract class SytaTorService : ISytaTorService
 	{
 		private const int StartTimeoutSeconds = 60;
-		private object service;
 
 		protected abstract string ServiceUrl { get; }
 
@@ -33,10 +32,7 @@ namespace Devart.SytaTor.Wcf
 		/// <summary>
 		/// The proxy of the service contract declared beside the client; null until LoadServer.
 		/// </summary>
-		protected object Service
-		{
-			get { return service; }
-		}
+		protected object Service { get; private set; }
 
 		/// <summary>
 		/// Connects to the studio; when nobody answers and startApplication is set, starts the
@@ -44,7 +40,7 @@ namespace Devart.SytaTor.Wcf
 		/// </summary>
 		protected void LoadServer(bool startApplication, bool waitForStart)
 		{
-			if (service != null && ((ICommunicationObject)service).State == CommunicationState.Opened)
+			if (Service != null && ((ICommunicationObject)Service).State == CommunicationState.Opened)
 				return;
 			Exception failure;
 			if (TryConnect(out failure))
@@ -74,7 +70,7 @@ namespace Devart.SytaTor.Wcf
 			{
 				proxy = factoryType.GetMethod("CreateChannel", Type.EmptyTypes).Invoke(factory, null);
 				((ICommunicationObject)proxy).Open();
-				service = proxy;
+				Service = proxy;
 				return true;
 			}
 			catch (Exception exc) when (exc is CommunicationException || exc is TimeoutException || exc.InnerException is SocketException)

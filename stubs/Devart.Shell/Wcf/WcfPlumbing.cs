@@ -9,9 +9,9 @@ using System.ServiceModel.Channels;
 
 namespace Devart.SytaTor.Wcf
 {
-	public static class WcfAddress
+	internal static class WcfAddress
 	{
-		public const int DefaultPort = 18765;
+		private const int DefaultPort = 18765;
 
 		/// <summary>
 		/// net.pipe://localhost/Name becomes net.tcp://localhost:port/Name.
