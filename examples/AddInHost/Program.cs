@@ -1,10 +1,13 @@
 using System;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using Devart.SytaTor.Documenter.Integration;
 using Devart.SytaTor.Integration.Interfaces;
 using Devart.SytaTor.Wcf.Documenter.SqlServer;
 using Devart.SytaTor.Wcf.Exceptions;
+using EnvDTE80;
 
 namespace AddInHost
 {
@@ -20,11 +23,12 @@ namespace AddInHost
 	}
 
 	/// <summary>
-	/// The IDE: its object explorer with a selected node, and the services it hands add-ins (no
-	/// automation object: no IDE runs here).
+	/// The IDE: its object explorer with a selected node, and the services it hands add-ins.
 	/// </summary>
 	public sealed class Ide : IObjectExplorer, IIntegratedServiceProvider
 	{
+		private readonly DTE2 dte = (DTE2)new Automation().GetTransparentProxy();
+
 		public IDbExplorerNode SelectedNode { get; set; }
 
 		public event EventHandler<ObjectExplorerMenuEventArgs> MenuOpening;
@@ -36,7 +40,7 @@ namespace AddInHost
 
 		public T GetService<T>() where T : class
 		{
-			return this as T;
+			return typeof(T) == typeof(DTE2) ? (T)dte : this as T;
 		}
 
 		/// <summary>
@@ -47,6 +51,21 @@ namespace AddInHost
 			ContextMenuStrip menu = new ContextMenuStrip();
 			MenuOpening?.Invoke(this, new ObjectExplorerMenuEventArgs(SelectedNode, menu.Items));
 			return menu;
+		}
+
+		/// <summary>
+		/// The IDE's automation object; no IDE runs here, so every call on it fails.
+		/// </summary>
+		private sealed class Automation : RealProxy
+		{
+			public Automation() : base(typeof(DTE2))
+			{
+			}
+
+			public override IMessage Invoke(IMessage msg)
+			{
+				return new ReturnMessage(new NotSupportedException("No IDE runs here."), (IMethodCallMessage)msg);
+			}
 		}
 	}
 
