@@ -10,7 +10,8 @@ using EnvDTE80;
 namespace Devart.Shell
 {
 	/// <summary>
-	/// Base of a shell that runs inside another program; it is the shell ServiceManager names.
+	/// Base of a shell, the studio's or one that runs inside another program; it is the shell
+	/// ServiceManager names.
 	/// </summary>
 	public abstract class ShellBase : IShell
 	{

@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -16,7 +15,7 @@ using Devart.Shell.Common.Utils;
 
 namespace Devart.Shell.Studio
 {
-	public abstract class StudioShellBase : IShell, IDisposable
+	public abstract class StudioShellBase : ShellBase, IDisposable
 	{
 		private readonly StudioInitParameters parameters;
 		private readonly List<IModule> modules = new List<IModule>();
@@ -25,10 +24,10 @@ namespace Devart.Shell.Studio
 		private FindDialog findDialog;
 
 		protected StudioShellBase(StudioInitParameters parameters)
+			: base(parameters)
 		{
 			this.parameters = parameters;
 			ServiceManager.Reset();
-			ServiceManager.Shell = this;
 			ServiceManager.Documents.SettingsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), parameters.ConfigFolderName ?? "Studio");
 		}
 
@@ -43,21 +42,6 @@ namespace Devart.Shell.Studio
 			parameters.ConfigFolderName = (productInfo as ProductInfoBase)?.ConfigFolderName ?? parameters.ApplicationName;
 			parameters.IdeType = IdeType.SytaTorStudio;
 			return parameters;
-		}
-
-		public IProductInfo ProductInfo
-		{
-			get { return parameters.ProductInfo; }
-		}
-
-		public CultureInfo LocaleInfo
-		{
-			get { return CultureInfo.CurrentCulture; }
-		}
-
-		public IdeType IdeType
-		{
-			get { return parameters.IdeType; }
 		}
 
 		public Form MainForm
@@ -88,7 +72,7 @@ namespace Devart.Shell.Studio
 		/// <summary>
 		/// Opens the studio and returns when its main window closes.
 		/// </summary>
-		public void Start()
+		public override void Start()
 		{
 			// Mono's WinForms context posts to a control of the first thread that used it and keeps
 			// the errors of what it runs for an EndInvoke no one calls: the shell posts to a control
@@ -229,7 +213,7 @@ namespace Devart.Shell.Studio
 		/// <summary>
 		/// The shell's commands and bars, then the modules' commands.
 		/// </summary>
-		public virtual void SetupUI()
+		public override void SetupUI()
 		{
 			ICommandService commands = ServiceManager.Commands;
 			ICommandBarService bars = ServiceManager.CommandBars;
