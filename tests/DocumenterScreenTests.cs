@@ -62,11 +62,17 @@ namespace Documenter.Tests
                 DesignDocument document = Loaded(studio);
                 string[] tree = studio.Invoke(() => Tree(document).GetNodes().Select(n => n.Text + (n.Checked ? "+" : "")).ToArray());
                 bool before = studio.Invoke(() => GenerateEnabled(document));
+                Describe(studio, document, "Staff");
+                string[] staff = studio.Invoke(() => Tree(document).GetNodes().Where(n => n.Checked).Select(n => n.Text).ToArray());
+                bool described = studio.Invoke(() => GenerateEnabled(document));
                 Run(studio, () => Tree(document).OnNodeChecked(Node(document, "Shop"), true));
 
                 Assert.Equal(new[] { "Cover Page+", "Servers", "SAMPLE", "System Databases", "master", "model", "msdb", "tempdb", "User Databases", "Shop", "Staff" }, tree);
                 Assert.Equal("SAMPLE.ddoc", document.Moniker);
                 Assert.False(before);
+                // Describing a database left out leaves it, its folders and its objects out.
+                Assert.Equal(new[] { "Cover Page" }, staff);
+                Assert.False(described);
                 Assert.True(studio.Invoke(() => GenerateEnabled(document)));
                 Assert.Equal(new[] { "Cover Page+", "Servers+", "SAMPLE+", "User Databases+", "Shop+" }, studio.Invoke(() => Tree(document).GetNodes().Where(n => n.DocModel.Included).Select(n => n.Text + (n.Checked ? "+" : "")).ToArray()));
                 Assert.Equal(true, document.GetIncludedSection().GetIncluded(Node(document, "Shop").Uid));

@@ -114,7 +114,8 @@ namespace Devart.SytaTor.Documenter
 
 		/// <summary>
 		/// Moves this model's content into target, which takes the place of this model: the models
-		/// its members hold that were owned by this one are owned by target afterwards.
+		/// its members hold that were owned by this one are owned by target afterwards. Whether
+		/// target is included stays as it is.
 		/// </summary>
 		public void TransferTo(DocModel target)
 		{
@@ -124,7 +125,6 @@ namespace Devart.SytaTor.Documenter
 			target.members.AddRange(members);
 			target.displayName = displayName;
 			target.ImageId = ImageId;
-			target.Included = Included;
 			foreach (IProperty member in members)
 			{
 				IEnumerable<IDocModel> children = member.Value is IDocModel ? new[] { (IDocModel)member.Value } : member.Value as IEnumerable<IDocModel> ?? new IDocModel[0];

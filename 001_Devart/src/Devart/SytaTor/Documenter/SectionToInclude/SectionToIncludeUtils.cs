@@ -28,7 +28,7 @@ namespace Devart.SytaTor.Documenter.SectionToInclude
 	{
 		/// <summary>
 		/// Sets the included state of model and the objects below it where a flag of theirs, or
-		/// of an owner, is given; the others keep theirs.
+		/// of an owner, is given; the others keep theirs, unless their database is left out.
 		/// </summary>
 		public static void ApplyObjectsIncluded(IDocModel model, IIncludedSection includedSection)
 		{
@@ -158,7 +158,8 @@ namespace Devart.SytaTor.Documenter.SectionToInclude
 		{
 			if (!visited.Add(model))
 				return;
-			bool? included = GetNearestFlag(model, flags);
+			IIncludable database = model.GetOwnerOfType("Database") as IIncludable;
+			bool? included = GetNearestFlag(model, flags) ?? (database != null && !database.Included ? false : (bool?)null);
 			IIncludable includable = model as IIncludable;
 			if (included.HasValue && includable != null)
 				includable.Included = included.Value;
