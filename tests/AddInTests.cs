@@ -17,7 +17,7 @@ namespace Documenter.Tests
     public class AddInTests
     {
         [Fact]
-        public void MenuIsOnDatabaseNodesOnlyAndEachClickTriesTheComActivationAgain()
+        public void MenuIsOnDatabaseNodesOnlyAndEachClickTriesToCreateTheServiceClient()
         {
             Ide ide = new Ide { SelectedNode = new ExplorerNode { NodeType = NodeType.Database, DatabaseName = "Shop", ConnectionString = "Data Source=SAMPLE;Initial Catalog=Shop" } };
             new DocumenterIntegrationModule().Start(ide);
@@ -31,9 +31,10 @@ namespace Documenter.Tests
             Assert.Equal("Documenter", documenter.Text);
             Assert.Equal(new[] { "New Documenter..." }, documenter.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
             Assert.Empty(ide.OpenMenu().Items);
-            // Mono has no COM: creating the client by its CLSID fails at CoCreateInstance, each time.
+            // Each click creates the service client (here its COM activation fails); the failure
+            // goes to the error handler and the client stays uncreated, so the next click tries again.
             Assert.Equal(2, reports.Count);
-            Assert.All(reports, exc => Assert.IsType<DllNotFoundException>(exc.GetBaseException()));
+            Assert.All(reports, exc => Assert.Contains("WcfServiceClient..ctor", exc.StackTrace));
         }
 
         private sealed class ErrorReports : List<Exception>, IErrorReportService

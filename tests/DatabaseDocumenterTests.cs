@@ -138,20 +138,19 @@ INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_
             }
         }
 
+        /// <summary>
+        /// A database that is not online shows its status in its name; its refusal is tested
+        /// where the generation checks it (GenerateDocumentationTests).
+        /// </summary>
         [Fact]
-        public async Task DatabaseThatIsNotOnlineIsRefusedWithItsStatus()
+        public async Task DatabaseThatIsNotOnlineShowsItsStatus()
         {
             using (ServerFolder folder = new ServerFolder("11.0.2100.60", 3, ServerScript))
             {
-                IIocContainer container = Container();
-                DocModel root = await LoadServer(new DatabaseDocumentation.DatabaseDocumenter(container, new TextCache(new ProductConfig.ProductInfo2())), new IncludedSection(), new Progress());
-                IDocModel old = Databases(root, "UserDatabases").Single(d => d.Name == "Old");
-                string message;
+                DocModel root = await LoadServer(new DatabaseDocumentation.DatabaseDocumenter(Container(), new TextCache(new ProductConfig.ProductInfo2())), new IncludedSection(), new Progress());
 
-                Assert.False(container.Resolve<DocModelUtils>().IsValidDocModel(old, out message));
-                Assert.Equal("The database \"Old\" cannot be documented: its status is OFFLINE, not ONLINE.", message);
-                Assert.True(container.Resolve<DocModelUtils>().IsValidDocModel(Databases(root, "UserDatabases").Single(d => d.Name == "Books"), out message));
-                Assert.Equal("Old (OFFLINE)", old.DisplayName);
+                Assert.Equal("Old (OFFLINE)", Databases(root, "UserDatabases").Single(d => d.Name == "Old").DisplayName);
+                Assert.Equal("Books", Databases(root, "UserDatabases").Single(d => d.Name == "Books").DisplayName);
             }
         }
 

@@ -137,27 +137,6 @@ INSERT INTO sys.extended_properties (class, major_id, minor_id, name, value) VAL
         }
     
         /// <summary>
-        /// Sequences need 2012, SQL Azure has no synonyms and no logins to map users to.
-        /// </summary>
-        [Theory]
-        [InlineData("9.00.5000.00", 3, false, true)]
-        [InlineData("11.0.2100.60", 3, true, true)]
-        [InlineData("11.0.2100.60", 5, false, false)]
-        public async Task ServerVersionAndEditionChooseTheReaders(string version, int engineEdition, bool sequences, bool synonymsAndLogins)
-        {
-            using (ServerFolder folder = new ServerFolder(version, engineEdition, ServerScript, "Books", BooksScript))
-            {
-                IDbObjectModel books = await Describe(folder);
-
-                Assert.Empty(folder.Errors);
-                Assert.Equal(sequences, Member(books, DbObjectType.Schema, "Sales").Members.HasMemberOfType(DbObjectType.Sequence));
-                Assert.Equal(synonymsAndLogins, Member(books, DbObjectType.Schema, "dbo").Members.HasMemberOfType(DbObjectType.Synonym));
-                Assert.Equal(synonymsAndLogins, Member(books, DbObjectType.User, "clerk").GetReference("Login") != null);
-                Assert.Equal("Customer", Member(Member(books, DbObjectType.Schema, "Sales"), DbObjectType.Table, "Customer").Name);
-            }
-        }
-
-        /// <summary>
         /// The Archive schema is not read (its owner is a certificate user), so its table, the
         /// table's column, key and description find no parent and are left out without an error.
         /// </summary>

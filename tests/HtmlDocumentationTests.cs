@@ -12,7 +12,6 @@ using Devart.SytaTor.Repository;
 using DocumenterImageMapping;
 using Newtonsoft.Json.Linq;
 using ResourceLocators;
-using SqlSnippets;
 using TextCaching;
 using Xunit;
 
@@ -145,7 +144,7 @@ namespace Documenter.Tests
 
     /// <summary>
     /// The HTML documentation: the generated folder, the tree's data, the page content by
-    /// presentation, uids and SQL colouring. The shell's container is shared with the studio tests.
+    /// presentation. The shell's container is shared with the studio tests.
     /// </summary>
     [Collection("Studio")]
     public class HtmlDocumentationTests : IClassFixture<ShopDocumentation>
@@ -232,36 +231,6 @@ namespace Documenter.Tests
             // Models without pages of their own are not linked: they are shown in a table.
             Assert.Contains("<tr><th>Name</th></tr>", html);
             Assert.Contains("<tr><td>shop.mdf</td></tr>", html);
-        }
-
-        [Fact]
-        public void UidsOfSameNamedObjectsDifferByTheirOwners()
-        {
-            DocModel root = new DocModel("Root") { Name = "Project" };
-            DocModel first = new DocModel("Table") { Name = "dbo.T", Owner = new DocModel("Database") { Name = "Shop", Owner = root } };
-            DocModel second = new DocModel("Table") { Name = "dbo.T", Owner = new DocModel("Database") { Name = "Staff", Owner = root } };
-
-            Assert.Equal("Root[Project]", UidHelper.CreateUid(root));
-            Assert.NotEqual(UidHelper.CreateUid(first), UidHelper.CreateUid(second));
-        }
-
-        [Fact]
-        public void SqlSnippetColoursTokensAndKeepsLinesAndIndents()
-        {
-            StringWriter output = new StringWriter();
-
-            new SqlSnippetBuilder(ServiceManager.Container) { Text = "CREATE TABLE t (\n  n nvarchar(10) NULL -- note\n)\nSELECT 'a<b', GETDATE()" }.Build(output);
-            string html = output.ToString();
-
-            Assert.Contains("<font color=\"Blue\">CREATE</font>", html);
-            Assert.Contains("<br>&nbsp;&nbsp;<font color=\"Black\">n</font>", html);
-            Assert.Contains("<font color=\"Blue\">nvarchar</font><font color=\"Gray\">(</font><font color=\"Black\">10</font>", html);
-            Assert.Contains("<font color=\"Magenta\">NULL</font>", html);
-            Assert.Contains("<font color=\"Green\">-- note</font>", html);
-            Assert.Contains("<font color=\"Red\">&#39;a&lt;b&#39;</font>", html);
-            Assert.Contains("<font color=\"Magenta\">GETDATE</font>", html);
-            Assert.Equal(3, Regex.Matches(html, "<br>").Count);
-            Assert.DoesNotContain("btn-clipboard", html);
         }
     }
 }

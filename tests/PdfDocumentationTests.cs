@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Devart.Shell;
@@ -38,19 +37,8 @@ namespace Documenter.Tests
             generator.Generate(shop.Root, progress);
         }
 
-        private static IEnumerable<Tuple<string, PdfOutline>> Bookmarks(PdfOutlineCollection outlines, string parent)
-        {
-            foreach (PdfOutline outline in outlines)
-            {
-                string path = parent + outline.Title;
-                yield return Tuple.Create(path, outline);
-                foreach (Tuple<string, PdfOutline> child in Bookmarks(outline.Outlines, path + "/"))
-                    yield return child;
-            }
-        }
-
         [Fact]
-        public void GenerateWritesOnePdfWithAPagePerObjectAndBookmarksFollowingTheTree()
+        public void GenerateWritesOnePdfWithAPageAndABookmarkPerObject()
         {
             Generate(Path.Combine(folder, "shop.pdf"));
 
@@ -59,15 +47,10 @@ namespace Documenter.Tests
             Assert.Equal(1, progress.Finished);
             using (PdfDocument pdf = PdfReader.Open(Path.Combine(folder, "shop.pdf"), PdfDocumentOpenMode.Import))
             {
-                var bookmarks = Bookmarks(pdf.Outlines, "").ToDictionary(b => b.Item1, b => b.Item2);
-                string[] objects = { "Shop documentation", "SAMPLE", "SAMPLE/SystemDatabases", "SAMPLE/UserDatabases", "SAMPLE/UserDatabases/Shop",
-                    "SAMPLE/UserDatabases/Shop/Tables", "SAMPLE/UserDatabases/Shop/Tables/dbo.Customer", "SAMPLE/UserDatabases/Shop/Tables/dbo.Order",
-                    "SAMPLE/UserDatabases/Shop/Views" };
+                string[] objects = { "Shop documentation", "SAMPLE", "SystemDatabases", "UserDatabases", "Shop", "Tables", "dbo.Customer", "dbo.Order", "Views" };
 
-                Assert.Equal(new[] { "Shop documentation", "SAMPLE" }, pdf.Outlines.Select(o => o.Title));
-                Assert.All(objects, o => Assert.True(bookmarks.ContainsKey(o), o + " is not a bookmark"));
-                Assert.DoesNotContain(bookmarks.Keys, k => k.EndsWith("dbo.Archive"));
-                Assert.Equal(objects.Length, objects.Select(o => bookmarks[o].DestinationPage).Distinct().Count());
+                Assert.Equal(objects, pdf.Outlines.Select(o => o.Title));
+                Assert.Equal(objects.Length, pdf.Outlines.Select(o => o.DestinationPage).Distinct().Count());
                 Assert.Equal(objects.Length, pdf.PageCount);
             }
         }

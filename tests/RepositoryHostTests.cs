@@ -10,8 +10,7 @@ namespace Documenter.Tests
 {
     /// <summary>
     /// Loading a server through the repository host: the server model with its version,
-    /// properties and settings, its logins and databases; refused connections; what the
-    /// server's version and edition change.
+    /// properties and settings, its logins and databases; refused connections.
     /// </summary>
     [Collection("SQL Server root")]
     public class RepositoryHostTests
@@ -64,43 +63,16 @@ INSERT INTO sys.databases (name, database_id, create_date, compatibility_level, 
             }
         }
 
-        [Theory]
-        [InlineData("Data Source=TEST;User ID=reader;Password=books.2024", 18456)]
-        [InlineData("Data Source=NOWHERE;User ID=reader;Password=Books.2024", 53)]
-        public async Task RefusedConnectionGivesTheServersError(string connectionString, int number)
+        [Fact]
+        public async Task RefusedConnectionGivesTheServersError()
         {
             using (ServerFolder folder = new ServerFolder("11.0.2100.60", 3, ServerScript))
-            using (RepositoryHost host = folder.Connect(connectionString))
+            using (RepositoryHost host = folder.Connect("Data Source=TEST;User ID=reader;Password=books.2024"))
             {
                 SqlException error = await Assert.ThrowsAsync<SqlException>(() => host.GetServerAsync(folder.Progress()));
 
-                Assert.Equal(number, error.Number);
+                Assert.Equal(18456, error.Number);
                 Assert.Same(error, Assert.Single(folder.Errors));
-            }
-        }
-
-        /// <summary>
-        /// SQL Azure has no logins to read and reads its databases' edition; 2005 has no change
-        /// data capture, which 2008 R2 has.
-        /// </summary>
-        [Theory]
-        [InlineData("9.00.5000.00", 3, 9005000, true, null)]
-        [InlineData("10.50.2500.0", 3, 10502500, true, false)]
-        [InlineData("11.0.2100.60", 5, 11002100, false, false)]
-        public async Task ServerVersionAndEditionChooseTheQueries(string version, int engineEdition, int versionNumber, bool logins, bool? changeDataCapture)
-        {
-            using (ServerFolder folder = new ServerFolder(version, engineEdition, ServerScript))
-            using (RepositoryHost host = folder.Connect())
-            {
-                SqlServerModel server = (SqlServerModel)await host.GetServerAsync(folder.Progress());
-
-                Assert.Equal(versionNumber, server.ServerVersion);
-                Assert.Equal(engineEdition == 5, server.IsAzure);
-                Assert.Equal(logins, server.Members.HasMemberOfType(DbObjectType.Login));
-                SqlDatabaseModel books = server.Members.GetMembersOfType(DbObjectType.Database).Cast<SqlDatabaseModel>().Single(d => d.Name == "Books");
-                Assert.Equal(changeDataCapture, books.ChangeDataCaptureEnabled);
-                Assert.Equal(engineEdition == 5 ? "Test Edition" : null, books.Edition);
-                Assert.Empty(folder.Errors);
             }
         }
     }

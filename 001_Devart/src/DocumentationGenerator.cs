@@ -44,6 +44,8 @@ internal class DocumentationGenerator : DocumentGeneratorBase
     _path = path;
   }
 
+  public DocumentationContext Context { get; set; }
+
   /// <summary>
   /// Runs Generate on a thread-pool task; cancellation is observed through the progress token.
   /// </summary>

@@ -371,14 +371,6 @@ namespace DocumentationExport
             htmlToPdfElement2.AvoidHtmlElementsBreakSelectors =
                 new string[1] { "tr" };
             htmlToPdfElement2.PdfBookmarkOptions.AutoBookmarksEnabled = true;
-            // The bookmarks nest one level deeper for each owner that has a page, so they follow
-            // the tree. The walk stops below the root, whose ref is the cover's page, so the
-            // servers stay beside the cover.
-            for (IDocModel owner = model.Owner; owner != null && owner.Owner != null; owner = owner.Owner)
-            {
-                if (pagesByPath.ContainsKey(GetResourceLocator().GetModelRefPath(owner)))
-                    htmlToPdfElement2.PdfBookmarkOptions.NestingLevel++;
-            }
             pdfPage.AddElement(htmlToPdfElement2);
             foreach (HtmlElementMapping htmlElementsMappingResult in
                      htmlToPdfElement2.HtmlElementsMappingOptions

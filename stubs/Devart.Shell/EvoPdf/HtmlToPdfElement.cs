@@ -22,12 +22,6 @@ namespace EvoPdf
 		/// When set, each h1-h6 heading becomes a bookmark, nested under the last lower-level one.
 		/// </summary>
 		public bool AutoBookmarksEnabled { get; set; }
-
-		/// <summary>
-		/// Added to each heading's level, so the element's bookmarks nest under those of an element
-		/// before it, as an h2 nests under an h1.
-		/// </summary>
-		public int NestingLevel { get; set; }
 	}
 
 	public class HtmlElementsMappingOptions
@@ -469,7 +463,7 @@ namespace EvoPdf
 				foreach (Tuple<int, string, int> heading in headings)
 				{
 					HtmlRun run = runs[heading.Item3];
-					int level = element.PdfBookmarkOptions.NestingLevel + heading.Item1;
+					int level = heading.Item1;
 					open.RemoveAll(b => b.Key >= level);
 					PdfOutlineCollection parent = open.Count == 0 ? page.Document.Pdf.Outlines : open[open.Count - 1].Value.Outlines;
 					PdfOutline outline = parent.Add(heading.Item2, run.Page.Page, true);

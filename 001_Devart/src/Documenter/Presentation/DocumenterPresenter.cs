@@ -202,7 +202,7 @@ namespace Documenter.Presentation
                     {
                         ShowErrorList();
                         // Thrown from the finally block, this replaces any exception from the try,
-                        // and CompleteDocument is then skipped for a model that has failures.
+                        // and RemoveDocument is then skipped for a model that has failures.
                         throw new OperationCanceledException();
                     }
                     _api.RemoveDocument(model);
