@@ -25,6 +25,7 @@ CREATE TABLE sys.databases (name sysname, database_id int, source_database_id in
   is_broker_enabled bit, log_reuse_wait tinyint DEFAULT 0, log_reuse_wait_desc nvarchar(60) DEFAULT 'NOTHING', is_cleanly_shutdown bit, is_supplemental_logging_enabled bit, is_date_correlation_on bit, is_cdc_enabled bit, is_encrypted bit, is_honor_broker_priority_on bit,
   containment tinyint DEFAULT 0, containment_desc nvarchar(60) DEFAULT 'NONE', target_recovery_time_in_seconds int DEFAULT 0, default_language_lcid smallint, default_language_name nvarchar(128),
   default_fulltext_language_lcid int, default_fulltext_language_name nvarchar(128), is_nested_triggers_on bit, is_transform_noise_words_on bit, two_digit_year_cutoff smallint);
+CREATE TABLE sys.database_recovery_status (database_id int, family_guid uniqueidentifier);
 CREATE TABLE sys.database_filestream_options (database_id int, non_transacted_access tinyint, non_transacted_access_desc nvarchar(60), directory_name nvarchar(255));
 CREATE TABLE sys.change_tracking_databases (database_id int, is_auto_cleanup_on bit, retention_period int, retention_period_units int, retention_period_units_desc nvarchar(60));
 CREATE TABLE sys.dm_database_encryption_keys (database_id int, encryption_state int, create_date datetime, key_algorithm nvarchar(32), key_length int, encryptor_thumbprint varbinary(32), encryptor_type nvarchar(32), percent_complete real);
@@ -80,6 +81,7 @@ CREATE TABLE sys.events (object_id int, type int, type_desc nvarchar(60), is_tri
 CREATE TABLE sys.event_notifications (name sysname, object_id int, parent_class tinyint, parent_class_desc nvarchar(60), parent_id int, create_date datetime, modify_date datetime, service_name nvarchar(256), broker_instance nvarchar(128), creator_sid varbinary(85), principal_id int);
 CREATE TABLE sys.sql_modules (object_id int, definition nvarchar(max), uses_ansi_nulls bit DEFAULT 1, uses_quoted_identifier bit DEFAULT 1, is_schema_bound bit, uses_database_collation bit, is_recompiled bit, null_on_null_input bit,
   execute_as_principal_id int, uses_native_compilation bit);
+CREATE TABLE sys.sysobjvalues (valclass tinyint, objid int, subobjid int, imageval varbinary(max));
 CREATE TABLE sys.assembly_modules (object_id int, assembly_id int, assembly_class sysname, assembly_method sysname, null_on_null_input bit, execute_as_principal_id int);
 CREATE TABLE sys.sql_expression_dependencies (referencing_id int, referencing_minor_id int DEFAULT 0, referencing_class tinyint DEFAULT 1, referencing_class_desc nvarchar(60) DEFAULT 'OBJECT_OR_COLUMN',
   is_schema_bound_reference bit, referenced_class tinyint DEFAULT 1, referenced_class_desc nvarchar(60) DEFAULT 'OBJECT_OR_COLUMN', referenced_server_name sysname, referenced_database_name sysname,

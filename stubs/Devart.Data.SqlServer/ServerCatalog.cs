@@ -81,6 +81,11 @@ FROM sys.triggers t JOIN sys.objects p ON p.object_id = t.parent_id WHERE t.pare
         internal static ServerCatalog Open(SqlConnectionStringBuilder builder)
         {
             string server = builder.DataSource.Trim();
+            // The dedicated administrator connection (ADMIN:server) reaches the same server.
+            if (server.StartsWith("ADMIN:", StringComparison.OrdinalIgnoreCase))
+            {
+                server = server.Substring("ADMIN:".Length).Trim();
+            }
             string folder = server.Length == 0 ? null : Path.Combine(Root, server);
             if (folder == null || !Directory.Exists(folder))
             {

@@ -54,6 +54,8 @@ INSERT INTO sys.databases (name, database_id, owner_sid, create_date, compatibil
   ('Shop', 5, X'01', '2024-01-15 10:20:30.000', 110, 'SQL_Latin1_General_CP1_CI_AS', 1, 'FULL', 1, 1, 1, 1, 'c2f1a8e4-5b3d-4a6f-9c7e-1d2b3a4c5e6f', 1033, 'English', 2049),
   ('Staff', 6, X'01', '2024-02-20 14:05:00.000', 110, 'Latin1_General_CI_AS', 3, 'SIMPLE', 1, 1, 0, 0, '3e5d7c9a-1b2f-4d6e-8a0c-2f4e6a8c0b1d', 1033, 'English', 2049);
 
+INSERT INTO sys.database_recovery_status (database_id, family_guid) VALUES (5, '6a1f3c2e-9b4d-4e8a-b7c5-0d2e4f6a8c13');
+
 INSERT INTO sys.sql_logins (name, principal_id, sid, create_date, modify_date, default_database_name, default_language_name, is_policy_checked, is_expiration_checked, password_hash) VALUES
   ('sa', 1, X'01', '2003-04-08 09:10:35.460', '2024-01-10 09:00:00.000', 'master', 'us_english', 1, 0,
    X'02005A1E3C775A41454F69AF5DDD02E141FCCA7B670916F7518612CF64B71F32B69A6FC2B99A77011C7C0473889349D0A1468A9249C00F1DFC3E666225D10436DF2C17FC91FC'),
