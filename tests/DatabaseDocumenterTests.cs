@@ -138,6 +138,35 @@ INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_
             }
         }
 
+        /// <summary>
+        /// A procedure created WITH ENCRYPTION has no text in sys.sql_modules; its page shows the
+        /// text kept encrypted in sys.sysobjvalues (family_guid 11223344-..., object 107).
+        /// </summary>
+        [Fact]
+        public async Task EncryptedProcedureIsDocumentedWithItsText()
+        {
+            string server = ServerScript + @"
+INSERT INTO sys.database_recovery_status (database_id, family_guid) VALUES (5, '11223344-5566-7788-99aa-bbccddeeff00');";
+            string books = DatabaseReaderTests.BooksScript + @"
+INSERT INTO sys.procedures (name, object_id, schema_id) VALUES ('OrderTotal', 107, 5);
+INSERT INTO sys.sql_modules (object_id, definition) VALUES (107, NULL);
+INSERT INTO sys.sysobjvalues (valclass, objid, subobjid, imageval) VALUES (1, 107, 1, X'52946EF3106FFA90F578C43CC4D8AD2089BB09CAB7BA3979B81680A25C2E06BE13F5AFCAFDE7F832BCF9DA02516C1A326480D8ACDB3765852BAAD05E29D15E369020C3D524EA8948691F6BDC6EF263B398D1647FCE9615C460E1EDAE8014DD92FF8C614D1D0D90F1CAEBFAA862480C3CB8FD3D2A7B0C458D79F9656ECAA38D961AF6B521F14886BE940E3FF4CD464EEDB73C06BACB21F11944DACE6121CBADDFF3872B81791661215E9C74FAD363');";
+            using (ServerFolder folder = new ServerFolder("11.0.2100.60", 3, server, "Books", books))
+            {
+                Progress progress = new Progress();
+                string output = await Document(Container(), new IncludedSection(), progress);
+                try
+                {
+                    Assert.DoesNotContain(progress.Messages, m => m.Contains("could not"));
+                    Assert.Contains("CREATE PROCEDURE Sales.OrderTotal WITH ENCRYPTION AS SELECT COUNT(*) FROM Sales.[Order]", Text(output, Books + "Programmability/Procedures/Sales.OrderTotal.html"));
+                }
+                finally
+                {
+                    Directory.Delete(output, true);
+                }
+            }
+        }
+
         [Fact]
         public async Task DatabaseThatIsNotOnlineIsRefusedWithItsStatus()
         {
