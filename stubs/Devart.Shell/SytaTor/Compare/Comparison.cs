@@ -234,8 +234,9 @@ namespace Devart.SytaTor.Compare
 			StringBuilder script = new StringBuilder(head).AppendLine(" (");
 			script.Append("  ").Append(string.Join("," + Environment.NewLine + "  ", lines)).AppendLine().Append(")");
 			foreach (SqlIndexModel index in table.Indexes.OfType<SqlIndexModel>().Where(i => !(i is SqlRelationalIndexModel) || ((SqlRelationalIndexModel)i).RelatedKey == null))
-				script.AppendLine().AppendLine("GO").AppendFormat("CREATE {0}{1}INDEX {2} ON {3} ({4})", index.IsUnique ? "UNIQUE " : string.Empty,
-					index.IsClustered ? "CLUSTERED " : "NONCLUSTERED ", Quote(index.Name), Quote(table.FullName), Names(index.Columns));
+				script.AppendLine().AppendLine("GO").AppendFormat("CREATE {0}{1}INDEX {2} ON {3} ({4}){5}", index.IsUnique ? "UNIQUE " : string.Empty,
+					index.IsClustered ? "CLUSTERED " : "NONCLUSTERED ", Quote(index.Name), Quote(table.FullName), Names(index.Columns),
+					index.GetReference("IncludedColumn") == null ? string.Empty : " INCLUDE (" + Names(index.References.Where(r => r.Description == "IncludedColumn")) + ")");
 			return script.ToString();
 		}
 

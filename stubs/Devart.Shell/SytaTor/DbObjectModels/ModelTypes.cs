@@ -49,11 +49,11 @@ namespace Devart.SytaTor.DbObjectModels
 		}
 
 		/// <summary>
-		/// The references to the indexed columns, in key order.
+		/// The references to the key columns, in key order (the included columns are not keys).
 		/// </summary>
 		public IList<IDbObjectReference> Columns
 		{
-			get { return References.Where(r => r.Type == DbObjectType.Column).ToList(); }
+			get { return References.Where(r => r.Description == "IndexColumn").ToList(); }
 		}
 	}
 

@@ -330,7 +330,8 @@ namespace Devart.SytaTor.Repository
 
 		/// <summary>
 		/// Puts the models whose parents were read after them under their parents, and finds the
-		/// objects of every reference the attached models hold.
+		/// objects of every reference the attached models hold; the principals a role's
+		/// memberships name are also its members (they stay under their database).
 		/// </summary>
 		public void Complete()
 		{
@@ -349,6 +350,8 @@ namespace Devart.SytaTor.Repository
 				{
 					if (reference.Object == null)
 						reference.Object = Resolve(reference, model);
+					if (reference.Description == "RoleMember" && reference.Object != null)
+						model.Members.Add(reference.Object);
 				}
 			}
 		}
