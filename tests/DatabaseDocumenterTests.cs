@@ -139,11 +139,12 @@ INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_
         }
 
         /// <summary>
-        /// A role's member is listed on the role's page and the role on the member's; an index's
-        /// included column stays out of its key columns and is scripted as INCLUDE.
+        /// A role's member is listed on the role's page and the role on the member's, with the
+        /// member's permissions on objects; an index's included column stays out of its key
+        /// columns and is scripted as INCLUDE.
         /// </summary>
         [Fact]
-        public async Task RoleMembersAndIncludedIndexColumnsReachTheirPages()
+        public async Task RoleMembersObjectPermissionsAndIncludedIndexColumnsReachTheirPages()
         {
             string included = "INSERT INTO sys.index_columns (object_id, index_id, index_column_id, column_id, key_ordinal, is_included_column) VALUES (101, 2, 2, 3, 0, 1);";
             using (ServerFolder folder = new ServerFolder("11.0.2100.60", 3, ServerScript, "Books", DatabaseReaderTests.BooksScript + included))
@@ -152,9 +153,11 @@ INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_
                 try
                 {
                     string order = Text(output, Books + "Tables/Sales.Order.html");
+                    string clerk = Text(output, Books + "Security/Users/clerk.html");
 
                     Assert.Matches(@"Members\s+clerk\s", Text(output, Books + "Security/Roles/DatabaseRoles/Clerks.html"));
-                    Assert.Matches(@"Role Memberships\s+Name\s+Clerks\s", Text(output, Books + "Security/Users/clerk.html"));
+                    Assert.Matches(@"Role Memberships\s+Name\s+Clerks\s", clerk);
+                    Assert.Matches(@"Object Level Permissions\s+Object Name\s+Object Type\s+Type\s+Action\s+AddOrder\s+Procedure\s+GRANT\s+EXECUTE\s", clerk);
                     Assert.Matches(@"IX_Order_CustomerId\s+CustomerId\s+False\s", order);
                     Assert.Contains("INDEX [IX_Order_CustomerId] ON [Sales].[Order] ([CustomerId]) INCLUDE ([Qty])", order);
                 }

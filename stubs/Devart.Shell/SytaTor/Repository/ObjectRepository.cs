@@ -330,8 +330,9 @@ namespace Devart.SytaTor.Repository
 
 		/// <summary>
 		/// Puts the models whose parents were read after them under their parents, and finds the
-		/// objects of every reference the attached models hold; the principals a role's
-		/// memberships name are also its members (they stay under their database).
+		/// objects of every reference the attached models hold, and of the parents the references
+		/// name; the principals a role's memberships name are also its members (they stay under
+		/// their database).
 		/// </summary>
 		public void Complete()
 		{
@@ -350,6 +351,8 @@ namespace Devart.SytaTor.Repository
 				{
 					if (reference.Object == null)
 						reference.Object = Resolve(reference, model);
+					for (IDbObjectReference named = reference; named.Parent != null && named.Object != null; named = named.Parent)
+						named.Parent.Object = named.Parent.Object ?? named.Object.Parent?.Object;
 					if (reference.Description == "RoleMember" && reference.Object != null)
 						model.Members.Add(reference.Object);
 				}
