@@ -157,8 +157,8 @@ namespace DatabaseDocumentation {
 
         /// <summary>
         /// Groups the databases by server so each batch uses one controller. Models are numbered
-        /// per group, so the entry order can differ from the order of the databases array, which
-        /// applyObjectsIncluded indexes by the same i.
+        /// per group, so the entry order can differ from the order of the databases array; each
+        /// entry keeps the database it was made from.
         /// </summary>
         private async Task<DatabaseEntry[]> prepareModels(IDocModel[] databases, IProgress progress) {
 
@@ -198,6 +198,7 @@ namespace DatabaseDocumentation {
                         // Works on a copy of the model so a failed build leaves the caller's model
                         // as it was.
                         models[index].Model = new DocModel(database.ObjectType);
+                        models[index].Source = database;
                         ((DocModel)database).TransferTo((DocModel)models[index].Model);
 
                         if(!isDescribed(database)) {
@@ -235,7 +236,7 @@ namespace DatabaseDocumentation {
                 for (int i = 0; i < models.Length; i++) {
                     progress.CancellationToken.ThrowIfCancellationRequested();
                     if (isDescribed(models[i].Model)) {
-                        ((DocModel)models[i].Model).TransferTo((DocModel)databases[i]);
+                        ((DocModel)models[i].Model).TransferTo((DocModel)models[i].Source);
                     }
                     SectionToIncludeUtils.ApplyObjectsIncluded(models[i].Model, includedSection);
                     SectionToIncludeUtils.ApplyPropertiesIncluded(models[i].Model.GetServer().Owner, models[i].Model, includedSection);
@@ -378,6 +379,7 @@ namespace DatabaseDocumentation {
             public IDocModel Model;
             public RepositoryHost Controller;
             public IDbObjectModel DbObject;
+            public IDocModel Source;
         }
     }
 }
