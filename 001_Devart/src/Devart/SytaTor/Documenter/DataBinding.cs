@@ -155,8 +155,8 @@ namespace Devart.SytaTor.Documenter
         }
 
         /// <summary>
-        /// FindChildProperty throws rather than returning null, so the null check only filters out
-        /// a resolved value that is null. The value is placed inside single quotes in the script,
+        /// The value is looked up as a plain .NET property path first, then in the property store,
+        /// and a value that is null is skipped. The value is placed inside single quotes in the script,
         /// which is why it has to be escaped first.
         /// </summary>
         private void SetProperty(BindingEntry rec)
@@ -220,12 +220,10 @@ namespace Devart.SytaTor.Documenter
         private object FindChildProperty(object owner, string propertyName)
         {
             // First a plain .NET property path is tried, then the IDocModel property store. If
-            // neither finds the value, this throws.
+            // neither finds a value, this gives null.
             object obj = FindChildProperty2(owner, propertyName);
             if (obj == null)
                 obj = FindChildIDdocModelProperty(owner, propertyName);
-            if (obj == null)
-                throw new ArgumentException("Cannot find property " + propertyName);
             return obj;
         }
 
@@ -233,7 +231,10 @@ namespace Devart.SytaTor.Documenter
         {
             Type type = FindChildPropertyType2(owner, propertyName);
             if (type == null)
-                type = FindChildIDdocModelProperty(owner, propertyName).GetType();
+            {
+                object storeValue = FindChildIDdocModelProperty(owner, propertyName);
+                type = storeValue != null ? storeValue.GetType() : typeof(string);
+            }
             if (type == null)
                 throw new ArgumentException("Cannot find property " + propertyName);
             return type;
@@ -336,11 +337,22 @@ namespace Devart.SytaTor.Documenter
         private Type FindChildPropertyType2(object owner, string propertyName) // обычный property в .Net
         {
             PropertyInfo oProp = null;
-            // The whole name is looked up as a single property, so dotted paths always fall back
-            // to the store lookup.
-            oProp = owner.GetType().GetProperty(propertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); // property своих данных
-            if (oProp == null)
-                return null;
+            // Each segment of a dotted path is resolved in turn; if a segment is missing or an
+            // intermediate value is null, the lookup falls back to the store.
+            string[] properties = propertyName.Split('.');
+            object ownerProp = owner;
+            for (int i = 0; i < properties.Length; i++)
+            {
+                oProp = ownerProp.GetType().GetProperty(properties[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); // property своих данных
+                if (oProp == null)
+                    return null;
+                if (i != properties.Length - 1)
+                {
+                    ownerProp = oProp.GetValue(ownerProp, null);
+                    if (ownerProp == null)
+                        return null;
+                }
+            }
             return oProp.PropertyType;
         }
 
