@@ -165,7 +165,7 @@ namespace Documenter.Tests
 
             Assert.Contains(Path.Combine(shop.Folder, Tables + "dbo.Customer.html"), pages);
             Assert.DoesNotContain(Path.Combine(shop.Folder, Tables + "dbo.Archive.html"), pages);
-            Assert.Contains("src=\"treeview.html\"", shop.Read("main.html"));
+            Assert.Matches("<frame src=\"treeview.html\"[^<>]* name=\"TREE\">", shop.Read("main.html"));
             Assert.Contains("src=\"startpage.html\"", shop.Read("main.html"));
             Assert.Contains("Shop documentation", shop.Read("startpage.html"));
             Assert.Contains("<td>CustomerId</td><td>int</td>", order);

@@ -91,6 +91,7 @@ namespace Devart.SytaTor.Documenter.Html
             hwriter.WriteAttribute("marginheight", margin.ToString());
             hwriter.WriteAttribute("frameborder", "0");
             hwriter.WriteAttribute("name", name);
+            hwriter.Write(HtmlTextWriter.TagRightChar);
             hwriter.WriteEndTag("frame");
             hwriter.WriteLine();
         }
