@@ -80,6 +80,21 @@ namespace Documenter.Tests
         }
 
         [Fact]
+        public void ConnectionsAcceptedWithNoneCheckedLeaveTheDocumentationNotConnectedWithoutAnError()
+        {
+            using (RunningStudio studio = new RunningStudio())
+            {
+                Start(studio, () => ServiceManager.Commands.InvokeCommand("Documenter", "Documenter", null));
+                ConnectionsForm form = Form<ConnectionsForm>(studio);
+                Run(studio, () => Click(form, "ok"));
+                DesignDocument document = studio.Invoke(() => ServiceManager.Documents.OpenDocuments.OfType<DesignDocument>().Single());
+
+                WaitFor(studio, () => Commands(document) == "connections");
+                Assert.False(studio.Invoke(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && Find<Label>(f, "message") != null)));
+            }
+        }
+
+        [Fact]
         public void SelectedNodeShowsItsPageALinkSelectsItsNodeAndTheStyleChanges()
         {
             using (RunningStudio studio = new RunningStudio())

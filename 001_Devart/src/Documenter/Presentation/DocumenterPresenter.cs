@@ -115,6 +115,7 @@ namespace Documenter.Presentation
             ServiceManager.Events.GetEvent<TreeNodeRenameEvent>().Unsubscribe(OnTreeNodeChecked);
             ServiceManager.Events.GetEvent<TreeNodeEvents>().Unsubscribe(OnDocumentLinkClicked);
             ServiceManager.Events.GetEvent<DocumentCreatedEvent>().Unsubscribe(ShowConnectionsDialog);
+            ServiceManager.Events.GetEvent<DocumentationCompletedEvent>().Unsubscribe(OnDocumentationCompleted);
             ServiceManager.ServiceCreated -= OnServiceCreated;
 
             IDataConnectionService service = ServiceManager.TryGetService<IDataConnectionService>();
@@ -764,11 +765,11 @@ namespace Documenter.Presentation
                 {
                     _cache = new TextCache(GetIocContainer().Resolve<IProductInfo>());
                 }
-                // With no connections there is nothing to load. The throw leaves through the
+                // With no connections there is nothing to load. The return leaves through the
                 // finally block, which then sets NotConnected.
                 if (_document.Properties == null || _document.Properties.Connections.Length == 0)
                 {
-                    throw new InvalidOperationException();
+                    return;
                 }
                 if (_api == null)
                 {
