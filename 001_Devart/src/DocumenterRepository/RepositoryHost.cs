@@ -66,7 +66,7 @@ namespace DocumenterRepository
 		/// </summary>
 		public async Task<IDbObjectModel> GetServerAsync(IProgress progress)
 		{
-			if (Interlocked.Exchange(ref usingResource, 1) == 1)
+			if (Interlocked.CompareExchange(ref usingResource, 1, 0) != 0)
 			{
 				AlreadyRunningException ex = new AlreadyRunningException();
 				progress.SetMessage(ex);
@@ -86,9 +86,9 @@ namespace DocumenterRepository
 			}
 			finally
 			{
-				// Clears the flag on success, failure and cancellation alike, so a failed load
+				// Releases the flag on success, failure and cancellation alike, so a failed load
 				// never blocks later ones.
-				Interlocked.Exchange(ref usingResource, 0);
+				Interlocked.Decrement(ref usingResource);
 			}
 		}
 
@@ -129,7 +129,19 @@ namespace DocumenterRepository
 				{
 					// Only the call that created the repository fills it; later calls reuse the
 					// filled model.
-					await databaseRepository.FillAsync(null);
+					try
+					{
+						await databaseRepository.FillAsync(null);
+					}
+					catch
+					{
+						lock (syncRoot)
+						{
+							databaseRepository.Dispose();
+							databaseRepository = null;
+						}
+						throw;
+					}
 				}
 				progress.CancellationToken.ThrowIfCancellationRequested();
 				IList<IDbObjectModel> rootObjects = databaseRepository.GetRootObjects(DbObjectType.Database);
