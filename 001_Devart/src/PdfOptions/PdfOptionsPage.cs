@@ -231,13 +231,13 @@ namespace PdfOptions
         defaultFileName = Path.Combine(SytaTorUtils.GetFeatureDefaultPath("Documenter"), Path.GetFileNameWithoutExtension(document.Moniker)) + extension;
 
         // An empty or invalid stored name falls back to the default; a name saved for another
-        // format gets ".pdf" appended rather than its extension replaced.
+        // format gets its extension replaced with ".pdf".
         if (string.IsNullOrEmpty(options.FileName) || !FileUtils.IsFileOrFolderPathValid(options.FileName))
           FileName = defaultFileName;
         else if (options.FileFormat == FileFormat.Pdf)
           FileName = options.FileName;
         else
-          FileName = options.FileName + extension;
+          FileName = Path.ChangeExtension(options.FileName, extension);
       }
 
       #region Properties
