@@ -32,7 +32,7 @@ namespace AsymmetricKeyDocumenter
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IDocModel Build(IDocModel ownerDocModel)
         {
-            DocModel docModel = new DocModel("DatabaseRole") { Owner = ownerDocModel };
+            DocModel docModel = new DocModel("AsymmetricKey") { Owner = ownerDocModel };
             docModel.AddProperty(new IncludableProperty("Authorization", null, PresentationType.Link, SqlDocumenterSR.PropertyNameAuthorization));
             docModel.AddProperty(new IncludableProperty("KeyAlgorithm", null, PresentationType.Link, SqlDocumenterSR.PropertyNameKeyAlgorithm));
             docModel.AddProperty(new IncludableProperty("KeyLength", null, PresentationType.Link, SqlDocumenterSR.PropertyNameKeyLength));
