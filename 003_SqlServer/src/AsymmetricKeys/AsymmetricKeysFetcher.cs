@@ -47,9 +47,9 @@ namespace AsymmetricKeys
                 Algorithm = ParseAlgorithm(dr.GetString(dr.GetOrdinal("key_algorithm"))),
                 EncryptionType = SqlAsymmetricKeyModel.GetEncryptionTypeFromString(dr.GetString(dr.GetOrdinal("pvt_key_encryption_type")))
             };
-            // key_length is read with GetString, so the column must arrive as a string or this
-            // call throws.
-            sqlAsymmetricKeyModel.Properties.SetProperty(KeySizeProperty, dr.GetString(dr.GetOrdinal("key_length")));
+            // key_length arrives as an integer and is stored in the property bag as its string
+            // form.
+            sqlAsymmetricKeyModel.Properties.SetProperty(KeySizeProperty, dr.GetInt32(dr.GetOrdinal("key_length")).ToString());
             object value = dr.GetValue(dr.GetOrdinal("thumbprint"));
             // The thumbprint bytes are stored as dash-separated hex, e.g. bytes 0x1A,0x2B give
             // "1A-2B". A null thumbprint fails the byte[] cast.
