@@ -35,11 +35,11 @@ namespace BrokerPriorities
         public override void Read(IDataReader dr)
         {
             SqlBrokerPriorityModel sqlBrokerPriorityModel = new SqlBrokerPriorityModel(new ObjectModelName(Context.NameConverter), GetParentModel());
-            // contract_name and local_service_name come from left joins and may be null; GetString
-            // on a null column throws, so the empty checks below only filter empty strings.
-            string @string = dr.GetString(dr.GetOrdinal("contract_name"));
-            string string2 = dr.GetString(dr.GetOrdinal("local_service_name"));
-            sqlBrokerPriorityModel.RemoteService = dr.GetString(dr.GetOrdinal("remote_service_name"));
+            // contract_name and local_service_name come from left joins and may be null; null
+            // columns are read as null, so the empty checks below filter both null and empty names.
+            string @string = dr.IsDBNull(dr.GetOrdinal("contract_name")) ? null : dr.GetString(dr.GetOrdinal("contract_name"));
+            string string2 = dr.IsDBNull(dr.GetOrdinal("local_service_name")) ? null : dr.GetString(dr.GetOrdinal("local_service_name"));
+            sqlBrokerPriorityModel.RemoteService = dr.IsDBNull(dr.GetOrdinal("remote_service_name")) ? null : dr.GetString(dr.GetOrdinal("remote_service_name"));
             sqlBrokerPriorityModel.PriorityLevel = dr.GetInt32(dr.GetOrdinal("priority"));
             // A reference is added only when a name is present, so a priority that applies to any
             // contract or service gets none.
