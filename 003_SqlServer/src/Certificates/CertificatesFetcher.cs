@@ -33,8 +33,8 @@ namespace Certificates
             {
                 IsBeginDialog = dr.GetBoolean(dr.GetOrdinal("is_active_for_begin_dialog")),
                 Subject = dr.GetString(dr.GetOrdinal("subject")),
-                StartDate = dr.GetString(dr.GetOrdinal("start_date")),
-                ExpiryDate = dr.GetString(dr.GetOrdinal("expiry_date")),
+                StartDate = dr.GetDateTime(dr.GetOrdinal("start_date")).ToString(),
+                ExpiryDate = dr.GetDateTime(dr.GetOrdinal("expiry_date")).ToString(),
                 IssuerName = dr.GetString(dr.GetOrdinal("issuer_name")),
                 KeyEncryptionType = dr.GetString(dr.GetOrdinal("pvt_key_encryption_type")),
                 SerialNumber = dr.GetString(dr.GetOrdinal("cert_serial_number"))
