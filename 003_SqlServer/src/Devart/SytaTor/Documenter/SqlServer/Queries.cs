@@ -58,9 +58,10 @@ JOIN sysusers s WITH (NOLOCK)
 JOIN (SELECT
     name
    ,parent_obj
+   ,id
   FROM sysobjects WITH (NOLOCK)
   WHERE type = 'C') AS cstr
-  ON cstr.parent_obj = c.id
+  ON cstr.id = c.constid
 LEFT JOIN syscolumns col WITH (NOLOCK)
   ON col.id = c.id
   AND col.colid = c.colid
@@ -234,7 +235,7 @@ FROM
 INNER JOIN sys.key_encryptions ke WITH(NOLOCK) ON ke.key_id = sk.symmetric_key_id
 LEFT JOIN sys.asymmetric_keys ak WITH(NOLOCK) ON ke.thumbprint = ak.thumbprint AND ke.crypt_type = 'EPUA'
 LEFT JOIN sys.certificates c WITH(NOLOCK) ON ke.thumbprint = c.thumbprint AND ke.crypt_type = 'EPUC'
-LEFT JOIN sys.symmetric_keys sk1 WITH(NOLOCK) ON ke.thumbprint = ak.thumbprint AND ke.crypt_type = 'ESKS'
+LEFT JOIN sys.symmetric_keys sk1 WITH(NOLOCK) ON ke.thumbprint = sk1.key_guid AND ke.crypt_type = 'ESKS'
 ORDER BY sk.name";
     public const string AsymmetricKeys2005 = @"SELECT
   ak.name,
@@ -2411,7 +2412,7 @@ ORDER BY
   schema_name,
   procedure_name,
   procedure_number,
-  pm.id;";
+  pm.colid;";
     public const string ProcedureParameters2005 = @"SELECT
   SCHEMA_NAME(p.schema_id) AS schema_name,
   p.name as procedure_name,
