@@ -34,7 +34,7 @@ namespace EventNotificationDocumentation
               {
          // Template with all properties null. It has no Permissions section, and filled entries
          // never add one.
-         DocModel docModel = new DocModel ("Route");
+         DocModel docModel = new DocModel ("EventNotification");
          docModel.Owner = parent;
          IncludableProperty includableProperty1 = new IncludableProperty ("Description", (object) null, PresentationType.Attribute, SqlDocumenterSR.PropertyNameDescription);
          docModel.AddMember ((IProperty) includableProperty1);
@@ -83,7 +83,7 @@ namespace EventNotificationDocumentation
          // reach the entry.
          List<string> list = new List<string> (notificationModel.Events.Count);
          list.AddRange ((IEnumerable<string>) notificationModel.Events);
-         IncludableProperty includableProperty5 = new IncludableProperty ("EventTypes", (object) list, PresentationType.Service, true, SqlDocumenterSR.PropertyNameEventTypes);
+         IncludableProperty includableProperty5 = new IncludableProperty ("EventTypes", (object) list, PresentationType.File, true, SqlDocumenterSR.PropertyNameEventTypes);
          obj.AddMember ((IProperty) includableProperty5);
          ModelHelpers.AddExtendedProperties (notificationModel, obj);
          ModelBuilderUtils.AddSqlScriptProperty (context.Container, context.ConnectionSupport, this.m_cache, (IDbObjectModel) notificationModel, obj);
