@@ -25,7 +25,7 @@ namespace PartitionFunctionDocs {
 	#region IEmprtyModelBuilder
 		[MethodImpl(MethodImplOptions.NoInlining)] 
 		public IDocModel Build(IDocModel owner) {
-			DocModel m = new DocModel("Route");
+			DocModel m = new DocModel("PartitionFunction");
 			m.Owner = owner;
 			m.AddProperty(new IncludableProperty("PartitionOwner", null, PresentationType.Normal, SqlDocumenterSR.PropertyNamePartitionOwner));
 			m.AddProperty(new IncludableProperty("RangeSide", null, PresentationType.Normal, SqlDocumenterSR.PropertyNameRangeSide));
