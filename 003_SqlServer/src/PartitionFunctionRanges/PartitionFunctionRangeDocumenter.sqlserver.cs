@@ -32,14 +32,14 @@ namespace PartitionFunctionRanges
         {
             if (IsServerVersionSupported())
             {
-                // Ordering by name and then parameter_id keeps each function's boundary values in
+                // Ordering by name and then boundary_id keeps each function's boundary values in
                 // ascending boundary order.
                 return @"SELECT
   pr.value as partition_value,
   pf.name
 FROM sys.partition_range_values pr WITH (NOLOCK)
 INNER JOIN sys.partition_functions pf WITH (NOLOCK) ON pf.function_id = pr.function_id
-ORDER BY pf.name, pr.parameter_id";
+ORDER BY pf.name, pr.boundary_id";
             }
             
             throw new NotSupportedException();
