@@ -22,9 +22,9 @@ namespace PartitionSchemeDocumenter
 
         public IDocModel Build(IDocModel parentModel)
         {
-            // The template's model name is "Route", while Build below names real entries
+            // The template's model name matches the one Build below gives real entries,
             // "PartitionScheme".
-            var model = new DocModel("Route")
+            var model = new DocModel("PartitionScheme")
             {
                 Owner = parentModel
             };
