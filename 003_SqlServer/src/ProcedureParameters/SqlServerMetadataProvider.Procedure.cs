@@ -68,7 +68,7 @@ ORDER BY
   schema_name,
   procedure_name,
   procedure_number,
-  pm.id;";
+  pm.colid;";
       
       // 2005
       if (this.IsSqlServer2005OrGreater())
@@ -234,7 +234,7 @@ ORDER BY schema_name, procedure_name, param_id";
       e.Default = ModelResolver.GetValue<string>(reader, "default_value", null);
 
       // read-only
-      e.IsReadOnly = reader.GetBoolean(reader.GetOrdinal("is_readonly"));
+      e.IsReadOnly = System.Convert.ToBoolean(reader.GetValue(reader.GetOrdinal("is_readonly")));
 
       // reference to the type
       e.AddReference(this.GetReference(reader, "type_name", true));
