@@ -76,7 +76,7 @@ namespace RoleMembersReport
             {
                 role = ModelResolver.FindByName(serverRoles, roleName, ref serverRoleIndex);
             }
-            else if (reader.GetBoolean(reader.GetOrdinal("is_application")))
+            else if (System.Convert.ToInt32(reader.GetValue(reader.GetOrdinal("is_application"))) != 0)
             {
                 role = ModelResolver.FindByName(applicationRoles, roleName, ref applicationRoleIndex);
             }
