@@ -26,7 +26,7 @@ namespace RolesReport
             {
                 // Legacy sysusers has no default schema, so the column is returned as NULL to keep
                 // the same shape as the catalog-view query.
-                return "SELECT\r\n  rl.name AS name,\r\n  NULL AS default_schema_name,\r\n  ou.name AS principal_name,\r\n  rl.isapprole AS is_application\r\nFROM dbo.sysusers AS rl WITH (NOLOCK)\r\n  INNER JOIN dbo.sysusers ou WITH (NOLOCK) ON ou.uid = rl.altuid\r\nWHERE rl.issqlrole = 1 OR rl.isapprole = 1\r\nORDER BY rl.name";
+                return "SELECT\r\n  rl.name AS name,\r\n  NULL AS default_schema_name,\r\n  CAST(0 AS bit) AS is_fixed_role,\r\n  ou.name AS principal_name,\r\n  rl.isapprole AS is_application\r\nFROM dbo.sysusers AS rl WITH (NOLOCK)\r\n  INNER JOIN dbo.sysusers ou WITH (NOLOCK) ON ou.uid = rl.altuid\r\nWHERE rl.issqlrole = 1 OR rl.isapprole = 1\r\nORDER BY rl.name";
             }
             return "SELECT\r\n  p.name AS name,\r\n  p.default_schema_name AS default_schema_name,\r\n  p.is_fixed_role,\r\n  owners.name AS principal_name,\r\n  CASE WHEN RTRIM(p.type) = 'A' THEN 1 ELSE 0 END AS is_application\r\nFROM sys.database_principals p WITH(NOLOCK)\r\n  LEFT JOIN sys.database_principals AS owners WITH(NOLOCK) ON p.owning_principal_id = owners.principal_id\r\nWHERE RTRIM(p.type) in ('R', 'A')\r\nORDER BY p.name";
         }
