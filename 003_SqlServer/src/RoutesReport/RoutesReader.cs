@@ -28,10 +28,10 @@ namespace RoutesReport
         {
             var model = new SqlRouteModel(new ObjectModelName(Context.NameConverter), GetLocation())
             {
-                ServiceName = reader.GetString(reader.GetOrdinal("remote_service_name")),
-                BrokerInstance = reader.GetString(reader.GetOrdinal("broker_instance")),
+                ServiceName = reader.IsDBNull(reader.GetOrdinal("remote_service_name")) ? null : reader.GetString(reader.GetOrdinal("remote_service_name")),
+                BrokerInstance = reader.IsDBNull(reader.GetOrdinal("broker_instance")) ? null : reader.GetString(reader.GetOrdinal("broker_instance")),
                 Address = reader.GetString(reader.GetOrdinal("address")),
-                MirrorAddress = reader.GetString(reader.GetOrdinal("mirror_address"))
+                MirrorAddress = reader.IsDBNull(reader.GetOrdinal("mirror_address")) ? null : reader.GetString(reader.GetOrdinal("mirror_address"))
             };
             Read(model, reader);
             // "AutoCreatedLocal" is the one route name treated as system. The check is made after
