@@ -35,7 +35,9 @@ namespace RulesReport
             SqlRuleModel model = new SqlRuleModel(new ObjectModelName(Context.NameConverter), GetLocation());
             string schemaName = reader.GetString(reader.GetOrdinal("schema_name"));
             ((DbObjectModel) model).Name = reader.GetString(reader.GetOrdinal("rule_name"));
-            SetDefinition(model, reader.GetString(reader.GetOrdinal("bound_object_expression")));
+            int definitionOrdinal = reader.GetOrdinal("bound_object_expression");
+            if (!reader.IsDBNull(definitionOrdinal))
+                SetDefinition(model, reader.GetString(definitionOrdinal));
             // A rule whose schema is not found in the loaded schema collection is never added.
             AttachToSchema(model, schemaName);
         }
