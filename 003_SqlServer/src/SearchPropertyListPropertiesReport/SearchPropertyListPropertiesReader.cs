@@ -61,7 +61,7 @@ namespace SearchPropertyListPropertiesReport
                 currentList = (SqlSearchPropertyListModel) ModelResolver.FindByName(propertyLists, listName, ref listIndex);
             }
             SqlSearchProperty property = new SqlSearchProperty();
-            property.Description = reader.GetString(reader.GetOrdinal("property_description"));
+            property.Description = reader.IsDBNull(reader.GetOrdinal("property_description")) ? null : reader.GetString(reader.GetOrdinal("property_description"));
             property.IntId = reader.GetInt32(reader.GetOrdinal("property_int_id"));
             property.Name = reader.GetString(reader.GetOrdinal("property_name"));
             property.SetGuid = reader.GetGuid(reader.GetOrdinal("property_set_guid"));
@@ -72,8 +72,8 @@ namespace SearchPropertyListPropertiesReport
         private void FlushProperties()
         {
             // properties is null only before the first row, when no list has been resolved yet.
-            // Each later call assigns the collected group and then starts a new list.
-            if (properties != null)
+            // Each later call assigns the collected group to its list, if one was found, and then starts a new list.
+            if (properties != null && currentList != null)
             {
                 currentList.SearchProperties = properties;
             }
