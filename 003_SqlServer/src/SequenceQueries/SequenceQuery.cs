@@ -76,9 +76,10 @@ ORDER BY schemas.name, sq.name";
 			obj.Cache = ModelResolver.GetValue<int?>(reader, "cache_size", default(int?));
 
 			SqlSequenceModel model = obj;
-			// The owner is resolved by name against users and both role kinds. GetString throws if
+			// The owner is resolved by name against users and both role kinds. It stays unset if
 			// the LEFT JOIN left owner NULL.
-			model.Owner = GetDbObject(reader.GetString(reader.GetOrdinal("owner")), DbObjectType.User | DbObjectType.DatabaseRole | DbObjectType.ApplicationRole, null);
+			if (!reader.IsDBNull(reader.GetOrdinal("owner")))
+				model.Owner = GetDbObject(reader.GetString(reader.GetOrdinal("owner")), DbObjectType.User | DbObjectType.DatabaseRole | DbObjectType.ApplicationRole, null);
 			model.DataType = GetType(reader, "type_name", false);
 
 			// Rows arrive ordered by schema then name, so models are added to each schema in name
