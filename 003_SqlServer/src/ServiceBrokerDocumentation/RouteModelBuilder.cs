@@ -26,7 +26,7 @@ namespace ServiceBrokerDocumentation
     {
       // Template with all values null; these property names must match the ones used in the other
       // Build overload and in BuildDependencies.
-      DocModel docModel1 = new DocModel("Route");
+      DocModel docModel1 = new DocModel("BrokerPriority");
       docModel1.Owner = a;
       docModel1.AddProperty((IProperty) new IncludableProperty("Contract", (object) null, PresentationType.Boolean, SqlDocumenterSR.PropertyNameContract));
       docModel1.AddProperty((IProperty) new IncludableProperty("LocalService", (object) null, PresentationType.Boolean, SqlDocumenterSR.PropertyNameLocalService));
