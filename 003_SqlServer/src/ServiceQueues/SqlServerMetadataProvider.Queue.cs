@@ -70,7 +70,7 @@ ORDER BY q.object_id", new KeyValuePair<string, object>[] { this.Is2008R2Variabl
       // properties
       e.QueueStatus = reader.GetBoolean(reader.GetOrdinal("is_enqueue_enabled"));
       e.Retention = reader.GetBoolean(reader.GetOrdinal("is_retention_enabled"));
-      e.MaxQueueReaders = reader.GetInt32(reader.GetOrdinal("max_readers"));
+      e.MaxQueueReaders = reader.GetInt16(reader.GetOrdinal("max_readers"));
       e.ActivationStatus = reader.GetBoolean(reader.GetOrdinal("is_activation_enabled"));
       if (this.IsSqlServer2008R2OrGreater())
       {
