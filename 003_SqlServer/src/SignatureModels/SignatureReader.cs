@@ -49,7 +49,7 @@ ORDER BY schema_name, object_name";
 			DbObjectType type = GetSignatureParentType(rdr.GetString(rdr.GetOrdinal("type")));
 			string cryptType = rdr.GetString(rdr.GetOrdinal("crypt_type"));
 			DbObjectType cryptoType = GetCryptType(cryptType);
-			bool isPassword = rdr.GetBoolean(rdr.GetOrdinal("password_specified"));
+			bool isPassword = Convert.ToInt32(rdr.GetValue(rdr.GetOrdinal("password_specified"))) != 0;
 			string objectName = rdr.GetString(rdr.GetOrdinal("object_name"));
 			IDbObjectReference parentReference;
 			// Assemblies have no schema, and the query returns a null schema_name for them, so
