@@ -63,9 +63,11 @@ JOIN sysusers s WITH (NOLOCK)
 JOIN (SELECT
     name
    ,parent_obj
+   ,id
   FROM sysobjects WITH (NOLOCK)
   WHERE type = 'D') AS cstr
   ON cstr.parent_obj = c.id
+  AND cstr.id = c.constid
 LEFT JOIN syscolumns col WITH (NOLOCK)
   ON col.id = c.id
   AND col.colid = c.colid
