@@ -37,8 +37,8 @@ namespace Sql.EventNotifications {
       // Azure and servers older than 2005 are not supported.
       if (!IsSqlAzure() && IsSqlServer2005()) {
         if (!Server) {
-          // The LEFT JOIN with no null filter can return rows whose name is NULL; the server query
-          // filters those out.
+          // The LEFT JOIN rows with no matching notification are filtered out, as in the server
+          // query.
           return @"SELECT
   e.object_id,
   en.name,
@@ -47,7 +47,7 @@ namespace Sql.EventNotifications {
 FROM sys.events AS e WITH(NOLOCK)
 LEFT JOIN sys.event_notifications AS en WITH(NOLOCK)
   ON en.object_id = e.object_id
-WHERE e.is_trigger_event = 0
+WHERE e.is_trigger_event = 0 AND en.object_id IS NOT NULL
 ORDER BY obj_id";
         }
         else {
