@@ -82,10 +82,10 @@ ORDER BY
 			model.Properties.SetProperty(IsNullablePropertyIndex, reader.GetBoolean(reader.GetOrdinal("is_nullable")));
 			// A null type_length is stored as a null length rather than zero.
 			model.Properties.SetProperty(LengthPropertyIndex, ModelResolver.SafeGetValue<int?>(reader, "type_length", null));
-			var ruleName = reader.GetString(reader.GetOrdinal("rule_name"));
-			var ruleSchema = reader.GetString(reader.GetOrdinal("rule_schema"));
-			var defaultName = reader.GetString(reader.GetOrdinal("default_name"));
-			var defaultSchema = reader.GetString(reader.GetOrdinal("default_schema"));
+			var ruleName = ModelResolver.SafeGetValue<string>(reader, "rule_name", null);
+			var ruleSchema = ModelResolver.SafeGetValue<string>(reader, "rule_schema", null);
+			var defaultName = ModelResolver.SafeGetValue<string>(reader, "default_name", null);
+			var defaultSchema = ModelResolver.SafeGetValue<string>(reader, "default_schema", null);
 
 			// Rule and default come from LEFT JOINs, so either may be absent; a reference is added
 			// only when a name came back.
