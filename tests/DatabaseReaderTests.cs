@@ -105,6 +105,7 @@ INSERT INTO sys.extended_properties (class, major_id, minor_id, name, value) VAL
                 Assert.True(id.IsPrimary);
                 Assert.Equal("int", id.DataType.Name);
                 Assert.Equal("Full name.", Description(customer.Columns[1]));
+                Assert.False(((SqlColumnModel)customer.Columns[1]).IsPrimary);
 
                 SqlForeignKeyModel key = (SqlForeignKeyModel)Member(Member(sales, DbObjectType.Table, "Order"), DbObjectType.ForeignKey, "FK_Order_Customer");
                 Assert.Same(customer, key.TargetTable.Object);
