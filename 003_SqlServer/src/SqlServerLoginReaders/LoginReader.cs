@@ -103,7 +103,8 @@ FROM syslogins s";
             model.IsHashedPassword = true;
             model.Password = reader.GetValue(reader.GetOrdinal("password_hash"));
             model.SID = reader.GetValue(reader.GetOrdinal("sid"));
-            model.DefaultLanguage = reader.GetString(reader.GetOrdinal("default_language_name"));
+            int languageOrdinal = reader.GetOrdinal("default_language_name");
+            model.DefaultLanguage = reader.IsDBNull(languageOrdinal) ? null : reader.GetString(languageOrdinal);
             SqlLoginModel login = model;
 
             login.AddReference(CreateReferenceName(reader.GetString(reader.GetOrdinal("default_database_name")), DbObjectType.Database, "DefaultDatabase", CRG));
