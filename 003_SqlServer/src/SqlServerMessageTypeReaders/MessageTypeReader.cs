@@ -39,9 +39,9 @@ ORDER BY
         public override void Read(System.Data.IDataReader reader)
         {
             SqlMessageTypeModel mType = new SqlMessageTypeModel(new ObjectModelName(Context.NameConverter), CRG);
-            // The LEFT JOIN can leave the collection name NULL, so this read assumes a collection
-            // exists or the reader returns a usable value.
-            string xmlSchemaCollection = reader.GetString(reader.GetOrdinal("xml_schema_collection"));
+            // The LEFT JOIN can leave the collection name NULL, so a NULL name is read as null.
+            int xmlSchemaCollectionOrdinal = reader.GetOrdinal("xml_schema_collection");
+            string xmlSchemaCollection = reader.IsDBNull(xmlSchemaCollectionOrdinal) ? null : reader.GetString(xmlSchemaCollectionOrdinal);
             mType.ValidationType = GetValidationType(reader.GetString(reader.GetOrdinal("validation")), xmlSchemaCollection);
 
             if (!string.IsNullOrEmpty(xmlSchemaCollection))
