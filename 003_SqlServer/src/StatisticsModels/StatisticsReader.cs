@@ -67,14 +67,14 @@ ORDER BY schema_name, o.name, s.name", IncludeIs2008(), IncludeIs2014());
 			string parentName = rdr.GetString(rdr.GetOrdinal("parent_name"));
 			statistic.Name = rdr.GetString(rdr.GetOrdinal("statistic_name"));
 			statistic.IsNorecompute = rdr.GetBoolean(rdr.GetOrdinal("no_recompute"));
-			statistic.IsSystem = !rdr.GetBoolean(rdr.GetOrdinal("is_user_created"));
+			statistic.IsSystem = !Convert.ToBoolean(rdr.GetValue(rdr.GetOrdinal("is_user_created")));
 			if (IsAtLeastSqlServer2005())
 				statistic.LastUpdated = ModelResolver.Get<DateTime?>(rdr, "last_updated", null);
 			else
-				statistic.IsSystem = statistic.IsSystem || rdr.GetBoolean(rdr.GetOrdinal("is_auto"));
+				statistic.IsSystem = statistic.IsSystem || Convert.ToBoolean(rdr.GetValue(rdr.GetOrdinal("is_auto")));
 
 			if (IsAtLeastSqlServer2008())
-				statistic.FilterPredicate = rdr.GetString(rdr.GetOrdinal("filter_definition"));
+				statistic.FilterPredicate = rdr.IsDBNull(rdr.GetOrdinal("filter_definition")) ? null : rdr.GetString(rdr.GetOrdinal("filter_definition"));
 			if (IsAtLeastSqlServer2014())
 				statistic.IsIncremental = rdr.GetBoolean(rdr.GetOrdinal("is_incremental"));
 			AttachToParent(statistic, schemaName, parentName);
