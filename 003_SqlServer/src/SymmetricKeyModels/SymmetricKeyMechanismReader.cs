@@ -35,7 +35,7 @@ FROM
 INNER JOIN sys.key_encryptions ke WITH(NOLOCK) ON ke.key_id = sk.symmetric_key_id
 LEFT JOIN sys.asymmetric_keys ak WITH(NOLOCK) ON ke.thumbprint = ak.thumbprint AND ke.crypt_type = 'EPUA'
 LEFT JOIN sys.certificates c WITH(NOLOCK) ON ke.thumbprint = c.thumbprint AND ke.crypt_type = 'EPUC'
-LEFT JOIN sys.symmetric_keys sk1 WITH(NOLOCK) ON ke.thumbprint = ak.thumbprint AND ke.crypt_type = 'ESKS'
+LEFT JOIN sys.symmetric_keys sk1 WITH(NOLOCK) ON ke.thumbprint = CAST(sk1.key_guid AS varbinary(16)) AND ke.crypt_type = 'ESKS'
 ORDER BY sk.name";
 		}
 
@@ -69,7 +69,7 @@ ORDER BY sk.name";
 				}
 				case "ESKS":
 				{
-					string name = rdr.GetString(rdr.GetOrdinal("crypt_name"));
+					string name = rdr.IsDBNull(rdr.GetOrdinal("crypt_name")) ? null : rdr.GetString(rdr.GetOrdinal("crypt_name"));
 					if (name != null)
 						key.AddReference(GetDbObjectReference(name, DbObjectType.SymmetricKey, null));
 					break;
