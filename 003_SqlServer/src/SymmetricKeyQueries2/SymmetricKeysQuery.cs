@@ -43,7 +43,7 @@ ORDER BY sk.name";
 		{
 			SqlSymmetricKeyModel key = new SqlSymmetricKeyModel(new ObjectModelName(Context.NameConverter), CreateDbObject());
 			key.Algorithm = ToSymmetricAlgorithm(r.GetString(r.GetOrdinal("key_algorithm")));
-			key.Properties.SetProperty(135, r.GetString(r.GetOrdinal("key_length")));
+			key.Properties.SetProperty(135, r.GetInt32(r.GetOrdinal("key_length")).ToString());
 			key.Properties.SetProperty(136, r.GetGuid(r.GetOrdinal("key_guid")));
 			key.Properties.SetProperty(137, r.GetDateTime(r.GetOrdinal("create_date")));
 			key.Properties.SetProperty(138, r.GetDateTime(r.GetOrdinal("modify_date")));
