@@ -311,7 +311,7 @@ ORDER BY
             
         model.IsDefaultFileStreamGroup = reader.GetBoolean(reader.GetOrdinal("filestream_filegroup_default"));
         int rowCount = 0;
-        int.TryParse(reader.GetString(reader.GetOrdinal("row_count")), out rowCount);
+        int.TryParse(Convert.ToString(reader.GetValue(reader.GetOrdinal("row_count"))), out rowCount);
         model.Properties.SetProperty<int?>(RowCountPropertyId, rowCount);
       }
       else
@@ -327,8 +327,8 @@ ORDER BY
 
     if (IsSql2012OrLater() && !isAzureSqlDW)
     {
-      model.DirectoryName = reader.GetString(reader.GetOrdinal("directory_name"));
-      string fileCollation = reader.GetString(reader.GetOrdinal("filename_collation"));
+      model.DirectoryName = ModelResolver.GetValueOrDefault<string>(reader, "directory_name", null);
+      string fileCollation = ModelResolver.GetValueOrDefault<string>(reader, "filename_collation", null);
       model.FileCollation = fileCollation ?? String.Empty;
       model.IsEnabled = ModelResolver.GetValueOrDefault<bool>(reader, "is_enabled", false);
     }
@@ -336,7 +336,7 @@ ORDER BY
     if (GetConnection().IsPropertySupported("SupportsMemoryOptimizedData"))
     {
       model.MemoryOptimization = reader.GetBoolean(reader.GetOrdinal("is_memory_optimized"));
-      model.Durability = reader.GetBoolean(reader.GetOrdinal("durability"));
+      model.Durability = Convert.ToBoolean(reader.GetValue(reader.GetOrdinal("durability")));
     }
 
     AttachToSchema(model, schemaName, null);
