@@ -72,8 +72,8 @@ FROM sys.columns c WITH (NOLOCK)
     SELECT
         ic.object_id
       , ic.column_id
-      , COUNT(i.is_unique) AS is_unique
-      , COUNT(i.is_primary_key) AS is_primary_key
+      , MAX(CAST(i.is_unique AS int)) AS is_unique
+      , MAX(CAST(i.is_primary_key AS int)) AS is_primary_key
     FROM (SELECT * FROM sys.indexes WITH (NOLOCK) WHERE is_unique = 1 AND index_id > 0 AND is_hypothetical = 0) i
       INNER JOIN sys.index_columns ic WITH (NOLOCK) ON i.object_id = ic.object_id AND i.index_id = ic.index_id
     GROUP BY ic.object_id, ic.column_id
