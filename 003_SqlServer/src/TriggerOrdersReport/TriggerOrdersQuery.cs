@@ -29,7 +29,7 @@ namespace TriggerOrdersReport
                 string.Format(!IsSQLServer2005OrHigher() ?
 @"SELECT
   users.name AS schema_name,
-  owners.name AS trigger_name,
+  objects.name AS trigger_name,
   OBJECTPROPERTY(objects.id, 'ExecIsInsertTrigger')      as is_insert,
   OBJECTPROPERTY(objects.id, 'ExecIsUpdateTrigger')      as is_update,
   OBJECTPROPERTY(objects.id, 'ExecIsDeleteTrigger')      as is_delete,
@@ -67,8 +67,8 @@ ORDER BY schemas.name, triggers.name", DbObjectReader.GetTypeString(DbObjectType
         {
             string schemaName = reader.GetString(reader.GetOrdinal("schema_name"));
             string parentName = reader.GetString(reader.GetOrdinal("trigger_name"));
-            // In the pre-2005 query the trigger_name column holds the owning object's name, not
-            // the trigger's, so the lookup uses that name.
+            // In both queries the trigger_name column holds the trigger's own name, so the lookup
+            // uses that name.
             var trigger = FindModel(parentName, schemaName) as SqlTriggerModel;
             if (trigger != null)
             {
