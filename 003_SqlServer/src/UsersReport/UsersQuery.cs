@@ -85,7 +85,7 @@ WHERE issqlrole = 0 AND isapprole = 0";
         {
             var model = new SqlUserModel(new ObjectModelName(Context.NameConverter), GetErrorInfo());
             model.Name = reader.GetString(reader.GetOrdinal("name"));
-            model.IsWindowUser = reader.GetBoolean(reader.GetOrdinal("is_windows_user"));
+            model.IsWindowUser = reader.GetInt32(reader.GetOrdinal("is_windows_user")) != 0;
             // login_name is skipped on Azure because that query does not select it.
             if (!IsAzureDatabase())
             {
@@ -96,9 +96,9 @@ WHERE issqlrole = 0 AND isapprole = 0";
             if (IsSQLServer2012OrHigher() && !IsAzureDatabase())
             {
                 model.DefaultLanguage = ModelResolver.GetValue<string>(reader, "default_language", null);
-                // A nonzero authentication_type counts as having a password; GetInt32 would throw
-                // on a null value.
-                model.HasPassword = reader.GetInt32(reader.GetOrdinal("authentication_type")) != 0;
+                // Only database authentication (authentication_type 2) counts as having a password;
+                // GetInt32 would throw on a null value.
+                model.HasPassword = reader.GetInt32(reader.GetOrdinal("authentication_type")) == 2;
             }
             // The default schema may be null (always null before 2005), and it is passed on
             // unchanged.
