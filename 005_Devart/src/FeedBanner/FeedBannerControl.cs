@@ -85,7 +85,7 @@ namespace FeedBanner
 
 		/// <summary>
 		/// Setting a non-empty list restarts at the first item and starts rotation; a null or empty
-		/// list is stored but leaves the shown title and the timer untouched.
+		/// list is stored, leaves the shown title untouched and stops rotation.
 		/// </summary>
 		public List<SyndicationItem> Items
 		{
@@ -102,6 +102,10 @@ namespace FeedBanner
 					currentIndex = -1;
 					ShowItem(true);
 					rotateTimer.Start();
+				}
+				else
+				{
+					rotateTimer.Stop();
 				}
 			}
 		}
