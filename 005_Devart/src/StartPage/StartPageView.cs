@@ -245,7 +245,7 @@ namespace StartPage {
                 // When the footer is visible, room as tall as the banner is still reserved, so the
                 // list never changes height when the banner later replaces the footer.
                 layoutPanel.Size = new Size(GetFilesContentPanel().Width,
-                    GetFilesContentPanel().Height - GetHeaderHeight() - (GetFooterPanel().Visible ? GetRssFeedHeight() : 0));
+                    GetFilesContentPanel().Height - GetHeaderHeight() - GetRssFeedHeight());
             }
         }
 
