@@ -34,7 +34,7 @@ class QueueModelBuilder : IModelBuilder, IEmptyModelBuilder
     /// </summary>
     public IDocModel Build(IDocModel parentModel)
     {
-        DocModel modelContracts = new DocModel("Contract")
+        DocModel modelContracts = new DocModel("Queue")
         {
             Owner = parentModel,
         };

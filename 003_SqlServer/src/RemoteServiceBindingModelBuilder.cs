@@ -26,7 +26,7 @@ class RemoteServiceBindingModelBuilder : IModelBuilder, IEmptyModelBuilder
     /// </summary>
     public IDocModel Build(IDocModel parentModel)
     {
-        DocModel modelRoutes = new DocModel("Route")
+        DocModel modelRoutes = new DocModel("RemoteServiceBinding")
         {
             Owner = parentModel,
         };
