@@ -1,4 +1,4 @@
-// Stand-in for the shell framework's start parameters (the 006 ShellInitParameters is their
+// Stand-in for the shell framework's start parameters (the project's ShellInitParameters is their
 // base): features and UI switches, splash and layout resources.
 using System;
 using System.Drawing;

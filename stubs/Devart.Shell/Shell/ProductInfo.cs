@@ -26,7 +26,7 @@ namespace Devart.Shell
 		Product_Studio_Url,
 		Product_Documentation_Url,
 		LockedFeaturesRestrictionMessage,
-		// The names an add-in's own product information (002 AppProductInfo) answers.
+		// The names an add-in's own product information (the add-in's AppProductInfo) answers.
 		Company,
 		CompanyWWW,
 		ProductShortName,
