@@ -37,19 +37,19 @@ namespace BrokerPriorities
             SqlBrokerPriorityModel sqlBrokerPriorityModel = new SqlBrokerPriorityModel(new ObjectModelName(Context.NameConverter), GetParentModel());
             // contract_name and local_service_name come from left joins and may be null; null
             // columns are read as null, so the empty checks below filter both null and empty names.
-            string @string = dr.IsDBNull(dr.GetOrdinal("contract_name")) ? null : dr.GetString(dr.GetOrdinal("contract_name"));
-            string string2 = dr.IsDBNull(dr.GetOrdinal("local_service_name")) ? null : dr.GetString(dr.GetOrdinal("local_service_name"));
+            string contractName = dr.IsDBNull(dr.GetOrdinal("contract_name")) ? null : dr.GetString(dr.GetOrdinal("contract_name"));
+            string localServiceName = dr.IsDBNull(dr.GetOrdinal("local_service_name")) ? null : dr.GetString(dr.GetOrdinal("local_service_name"));
             sqlBrokerPriorityModel.RemoteService = dr.IsDBNull(dr.GetOrdinal("remote_service_name")) ? null : dr.GetString(dr.GetOrdinal("remote_service_name"));
             sqlBrokerPriorityModel.PriorityLevel = dr.GetInt32(dr.GetOrdinal("priority"));
             // A reference is added only when a name is present, so a priority that applies to any
             // contract or service gets none.
-            if (!string.IsNullOrEmpty(@string))
+            if (!string.IsNullOrEmpty(contractName))
             {
-                sqlBrokerPriorityModel.AddReference(CreateReference(@string, DbObjectType.Contract, "Contract"));
+                sqlBrokerPriorityModel.AddReference(CreateReference(contractName, DbObjectType.Contract, "Contract"));
             }
-            if (!string.IsNullOrEmpty(string2))
+            if (!string.IsNullOrEmpty(localServiceName))
             {
-                sqlBrokerPriorityModel.AddReference(CreateReference(string2, DbObjectType.Service, "Service"));
+                sqlBrokerPriorityModel.AddReference(CreateReference(localServiceName, DbObjectType.Service, "Service"));
             }
             // Base read runs last to fill the name and extended properties.
             Read(sqlBrokerPriorityModel, dr);

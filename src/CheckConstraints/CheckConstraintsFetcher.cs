@@ -39,11 +39,11 @@ namespace CheckConstraints
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Read(IDataReader dr)
         {
-            string @string = dr.GetString(dr.GetOrdinal("schema_name"));
-            string string2 = dr.GetString(dr.GetOrdinal("parent_name"));
+            string schemaName = dr.GetString(dr.GetOrdinal("schema_name"));
+            string parentName = dr.GetString(dr.GetOrdinal("parent_name"));
             SqlCheckConstraintModel sqlCheckConstraintModel = CreateCheckConstraint(dr);
             // The parent is found by schema and name, so both columns must be non-null.
-            AttachToParent(sqlCheckConstraintModel, @string, string2);
+            AttachToParent(sqlCheckConstraintModel, schemaName, parentName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

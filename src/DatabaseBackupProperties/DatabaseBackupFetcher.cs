@@ -24,8 +24,8 @@ namespace DatabaseBackupProperties
         {
             // Single quotes in the database name are doubled so it stays inside the N'...'
             // literal.
-            string str = Context.NameConverter.DoubleStringQuote(obj);
-            return $"SELECT\r\n  type\r\n ,MAX(backup_start_date) AS last_backup_start_date\r\nFROM msdb.dbo.backupset\r\nWHERE database_name = N'{str}'\r\nAND type IN ('D', 'L')\r\nGROUP BY type";
+            string quotedDatabaseName = Context.NameConverter.DoubleStringQuote(obj);
+            return $"SELECT\r\n  type\r\n ,MAX(backup_start_date) AS last_backup_start_date\r\nFROM msdb.dbo.backupset\r\nWHERE database_name = N'{quotedDatabaseName}'\r\nAND type IN ('D', 'L')\r\nGROUP BY type";
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
