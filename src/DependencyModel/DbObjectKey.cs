@@ -13,10 +13,10 @@ namespace DependencyModel
         {
             // The direct cast throws InvalidCastException for a non-DbObjectKey argument instead
             // of returning false.
-            DbObjectKey objectComparisonDetalis = (DbObjectKey)obj;
+            DbObjectKey other = (DbObjectKey)obj;
 
             // Throws if this key's ObjectType or Name is null.
-            return objectComparisonDetalis != null && (ObjectType.Equals(objectComparisonDetalis.ObjectType) && Name.Equals(objectComparisonDetalis.Name));
+            return other != null && (ObjectType.Equals(other.ObjectType) && Name.Equals(other.Name));
         }
 
         public override int GetHashCode()

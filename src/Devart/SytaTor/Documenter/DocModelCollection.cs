@@ -93,18 +93,18 @@ namespace Devart.SytaTor.Documenter
 			IList<IDocModel> list = member.Value as IList<IDocModel>;
 			if (list != null)
 			{
-				int num = list.IndexOf(model);
+				int index = list.IndexOf(model);
 				// A model not in the collection is ignored and nothing changes.
-				if (num == -1)
+				if (index == -1)
 				{
 					return;
 				}
 				// The old model loses its owner and the new one takes the same position, so order
 				// is kept.
 				model.GetProperty("Owner").Value = null;
-				list.RemoveAt(num);
+				list.RemoveAt(index);
 				newmodel.GetProperty("Owner").Value = this;
-				list.Insert(num, newmodel);
+				list.Insert(index, newmodel);
 				return;
 			}
 			IEnumerable<IDocModel> enumerable = member.Value as IEnumerable<IDocModel>;
@@ -113,13 +113,13 @@ namespace Devart.SytaTor.Documenter
 				throw new System.InvalidOperationException();
 			}
 			list = new List<IDocModel>(enumerable);
-			int num2 = list.IndexOf(model);
-			if (num2 != -1)
+			int position = list.IndexOf(model);
+			if (position != -1)
 			{
 				model.GetProperty("Owner").Value = null;
-				list.RemoveAt(num2);
+				list.RemoveAt(position);
 				newmodel.GetProperty("Owner").Value = this;
-				list.Insert(num2, newmodel);
+				list.Insert(position, newmodel);
 				member.Value = list;
 			}
 		}

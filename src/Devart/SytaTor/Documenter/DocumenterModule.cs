@@ -169,14 +169,14 @@ namespace Devart.SytaTor.Documenter
     /// node was given, otherwise null.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void ConnectionsFromInstance(List<IDataConnection> conneсtions, ref string databaseName, object instance)
+    private void ConnectionsFromInstance(List<IDataConnection> connections, ref string databaseName, object instance)
     {
       var node = instance as INode;
       if (node is null)
       {
         var dataConnection = instance as IDataConnection;
         if (dataConnection is not null)
-          conneсtions.Add(dataConnection);
+          connections.Add(dataConnection);
         else
         {
           var elements = instance as IList;
@@ -186,7 +186,7 @@ namespace Devart.SytaTor.Documenter
             {
               var connection = obj as IDataConnection;
               if (connection is not null)
-                conneсtions.Add(connection);
+                connections.Add(connection);
             }
           }
         }
@@ -200,15 +200,15 @@ namespace Devart.SytaTor.Documenter
       {
         var dataConnection = node.NodeObject as IDataConnection;
         if (dataConnection is not null)
-          conneсtions.Add(dataConnection);
+          connections.Add(dataConnection);
 
         databaseName = null;
         return;
       }
 
-      var connection2 = dbObject.ConnectionSupport.DataConnection;
-      if (connection2 is not null)
-        conneсtions.Add(connection2);
+      var dbObjectConnection = dbObject.ConnectionSupport.DataConnection;
+      if (dbObjectConnection is not null)
+        connections.Add(dbObjectConnection);
 
       // The object's own name is passed on as the database to document.
       databaseName = dbObject.Name;
