@@ -36,52 +36,40 @@ namespace ContractDocumentation
               {
          DocModel docModel = new DocModel ("Contract");
          docModel.Owner = parent;
-         IncludableProperty includableProperty1 = new IncludableProperty ("DatabaseOwner", (object) null, PresentationType.Class, SqlDocumenterSR.PropertyNameOwner);
-         docModel.AddProperty ((IProperty) includableProperty1);
-         IncludableProperty includableProperty2 = new IncludableProperty ("MessageUsages", (object) null, PresentationType.File, true, SqlDocumenterSR.PropertyNameMessageUsages);
-         docModel.AddMember ((IProperty) includableProperty2);
-         IncludableProperty includableProperty3 = new IncludableProperty ("DependentServices", (object) null, PresentationType.File, true, SqlDocumenterSR.PropertyNameDependentServices);
-         docModel.AddMember ((IProperty) includableProperty3);
-         IncludableProperty includableProperty4 = new IncludableProperty ("Description", (object) null, PresentationType.Attribute, SqlDocumenterSR.PropertyNameDescription);
-         docModel.AddMember ((IProperty) includableProperty4);
-         IncludableProperty includableProperty5 = new IncludableProperty ("Permissions", (object) null, PresentationType.Collection, true, SqlDocumenterSR.PropertyNamePermissions);
-         docModel.AddMember ((IProperty) includableProperty5);
-         IncludableProperty includableProperty6 = new IncludableProperty ("ExtendedProperties", (object) null, PresentationType.Collection, true, SqlDocumenterSR.PropertyNameExtendedProperties);
-         docModel.AddMember ((IProperty) includableProperty6);
-         IncludableProperty includableProperty7 = new IncludableProperty ("SqlScript", (object) null, PresentationType.Text, true, DocumenterSR.PropertyNameSqlScript);
-         docModel.AddMember ((IProperty) includableProperty7);
-         IncludableProperty includableProperty8 = new IncludableProperty ("DependsOn", (object) null, PresentationType.File, true, SqlDocumenterSR.PropertyNameDependsOn);
-         docModel.AddMember ((IProperty) includableProperty8);
-         IncludableProperty includableProperty9 = new IncludableProperty ("UsedBy", (object) null, PresentationType.File, true, SqlDocumenterSR.PropertyNameUsedBy);
-         docModel.AddMember ((IProperty) includableProperty9);
-         return (IDocModel) docModel;
+         docModel.AddProperty (new IncludableProperty ("DatabaseOwner", null, PresentationType.Class, SqlDocumenterSR.PropertyNameOwner));
+         docModel.AddMember (new IncludableProperty ("MessageUsages", null, PresentationType.File, true, SqlDocumenterSR.PropertyNameMessageUsages));
+         docModel.AddMember (new IncludableProperty ("DependentServices", null, PresentationType.File, true, SqlDocumenterSR.PropertyNameDependentServices));
+         docModel.AddMember (new IncludableProperty ("Description", null, PresentationType.Attribute, SqlDocumenterSR.PropertyNameDescription));
+         docModel.AddMember (new IncludableProperty ("Permissions", null, PresentationType.Collection, true, SqlDocumenterSR.PropertyNamePermissions));
+         docModel.AddMember (new IncludableProperty ("ExtendedProperties", null, PresentationType.Collection, true, SqlDocumenterSR.PropertyNameExtendedProperties));
+         docModel.AddMember (new IncludableProperty ("SqlScript", null, PresentationType.Text, true, DocumenterSR.PropertyNameSqlScript));
+         docModel.AddMember (new IncludableProperty ("DependsOn", null, PresentationType.File, true, SqlDocumenterSR.PropertyNameDependsOn));
+         docModel.AddMember (new IncludableProperty ("UsedBy", null, PresentationType.File, true, SqlDocumenterSR.PropertyNameUsedBy));
+         return docModel;
               }
 
               [MethodImpl(MethodImplOptions.NoInlining)]
               public IDocModel Build(IDbObjectModel node, IDocModel parent, BuilderContext context)
               {
          SqlContractModel sqlContractModel = (SqlContractModel) node;
-         DocModel obj = new DocModel ("Contract");
-         obj.ImageId = 3308;
-         obj.Name = node.Name;
-         obj.Owner = parent;
+         DocModel docModel = new DocModel ("Contract");
+         docModel.ImageId = 3308;
+         docModel.Name = node.Name;
+         docModel.Owner = parent;
          // Unlike sequences, the flag checks the direct parent only.
-         bool flag = !((DbObjectModel) sqlContractModel).Parent.Object.IsSystem;
-         obj.AddMember ((IProperty) new IncludableProperty ("Description", (object) ModelHelpers.GetDescription (node), PresentationType.Attribute, flag, SqlDocumenterSR.PropertyNameDescription));
-         IncludableProperty includableProperty1 = new IncludableProperty ("DatabaseOwner", (object) ((DbObjectModel) sqlContractModel).Parent.Name, PresentationType.Class, SqlDocumenterSR.PropertyNameOwner);
-         obj.AddProperty ((IProperty) includableProperty1);
+         bool includeDescription = !((DbObjectModel) sqlContractModel).Parent.Object.IsSystem;
+         docModel.AddMember (new IncludableProperty ("Description", ModelHelpers.GetDescription (node), PresentationType.Attribute, includeDescription, SqlDocumenterSR.PropertyNameDescription));
+         docModel.AddProperty (new IncludableProperty ("DatabaseOwner", ((DbObjectModel) sqlContractModel).Parent.Name, PresentationType.Class, SqlDocumenterSR.PropertyNameOwner));
          // Holds raw message references until BuildDependencies turns them into message type
          // entries or plain names.
-         IncludableProperty includableProperty2 = new IncludableProperty ("MessageUsages", (object) sqlContractModel.Messages, PresentationType.Service, true, SqlDocumenterSR.PropertyNameMessageUsages);
-         obj.AddMember ((IProperty) includableProperty2);
+         docModel.AddMember (new IncludableProperty ("MessageUsages", sqlContractModel.Messages, PresentationType.Service, true, SqlDocumenterSR.PropertyNameMessageUsages));
          // Starts as an empty, mutable list that BuildDependencies fills, and it must stay a
          // List<IDocModel> for that cast.
-         IncludableProperty includableProperty3 = new IncludableProperty ("DependentServices", (object) new List<IDocModel> (), PresentationType.Service, true, SqlDocumenterSR.PropertyNameDependentServices);
-         obj.AddMember ((IProperty) includableProperty3);
-         ModelHelpers.AddPermissions (sqlContractModel, ((DbObjectModel) sqlContractModel).Parent.Object, obj);
-         ModelHelpers.AddExtendedProperties (sqlContractModel, obj);
-         ModelBuilderUtils.AddSqlScriptProperty (context.Container, context.ConnectionSupport, this.m_cache, (IDbObjectModel) sqlContractModel, obj);
-         return (IDocModel) obj;
+         docModel.AddMember (new IncludableProperty ("DependentServices", new List<IDocModel> (), PresentationType.Service, true, SqlDocumenterSR.PropertyNameDependentServices));
+         ModelHelpers.AddPermissions (sqlContractModel, ((DbObjectModel) sqlContractModel).Parent.Object, docModel);
+         ModelHelpers.AddExtendedProperties (sqlContractModel, docModel);
+         ModelBuilderUtils.AddSqlScriptProperty (context.Container, context.ConnectionSupport, this.m_cache, sqlContractModel, docModel);
+         return docModel;
               }
 
               [MethodImpl(MethodImplOptions.NoInlining)]
@@ -90,7 +78,7 @@ namespace ContractDocumentation
             IDictionary<DbObjectType, IEnumerable<IDocModel>> docCollections)
               {
          // The cast works only for entries from the filled Build, not the null-valued template.
-         List<IDocModel> docModelList1 = (List<IDocModel>) model.GetMember ("DependentServices").Value;
+         List<IDocModel> dependentServices = (List<IDocModel>) model.GetMember ("DependentServices").Value;
          // A service goes in once even if it lists this contract more than once, because of the
          // break below. A missing Service key throws.
          foreach (DocModel docCollection in docCollections[DbObjectType.Service])
@@ -99,14 +87,14 @@ namespace ContractDocumentation
             {
                if (string.Equals (member.Name, model.Name))
                {
-            ((ICollection<IDocModel>) docModelList1).Add ((IDocModel) docCollection);
+            dependentServices.Add (docCollection);
             break;
                }
             }
          }
          // Must run only once, since the value's type changes from references to resolved objects.
-         IProperty member1 = model.GetMember ("MessageUsages");
-         member1.Value = (object) this.ResolveMessageUsages ((IList<IDbObjectReference>) member1.Value, docCollections[DbObjectType.MessageType]);
+         IProperty messageUsages = model.GetMember ("MessageUsages");
+         messageUsages.Value = this.ResolveMessageUsages ((IList<IDbObjectReference>) messageUsages.Value, docCollections[DbObjectType.MessageType]);
          ModelHelpers.ResolvePermissionDependencies (model, docCollections);
               }
 
