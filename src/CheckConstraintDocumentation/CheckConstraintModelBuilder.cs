@@ -20,7 +20,7 @@ namespace CheckConstraintDocumentation
       DocModel docModel = new DocModel("CheckConstraint");
       docModel.Owner = documentRoot;
       Property property = (Property) docModel.GetProperty("Name");
-      property.Value = (object) checkConstraintModel.Name;
+      property.Value = checkConstraintModel.Name;
       property.Visible = true;
       StringBuilder stringBuilder = new StringBuilder();
       // Joins column names with ", ", e.g. A, B and C give "A, B, C"; no columns gives an empty
@@ -31,12 +31,12 @@ namespace CheckConstraintDocumentation
           stringBuilder.Append(", ");
         stringBuilder.Append(column.Name);
       }
-      docModel.AddProperty(new IncludableProperty("Columns", (object) stringBuilder, PresentationType.Snippet, SqlDocumenterSR.PropertyNameColumns));
-      docModel.AddProperty(new IncludableProperty("Condition", (object) checkConstraintModel.LogicalExpression, PresentationType.Snippet, SqlDocumenterSR.PropertyNameCondition));
+      docModel.AddProperty(new IncludableProperty("Columns", stringBuilder, PresentationType.Snippet, SqlDocumenterSR.PropertyNameColumns));
+      docModel.AddProperty(new IncludableProperty("Condition", checkConstraintModel.LogicalExpression, PresentationType.Snippet, SqlDocumenterSR.PropertyNameCondition));
       // Description shows only for non-system constraints and only when the owning document shows
       // its own description.
       bool visible = !checkConstraintModel.IsSystem && documentRoot.GetMember("Description").Visible;
-      docModel.AddMember(new IncludableProperty("Description", (object) string.Empty, PresentationType.Snippet, visible, SqlDocumenterSR.PropertyNameDescription));
+      docModel.AddMember(new IncludableProperty("Description", string.Empty, PresentationType.Snippet, visible, SqlDocumenterSR.PropertyNameDescription));
       return docModel;
     }
 
@@ -51,10 +51,10 @@ namespace CheckConstraintDocumentation
     public IncludableList<IDocModel> BuildCheckConstraintDocs(IList<IDbObjectModel> checkConstraints, IDocModel documentRoot)
     {
       IncludableList<IDocModel> includableList = new IncludableList<IDocModel>(checkConstraints.Count);
-      foreach (IDbObjectModel checkConstraint in (IEnumerable<IDbObjectModel>) checkConstraints)
+      foreach (IDbObjectModel checkConstraint in checkConstraints)
       {
         if (checkConstraint is SqlCheckConstraintModel)
-          includableList.Add(this.Build(checkConstraint, documentRoot, (BuilderContext) null));
+          includableList.Add(this.Build(checkConstraint, documentRoot, null));
       }
       return includableList;
     }

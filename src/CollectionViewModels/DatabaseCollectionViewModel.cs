@@ -46,16 +46,16 @@ namespace CollectionViewModels
 			Dictionary<IDocModelCollection, Section> databaseSections = new Dictionary<IDocModelCollection, Section>();
 			DocModel root = new DocModel("Root");
 			root.Name = "Project";
-			DocModel server = (DocModel)new ServerDocumentBuilder(null, null).Build((IDocModel)root);
+			DocModel server = (DocModel)new ServerDocumentBuilder(null, null).Build(root);
 			// Given a collection, the template server takes the name of the server that owns it.
 			// Given anything else, the model is taken to be the server itself.
-			server.Name = isCollection ? ((IDocModel)model).GetServer().Name : model.Name;
+			server.Name = isCollection ? model.GetServer().Name : model.Name;
 			List<IDocModel> servers = new List<IDocModel>();
-			servers.Add((IDocModel)server);
+			servers.Add(server);
 			DocModelCollection serverCollection = new DocModelCollection();
 			serverCollection.Name = "Servers";
 			serverCollection.AddObjects(servers, Devart.SytaTor.DocumenterSR.Servers, PresentationType.CollapsedObject, false);
-			root.AddMember((IProperty)new Devart.SytaTor.Documenter.Property("Servers", (object)serverCollection, false));
+			root.AddMember(new Devart.SytaTor.Documenter.Property("Servers", serverCollection, false));
 			IDocModel[] databases = null;
 			if (isCollection)
 			{
@@ -80,8 +80,8 @@ namespace CollectionViewModels
 			}
 			// The switches act on the template collections and the live ones together, so a choice
 			// made in the picker reaches the real databases too.
-			List<IDocModelCollection> targetCollections = new List<IDocModelCollection>((IEnumerable<IDocModelCollection>)sections.Keys);
-			targetCollections.AddRange((IEnumerable<IDocModelCollection>)databaseSections.Keys);
+			List<IDocModelCollection> targetCollections = new List<IDocModelCollection>(sections.Keys);
+			targetCollections.AddRange(databaseSections.Keys);
 			if (isCollection)
 			{
 				targetCollections.Add((IDocModelCollection)model);
@@ -102,10 +102,10 @@ namespace CollectionViewModels
 			// into one entry. For example, two Tables collections give one Tables switch.
 			foreach (IGrouping<string, IDocModelCollection> group in databaseSections.Keys.GroupBy(collection => collection.Name))
 			{
-				properties.Add((IProperty)CreateCollectionSectionProperty(sections, group, excludedNames));
+				properties.Add(CreateCollectionSectionProperty(sections, group, excludedNames));
 			}
 
-			return new Devart.SytaTor.Documenter.Property("SectionsToInclude", (object)properties, PresentationType.SelfAuxiliary, true, DocumenterSR.SectionsToInclude);
+			return new Devart.SytaTor.Documenter.Property("SectionsToInclude", properties, PresentationType.SelfAuxiliary, true, DocumenterSR.SectionsToInclude);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -125,8 +125,8 @@ namespace CollectionViewModels
 			}
 
 			Devart.SytaTor.Documenter.Property property = CreateSectionsProperty(sections, this.Model, this.IncludedSection);
-			SectionToIncludeUtils.SubscribeToPropertyChanged((IProperty)property, new PropertyChangedEventHandler(OnPropertyChanged));
-			this.AddMember((IProperty)property);
+			SectionToIncludeUtils.SubscribeToPropertyChanged(property, new PropertyChangedEventHandler(OnPropertyChanged));
+			this.AddMember(property);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -138,7 +138,7 @@ namespace CollectionViewModels
 
 			List<IProperty> members = new List<IProperty>();
 			List<IDocModelCollection> sources = new List<IDocModelCollection>(sections.Count);
-			sources.AddRange((IEnumerable<IDocModelCollection>)protoTypeGroup);
+			sources.AddRange(protoTypeGroup);
 			// Adds the live collections whose name matches the group, so one switch controls both
 			// template and real sections.
 			foreach (KeyValuePair<IDocModelCollection, Section> section in sections)
@@ -160,7 +160,7 @@ namespace CollectionViewModels
 						DisplayName = member.DisplayName
 					};
 					holder.AddSource(sources);
-					members.Add((IProperty)holder);
+					members.Add(holder);
 				}
 			}
 
@@ -183,7 +183,7 @@ namespace CollectionViewModels
 						DisplayName = property.DisplayName
 					};
 					propertyHolder.AddSource(sources);
-					properties.Add((IProperty)propertyHolder);
+					properties.Add(propertyHolder);
 				}
 			}
 
@@ -191,10 +191,10 @@ namespace CollectionViewModels
 			// group never appears.
 			if (properties.Count > 0)
 			{
-				members.Add((IProperty)propertiesHolder);
+				members.Add(propertiesHolder);
 			}
 
-			return new Devart.SytaTor.Documenter.Property(prototype.Name, (object)members)
+			return new Devart.SytaTor.Documenter.Property(prototype.Name, members)
 			{
 				DisplayName = prototype.DisplayName
 			};
@@ -223,7 +223,7 @@ namespace CollectionViewModels
 				}
 			}
 
-			return (IProperty)holder;
+			return holder;
 		}
 	}
 }
