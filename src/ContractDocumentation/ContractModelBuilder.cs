@@ -127,13 +127,13 @@ namespace ContractDocumentation
             // cost is messages times message types.
             IDocModel messageModel = messageCollection.FirstOrDefault<IDocModel> (new Func<IDocModel, bool> (filter.MatchesName));
             if (messageModel == null)
-               objectList.Add ((object) filter.message.Name);
+               objectList.Add (filter.message.Name);
             else
-               objectList.Add ((object) messageModel);
+               objectList.Add (messageModel);
                }
             }
          }
-         return (IEnumerable<object>) objectList;
+         return objectList;
               }
 
               /// <summary>
