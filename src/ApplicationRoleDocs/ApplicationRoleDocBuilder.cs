@@ -118,7 +118,7 @@ namespace ApplicationRoleDocs
 
 				// The name is the fallback when no collection exists for the member's type or no
 				// doc model matches. The first exact, case-sensitive match wins.
-				object memberObj = memberModel.Name;
+				object memberValue = memberModel.Name;
 				IEnumerable<IDocModel> docModels = null;
 				if (docCollections.TryGetValue(memberModel.Type, out docModels))
 				{
@@ -126,12 +126,12 @@ namespace ApplicationRoleDocs
 					{
 						if (string.Equals(d.Name, memberModel.Name))
 						{
-							memberObj = d;
+							memberValue = d;
 							break;
 						}
 					}
 				}
-				resultList.Add(memberObj);
+				resultList.Add(memberValue);
 			}
 			// This replaces the raw member list with a mixed list of doc models and name strings,
 			// in the original order.

@@ -18,8 +18,8 @@ namespace CodeHighlighting
         private string text;
         private char[] dotChars = new char[] { '.' };
         private char[] paramChars = new char[] { ',' };
-        private Color celestialBlue = Color.Blue;
-        private Color edison = Color.FromArgb(0x2B, 0x91, 0xAF);
+        private Color keywordColor = Color.Blue;
+        private Color typeColor = Color.FromArgb(0x2B, 0x91, 0xAF);
 
         public string Text { get { return text; } set { text = value; } }
 
@@ -70,7 +70,7 @@ namespace CodeHighlighting
                 foreach (var ts in codeSignatures.TypeSignatureList)
                 {
                     hWriter.Write("<br>");
-                    WriteWithColor(hWriter, ts.TypeName, celestialBlue);
+                    WriteWithColor(hWriter, ts.TypeName, keywordColor);
                     hWriter.Write(" ");
                     WriteNamesWithTypeColor(hWriter, ts.Name);
                     bool firstInherit = true;
@@ -188,12 +188,12 @@ namespace CodeHighlighting
             // accessor text.
             if (accessors.IndexOf("get") > 0)
             {
-                WriteWithColor(hWriter, " get", celestialBlue);
+                WriteWithColor(hWriter, " get", keywordColor);
                 hWriter.Write(";");
             }
             if (accessors.IndexOf("set") > 0)
             {
-                WriteWithColor(hWriter, " set", celestialBlue);
+                WriteWithColor(hWriter, " set", keywordColor);
                 hWriter.Write(";");
             }
 
@@ -214,15 +214,15 @@ namespace CodeHighlighting
                 hWriter.Write(".");
             }
             string lastMember = paramMember[paramMember.Length - 1];
-            int ii = lastMember.IndexOf(' ');
-            if(ii < 0)
+            int spaceIndex = lastMember.IndexOf(' ');
+            if(spaceIndex < 0)
             {
-                WriteWithColor(hWriter, lastMember, edison);
+                WriteWithColor(hWriter, lastMember, typeColor);
             }
             else
             {
-                WriteWithColor(hWriter, lastMember.Substring(0, ii), edison);
-                WriteWithColor(hWriter, lastMember.Substring(ii), celestialBlue);
+                WriteWithColor(hWriter, lastMember.Substring(0, spaceIndex), typeColor);
+                WriteWithColor(hWriter, lastMember.Substring(spaceIndex), keywordColor);
             }
         }
 

@@ -68,12 +68,12 @@ namespace DatabaseDocumentation {
             var task = Task.Factory.ContinueWhenAll(itasks, t => {
                 var includedDBs = new List<IDbObjectModel>(t.Length);
                 for (int i = 0; i < t.Length; i++) {
-                    var task1 = t[i];
-                    if (task1.Status == TaskStatus.RanToCompletion) {
+                    var serverTask = t[i];
+                    if (serverTask.Status == TaskStatus.RanToCompletion) {
                         // An empty string marks a connection that produced a server; the name is
                         // filled in once the model is built.
                         cuids[i] = string.Empty;;
-                        includedDBs.Add(task1.Result);
+                        includedDBs.Add(serverTask.Result);
                     } else {
                         // A null slot means the connection failed or was cancelled, so the indexer
                         // can never match it.

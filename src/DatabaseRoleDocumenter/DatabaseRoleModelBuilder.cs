@@ -97,29 +97,29 @@ namespace DatabaseRoleDocumenter
             // InvalidCastException.
             IList objects = (IList)members.Value;
             List<object> membersValues = new List<object>();
-            foreach (DbObjectModel obj in objects)
+            foreach (DbObjectModel memberModel in objects)
             {
                 // Extended properties can appear among the members but are left out of the list.
-                if (obj.Type == DbObjectType.ExtendedProperty)
+                if (memberModel.Type == DbObjectType.ExtendedProperty)
                 {
                     continue;
                 }
-                object mValue = obj.Name;
-                IEnumerable<IDocModel> objCollection;
+                object memberValue = memberModel.Name;
+                IEnumerable<IDocModel> docModels;
                 // A member whose type has no collection, or that matches no entry, keeps its plain
                 // name.
-                if (docCollections.TryGetValue(obj.Type, out objCollection))
+                if (docCollections.TryGetValue(memberModel.Type, out docModels))
                 {
-                    foreach (IDocModel d in objCollection)
+                    foreach (IDocModel d in docModels)
                     {
-                        if (string.Equals(d.Name, obj.Name))
+                        if (string.Equals(d.Name, memberModel.Name))
                         {
-                            mValue = d;
+                            memberValue = d;
                             break;
                         }
                     }
                 }
-                membersValues.Add(mValue);
+                membersValues.Add(memberValue);
             }
             // The resulting list mixes linked entries with plain names and keeps the original
             // member order.
