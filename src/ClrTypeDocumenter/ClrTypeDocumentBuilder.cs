@@ -16,12 +16,12 @@ namespace ClrTypeDocumenter
 	/// </summary>
 	internal class ClrTypeDocumentBuilder : IModelBuilder, IEmptyModelBuilder
 	{
-		private ITextCache scriptCreator;
+		private ITextCache textCache;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClrTypeDocumentBuilder(ITextCache scriptCreator)
+		public ClrTypeDocumentBuilder(ITextCache textCache)
 		{
-			this.scriptCreator = scriptCreator;
+			this.textCache = textCache;
 		}
 
 		#region IEmptyModelBuilder Members
@@ -141,7 +141,7 @@ namespace ClrTypeDocumenter
 			ModelHelpers.AddExtendedProperties(type, typeModel);
 
 			//Sql script
-			ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, scriptCreator, type, typeModel);
+			ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, textCache, type, typeModel);
 
 			return typeModel;
 		}
