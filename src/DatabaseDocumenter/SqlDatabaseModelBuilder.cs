@@ -160,7 +160,7 @@ namespace DatabaseDocumenter
             // Any status other than ONLINE is shown next to the name, e.g. a database named Sales
             // that is offline is displayed as "Sales (OFFLINE)".
             if (databaseStatusString != SqlDatabaseModelBuilder.OnlineStatus)
-                model.DisplayName = String.Format("{0} ({1})", model.Name, (databaseModel.IsRecoveryPending ? "RECOVERY PENDING" : databaseStatusString));
+                model.DisplayName = String.Format("{0} ({1})", model.Name, (databaseModel.IsRecoveryPending ? SqlDatabaseModelBuilder.RecoveryPendingStatus : databaseStatusString));
             databaseProperties.Add(new IncludableProperty("MaxSize", ModelHelpers.FormatUnitByte(databaseModel.MaxSize), PresentationType.Text, SqlDocumenterSR.PropertyNameMaxSize));
             // Size figures appear only when the database has file members. Otherwise the two size
             // rows are absent rather than zero.

@@ -2,6 +2,7 @@ namespace DatabaseValidation
 {
 	using Devart.SytaTor.Documenter;
 	using Devart.SytaTor.SqlServer;
+	using DatabaseDocumenter;
 
 	/// <summary>
 	/// Blocks documenting any database whose status is not ONLINE and sends every other model type
@@ -19,7 +20,7 @@ namespace DatabaseValidation
 				string status = (string)DocModelExtensions.GetMemberValue<IncludableList<IProperty>>(model, "DatabaseProperties").Find((p) => p.Name == "DatabaseStatus").Value;
 				// The comparison is ordinal and case-sensitive, so "online" or a null status takes
 				// the rejection branch.
-				if (string.Equals(status, "ONLINE"))
+				if (string.Equals(status, SqlDatabaseModelBuilder.OnlineStatus))
 				{
 					message = null;
 
