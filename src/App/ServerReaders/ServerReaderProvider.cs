@@ -112,16 +112,15 @@ namespace App.ServerReaders
     {
         /// <summary>
         /// This holds the distinct class values from sys.database_permissions in the current
-        /// database. It stays null until PrepareReaders runs. Despite its name, it is filled per
-        /// database, not per server.
+        /// database. It stays null until PrepareReaders runs.
         /// </summary>
-        private List<int> supportedServerClasses;
+        private List<int> supportedPermissionClasses;
         /// <summary>
         /// This holds the distinct class values from sys.extended_properties in the current
         /// database. It stays null until PrepareReaders runs, and the int overload of
         /// CheckSupportedClass reads it.
         /// </summary>
-        private List<int> supportedDatabaseClasses;
+        private List<int> supportedExtendedPropertyClasses;
 
         /// <summary>
         /// Подготовка аналитических объектов
@@ -180,7 +179,7 @@ namespace App.ServerReaders
                 // The list is assigned before the query runs. If the query fails, the field is
                 // left as an empty or partial list, not null, so the later checks report those
                 // classes as unsupported.
-                this.supportedServerClasses = new List<int>(10);
+                this.supportedPermissionClasses = new List<int>(10);
 
                 // DISTINCT keeps the list to one entry per class. The list is only used for
                 // membership checks, so duplicates would add nothing.
@@ -190,19 +189,19 @@ namespace App.ServerReaders
                     {
                         // The class column is read as Int32 by ordinal, so it must stay the first
                         // and only selected column.
-                        supportedServerClasses.Add(dataReader.GetInt32(0));
+                        supportedPermissionClasses.Add(dataReader.GetInt32(0));
                     }
                 }
 
                 // This list is assigned the same way as the one above. If the first query throws,
                 // this assignment never happens, and the field keeps its previous value or null.
-                this.supportedDatabaseClasses = new List<int>(10);
+                this.supportedExtendedPropertyClasses = new List<int>(10);
 
                 using (IDataReader dataReader = QueryHelper.ExecuteReader(command, "SELECT DISTINCT class FROM sys.extended_properties", connectionSupport.ServerInformation))
                 {
                     while (dataReader.Read())
                     {
-                        supportedDatabaseClasses.Add(dataReader.GetInt32(0));
+                        supportedExtendedPropertyClasses.Add(dataReader.GetInt32(0));
                     }
                 }
             }
@@ -1489,87 +1488,87 @@ namespace App.ServerReaders
             // A null list means PrepareReaders has not filled it, either because it never ran or
             // because it returned early on an empty database name. In that case every class counts
             // as supported, so all readers get registered instead of none.
-            if (this.supportedServerClasses == null)
+            if (this.supportedPermissionClasses == null)
             {
                 return true;
             }
 
             // The codes below are the values of the class column in sys.database_permissions,
-            // which is the list PrepareReaders loads into supportedServerClasses. Each type maps
+            // which is the list PrepareReaders loads into supportedPermissionClasses. Each type maps
             // to exactly one code, and 1 is the object-or-column class.
-            int serverClass = 1;
+            int permissionClass = 1;
 
             if (objectType == DbObjectType.Database)
             {
-                serverClass = 0;
+                permissionClass = 0;
             }
             else if (objectType == DbObjectType.Schema)
             {
-                serverClass = 3;
+                permissionClass = 3;
             }
             else if (objectType == DbObjectType.DatabasePrincipals)
             {
-                serverClass = 4;
+                permissionClass = 4;
             }
             else if (objectType == DbObjectType.Assembly)
             {
-                serverClass = 5;
+                permissionClass = 5;
             }
             else if (objectType == DbObjectType.AllDataTypes)
             {
-                serverClass = 6;
+                permissionClass = 6;
             }
             else if (objectType == DbObjectType.XmlSchemaCollection)
             {
-                serverClass = 10;
+                permissionClass = 10;
             }
             else if (objectType == DbObjectType.MessageType)
             {
-                serverClass = 15;
+                permissionClass = 15;
             }
             else if (objectType == DbObjectType.Contract)
             {
-                serverClass = 16;
+                permissionClass = 16;
             }
             else if (objectType == DbObjectType.Service)
             {
-                serverClass = 17;
+                permissionClass = 17;
             }
             else if (objectType == DbObjectType.RemoteServiceBinding)
             {
-                serverClass = 18;
+                permissionClass = 18;
             }
             else if (objectType == DbObjectType.Route)
             {
-                serverClass = 19;
+                permissionClass = 19;
             }
             else if (objectType == DbObjectType.FulltextCatalog)
             {
-                serverClass = 23;
+                permissionClass = 23;
             }
             else if (objectType == DbObjectType.SymmetricKey)
             {
-                serverClass = 24;
+                permissionClass = 24;
             }
             else if (objectType == DbObjectType.Certificate)
             {
-                serverClass = 25;
+                permissionClass = 25;
             }
             else if (objectType == DbObjectType.AsymmetricKey)
             {
-                serverClass = 26;
+                permissionClass = 26;
             }
             else if (objectType == DbObjectType.Server)
             {
-                serverClass = 100;
+                permissionClass = 100;
             }
             else if (objectType == DbObjectType.ServerPrincipals)
             {
-                serverClass = 101;
+                permissionClass = 101;
             }
             else if (objectType == DbObjectType.Endpoint)
             {
-                serverClass = 105;
+                permissionClass = 105;
             }
             else
             {
@@ -1581,7 +1580,7 @@ namespace App.ServerReaders
 
             // The answer only says whether at least one permission of that class exists in the
             // current database. It does not say whether the server could hold such permissions.
-            return this.supportedServerClasses.Contains(serverClass);
+            return this.supportedPermissionClasses.Contains(permissionClass);
         }
 
         /// <summary>
@@ -1595,12 +1594,12 @@ namespace App.ServerReaders
             // A null list means PrepareReaders has not filled it, so every extended-property class
             // counts as supported. The list is assigned before its query runs, so an exception
             // while reading leaves it empty or partly filled, not null.
-            if (this.supportedDatabaseClasses == null)
+            if (this.supportedExtendedPropertyClasses == null)
             {
                 return true;
             }
 
-            return this.supportedDatabaseClasses.Contains(codeClass);
+            return this.supportedExtendedPropertyClasses.Contains(codeClass);
         }
     }
 }
