@@ -33,7 +33,7 @@ namespace AssemblyFiles
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string GetQuery(string obj = null)
+        public override string GetQuery(string database = null)
         {
             if (IsSql2005OrLater())
             {

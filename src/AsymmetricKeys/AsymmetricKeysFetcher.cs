@@ -28,7 +28,7 @@ namespace AsymmetricKeys
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string GetQuery(string obj = null)
+        public override string GetQuery(string database = null)
         {
             if (IsSql2005OrLater())
             {

@@ -20,7 +20,7 @@ namespace BrokerPriorities
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string GetQuery(string obj = null)
+        public override string GetQuery(string database = null)
         {
             // sys.conversation_priorities is only queried on 2008 or later; older servers throw.
             if (IsSql2008OrLater())

@@ -20,7 +20,7 @@ namespace Certificates
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string GetQuery(string obj = null)
+        public override string GetQuery(string database = null)
         {
             // This query is returned for every server version.
             return "\r\nSELECT\r\n  c.name,\r\n  p.name AS owner,\r\n  c.is_active_for_begin_dialog,\r\n  c.start_date,\r\n  c.expiry_date,\r\n  c.subject,\r\n  c.issuer_name,\r\n  c.pvt_key_encryption_type,\r\n  c.cert_serial_number,\r\n  c.thumbprint\r\nFROM sys.certificates AS c WITH(NOLOCK)\r\nLEFT JOIN sys.database_principals AS p WITH(NOLOCK)\r\n  ON p.principal_id = c.principal_id\r\nORDER BY c.name";

@@ -22,7 +22,7 @@ namespace CheckConstraints
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string GetQuery(string obj = null)
+        public override string GetQuery(string database = null)
         {
             if (IsSql2005OrLater())
             {

@@ -20,11 +20,11 @@ namespace DatabaseBackupProperties
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string GetQuery(string obj = null)
+        public override string GetQuery(string database = null)
         {
             // Single quotes in the database name are doubled so it stays inside the N'...'
             // literal.
-            string quotedDatabaseName = Context.NameConverter.DoubleStringQuote(obj);
+            string quotedDatabaseName = Context.NameConverter.DoubleStringQuote(database);
             return $"SELECT\r\n  type\r\n ,MAX(backup_start_date) AS last_backup_start_date\r\nFROM msdb.dbo.backupset\r\nWHERE database_name = N'{quotedDatabaseName}'\r\nAND type IN ('D', 'L')\r\nGROUP BY type";
         }
 
