@@ -16,56 +16,56 @@ namespace Formatting
   internal static class ModelHelpers
   {
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static string GetDescription(IDbObjectModel a)
+    public static string GetDescription(IDbObjectModel model)
     {
       // The predicate is created once and cached in a static field. A race only creates a second
       // equal delegate.
-      IDbObjectModel idbObjectModel = a.Members.GetMembersOfType(DbObjectType.ExtendedProperty).FirstOrDefault<IDbObjectModel>(ModelHelpers.DescriptionFilter.DescriptionPredicate ?? (ModelHelpers.DescriptionFilter.DescriptionPredicate = new Func<IDbObjectModel, bool>(ModelHelpers.DescriptionFilter.Instance.IsMsDescription)));
+      IDbObjectModel description = model.Members.GetMembersOfType(DbObjectType.ExtendedProperty).FirstOrDefault<IDbObjectModel>(ModelHelpers.DescriptionFilter.DescriptionPredicate ?? (ModelHelpers.DescriptionFilter.DescriptionPredicate = new Func<IDbObjectModel, bool>(ModelHelpers.DescriptionFilter.Instance.IsMsDescription)));
       // If no MS_Description exists, this returns an empty string; if the value is not a string,
       // it returns null.
-      return idbObjectModel == null ? string.Empty : ((SqlExtendedPropertyModel) idbObjectModel).Value as string;
+      return description == null ? string.Empty : ((SqlExtendedPropertyModel) description).Value as string;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static string FormatUnitByte(UnitByte a)
+    public static string FormatUnitByte(UnitByte size)
     {
       // Thousands separators and no decimals, e.g. 1048576 KB gives "1,048,576 KB" under the
       // current culture.
-      return string.Format("{0:N0} {1}", (object) a.Value, (object) a.Unit);
+      return string.Format("{0:N0} {1}", size.Value, size.Unit);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static void AddDatabasePermissions(SqlPrincipalModel a, DocModel c)
+    public static void AddDatabasePermissions(SqlPrincipalModel principal, DocModel docModel)
     {
-      App.Documenter.Permissions.PermissionDocumentBuilder permissionBuilder = new App.Documenter.Permissions.PermissionDocumentBuilder(a);
-      c.AddMember((IProperty) new IncludableProperty("DatabaseLevelPermissions", (object) permissionBuilder.BuildDatabasePermissionDocs(), PresentationType.Table, true, SqlDocumenterSR.PropertyNameDatabaseLevelPermissions));
+      App.Documenter.Permissions.PermissionDocumentBuilder permissionBuilder = new App.Documenter.Permissions.PermissionDocumentBuilder(principal);
+      docModel.AddMember(new IncludableProperty("DatabaseLevelPermissions", permissionBuilder.BuildDatabasePermissionDocs(), PresentationType.Table, true, SqlDocumenterSR.PropertyNameDatabaseLevelPermissions));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static void AddPermissions(IDbObjectModel a, IDbObjectModel c, IDocModel d)
+    public static void AddPermissions(IDbObjectModel model, IDbObjectModel parentModel, IDocModel docModel)
     {
-      App.Documenter.Permissions.PermissionDocumentBuilder permissionBuilder = new App.Documenter.Permissions.PermissionDocumentBuilder(a);
+      App.Documenter.Permissions.PermissionDocumentBuilder permissionBuilder = new App.Documenter.Permissions.PermissionDocumentBuilder(model);
       // Uses the grandparent doc model when one exists and falls back to the direct owner
-      // otherwise; d.Owner must not be null.
-      IDocModel ownerModel = d.Owner.Owner == null ? d.Owner : d.Owner.Owner;
-      d.AddMember((IProperty) new IncludableProperty("Permissions", (object) permissionBuilder.BuildPermissionDocsForObject(c.Members.GetMembersOfType(DbObjectType.Permission), ownerModel), PresentationType.Table, true, SqlDocumenterSR.PropertyNamePermissions));
+      // otherwise; docModel.Owner must not be null.
+      IDocModel ownerModel = docModel.Owner.Owner == null ? docModel.Owner : docModel.Owner.Owner;
+      docModel.AddMember(new IncludableProperty("Permissions", permissionBuilder.BuildPermissionDocsForObject(parentModel.Members.GetMembersOfType(DbObjectType.Permission), ownerModel), PresentationType.Table, true, SqlDocumenterSR.PropertyNamePermissions));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static void ResolvePermissionDependencies(IDocModel a, IDictionary<DbObjectType, IEnumerable<IDocModel>> docCollections)
+    public static void ResolvePermissionDependencies(IDocModel model, IDictionary<DbObjectType, IEnumerable<IDocModel>> docCollections)
     {
       // Dependency resolution needs no principal, so the builder gets null here.
-      App.Documenter.Permissions.PermissionDocumentBuilder permissionBuilder = new App.Documenter.Permissions.PermissionDocumentBuilder((SqlPrincipalModel) null);
+      App.Documenter.Permissions.PermissionDocumentBuilder permissionBuilder = new App.Documenter.Permissions.PermissionDocumentBuilder(null);
       // Throws if the model has no permission collection under "Permissions".
-      foreach (IDocModel permissionModel in (IEnumerable<IDocModel>) a.GetMember("Permissions").Value)
+      foreach (IDocModel permissionModel in (IEnumerable<IDocModel>) model.GetMember("Permissions").Value)
         permissionBuilder.BuildDependencies(permissionModel, docCollections);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static void AddExtendedProperties(IDbObjectModel a, DocModel c)
+    public static void AddExtendedProperties(IDbObjectModel model, DocModel docModel)
     {
       ExtendedPropertyDocumentBuilders.ExtendedPropertyModelBuilder extendedPropertyBuilder = new ExtendedPropertyDocumentBuilders.ExtendedPropertyModelBuilder();
-      c.AddMember((IProperty) new IncludableProperty("ExtendedProperties", (object) extendedPropertyBuilder.BuildExtendedProperties(a.Members.GetMembersOfType(DbObjectType.ExtendedProperty), c), PresentationType.Table, true, SqlDocumenterSR.PropertyNameExtendedProperties));
+      docModel.AddMember(new IncludableProperty("ExtendedProperties", extendedPropertyBuilder.BuildExtendedProperties(model.Members.GetMembersOfType(DbObjectType.ExtendedProperty), docModel), PresentationType.Table, true, SqlDocumenterSR.PropertyNameExtendedProperties));
     }
 
     [Serializable]
