@@ -152,15 +152,15 @@ namespace DocumentationExport
                 CountModels(servers, coverPage, progress);
                 // Every included model's ref is registered before any HTML is written. That way a
                 // rendered page can link to models whose pages come later.
-                foreach (DocModel item in servers)
+                foreach (DocModel server in servers)
                 {
                     // Cancellation is checked once per server, so a server already being visited
                     // runs to the end before the request is noticed.
                     progress.CancellationToken.ThrowIfCancellationRequested();
-                    if (item.Included)
+                    if (server.Included)
                     {
-                        RegisterModelRef(item, coverPage, progress);
-                        DocumentHelpers.VisitDocModels(item, coverPage,
+                        RegisterModelRef(server, coverPage, progress);
+                        DocumentHelpers.VisitDocModels(server, coverPage,
                             progress,
                             new DocumentHelpers.DocModelVisitor(
                                 RegisterModelRef));
@@ -185,13 +185,13 @@ namespace DocumentationExport
                 {
                     WriteStartPage(coverPage);
                 }
-                foreach (DocModel item2 in servers)
+                foreach (DocModel server in servers)
                 {
                     progress.CancellationToken.ThrowIfCancellationRequested();
-                    if (item2.Included)
+                    if (server.Included)
                     {
-                        GenerateModel(item2, coverPage, progress);
-                        DocumentHelpers.VisitDocModels(item2, coverPage,
+                        GenerateModel(server, coverPage, progress);
+                        DocumentHelpers.VisitDocModels(server, coverPage,
                             progress,
                             new DocumentHelpers.DocModelVisitor(
                                 GenerateModel));
@@ -201,12 +201,12 @@ namespace DocumentationExport
                 // can point to a page added later. The href is looked up in pagesByPath, so it
                 // must equal the ref path the resource locator gives for the target model. A link
                 // with no matching page keeps the placeholder destination on its own source page.
-                foreach (PdfLinkEntry item3 in pdfLinks)
+                foreach (PdfLinkEntry link in pdfLinks)
                 {
-                    if (pagesByPath.TryGetValue(item3.GetDestinationKey(),
-                            out var value))
+                    if (pagesByPath.TryGetValue(link.GetDestinationKey(),
+                            out var page))
                     {
-                        item3.GetLinkElement().LinkDestination.DestPage = value;
+                        link.GetLinkElement().LinkDestination.DestPage = page;
                     }
                 }
                 Directory.Delete(tempDirectory, true);
@@ -343,37 +343,37 @@ namespace DocumentationExport
             if (!footerAdded)
             {
                 pdfDocument.AddFooterTemplate(30f);
-                HtmlToPdfElement htmlToPdfElement =
+                HtmlToPdfElement footerElement =
                     new HtmlToPdfElement(
                         Path.Combine(tempDirectory, "footer.html"));
-                htmlToPdfElement.FitHeight = true;
-                pdfDocument.Footer.AddElement(htmlToPdfElement);
+                footerElement.FitHeight = true;
+                pdfDocument.Footer.AddElement(footerElement);
                 footerAdded = true;
             }
-            HtmlToPdfElement htmlToPdfElement2 =
+            HtmlToPdfElement pageElement =
                 new HtmlToPdfElement(0f, 0f,
                     File.ReadAllText(htmlPath),
                     baseUri.ToString());
             // No delay is needed because the pages are static HTML written just before.
-            htmlToPdfElement2.ConversionDelay = 0;
+            pageElement.ConversionDelay = 0;
             if (isCoverPage)
             {
                 // The viewer size has a ratio of 1485 / 1050 ≈ 1.414, which is the A-series page
                 // ratio. This lets the cover page lay out as one full sheet.
-                htmlToPdfElement2.HtmlViewerHeight = 1485;
-                htmlToPdfElement2.HtmlViewerWidth = 1050;
+                pageElement.HtmlViewerHeight = 1485;
+                pageElement.HtmlViewerWidth = 1050;
             }
             else
             {
-                htmlToPdfElement2.BottomSpacing = 10f;
+                pageElement.BottomSpacing = 10f;
             }
             // Table rows are kept whole across page breaks.
-            htmlToPdfElement2.AvoidHtmlElementsBreakSelectors =
+            pageElement.AvoidHtmlElementsBreakSelectors =
                 new string[1] { "tr" };
-            htmlToPdfElement2.PdfBookmarkOptions.AutoBookmarksEnabled = true;
-            pdfPage.AddElement(htmlToPdfElement2);
+            pageElement.PdfBookmarkOptions.AutoBookmarksEnabled = true;
+            pdfPage.AddElement(pageElement);
             foreach (HtmlElementMapping htmlElementsMappingResult in
-                     htmlToPdfElement2.HtmlElementsMappingOptions
+                     pageElement.HtmlElementsMappingOptions
                          .HtmlElementsMappingResult)
             {
                 RectangleF rectangle =
@@ -398,19 +398,19 @@ namespace DocumentationExport
         {
             using (StreamWriter streamWriter = CreateModelWriter(generationModel, tempDirectory))
             {
-                TitlePageBuilder startPageModel =
+                TitlePageBuilder titlePageBuilder =
                     new TitlePageBuilder();
-                startPageModel.ResourceLocator = GetResourceLocator();
-                startPageModel.Title = generationModel.Title;
-                startPageModel.Description = generationModel.Description;
-                startPageModel.ShowFooter = false;
-                startPageModel.TitleImage = Path.GetFileName(generationModel.TitleImage);
-                startPageModel.Header = generationModel.Header;
-                startPageModel.Author = generationModel.Author;
-                startPageModel.Style = generationModel.Style;
-                startPageModel.Copyright = generationModel.Copyright;
-                startPageModel.CreatedDateFormat = generationModel.CreatedDateFormat;
-                startPageModel.Build(streamWriter);
+                titlePageBuilder.ResourceLocator = GetResourceLocator();
+                titlePageBuilder.Title = generationModel.Title;
+                titlePageBuilder.Description = generationModel.Description;
+                titlePageBuilder.ShowFooter = false;
+                titlePageBuilder.TitleImage = Path.GetFileName(generationModel.TitleImage);
+                titlePageBuilder.Header = generationModel.Header;
+                titlePageBuilder.Author = generationModel.Author;
+                titlePageBuilder.Style = generationModel.Style;
+                titlePageBuilder.Copyright = generationModel.Copyright;
+                titlePageBuilder.CreatedDateFormat = generationModel.CreatedDateFormat;
+                titlePageBuilder.Build(streamWriter);
             }
             AddPdfPage(generationModel);
         }

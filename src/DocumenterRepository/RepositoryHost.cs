@@ -34,14 +34,14 @@ namespace DocumenterRepository
 			}
 			this.container = container;
 			connectionSupport = connection;
-			IDbObjectSourceConnection requiredService = container.Resolve<IDbObjectSourceConnection>("ServerSource", new object[2] { connection, string.Empty });
-			RepositoryOptions retVal = new RepositoryOptions(requiredService);
-			retVal.ErrorHandler = this;
-			retVal.DetectDependencies = true;
-			serverRepository = container.Resolve<IObjectRepository>(new object[1] { retVal });
-			IServerObjectMapper requiredService2 = container.Resolve<IServerObjectMapper>(new object[1] { requiredService });
-			requiredService2.ReaderProvider = container.Resolve<IServerReaderProvider>("DocumenterReaderProvider", new object[0]);
-			serverRepository.Mapper = requiredService2;
+			IDbObjectSourceConnection source = container.Resolve<IDbObjectSourceConnection>("ServerSource", new object[2] { connection, string.Empty });
+			RepositoryOptions options = new RepositoryOptions(source);
+			options.ErrorHandler = this;
+			options.DetectDependencies = true;
+			serverRepository = container.Resolve<IObjectRepository>(new object[1] { options });
+			IServerObjectMapper mapper = container.Resolve<IServerObjectMapper>(new object[1] { source });
+			mapper.ReaderProvider = container.Resolve<IServerReaderProvider>("DocumenterReaderProvider", new object[0]);
+			serverRepository.Mapper = mapper;
 		}
 
 		public IDataConnectionSupport Connection
@@ -76,9 +76,9 @@ namespace DocumenterRepository
 			{
 				if (connectionSupport.DataConnection == null)
 				{
-					InvalidOperationException ex2 = new InvalidOperationException(DocumenterSR.ErrorConnectionNotSpecified);
-					progress.SetMessage(ex2);
-					throw ex2;
+					InvalidOperationException error = new InvalidOperationException(DocumenterSR.ErrorConnectionNotSpecified);
+					progress.SetMessage(error);
+					throw error;
 				}
 				await serverRepository.FillAsync(progress);
 				progress.CancellationToken.ThrowIfCancellationRequested();
@@ -104,28 +104,28 @@ namespace DocumenterRepository
 					Interlocked.Decrement(ref usingResource);
 					await Task.Factory.StartNew(() => Thread.Sleep(500));
 				}
-				bool isModelLoaded = false;
+				bool isNewRepository = false;
 				// The lock keeps creation of the shared database repository and the reference
 				// count consistent with ReleaseReference.
 				lock (syncRoot)
 				{
 					if (databaseRepository == null)
 					{
-						IDbObjectSourceConnection requiredService = container.Resolve<IDbObjectSourceConnection>("ServerSource", new object[2] { connectionSupport, string.Empty });
-						RepositoryOptions retVal = new RepositoryOptions(requiredService);
-						retVal.ErrorHandler = this;
-						retVal.DetectDependencies = true;
-						databaseRepository = container.Resolve<IObjectRepository>(new object[1] { retVal });
-						IServerObjectMapper requiredService2 = container.Resolve<IServerObjectMapper>(new object[1] { requiredService });
-						requiredService2.ReaderProvider = container.Resolve<IServerReaderProvider>("DocumenterReaderProvider", new object[0]);
-						databaseRepository.Mapper = requiredService2;
-						isModelLoaded = true;
+						IDbObjectSourceConnection source = container.Resolve<IDbObjectSourceConnection>("ServerSource", new object[2] { connectionSupport, string.Empty });
+						RepositoryOptions options = new RepositoryOptions(source);
+						options.ErrorHandler = this;
+						options.DetectDependencies = true;
+						databaseRepository = container.Resolve<IObjectRepository>(new object[1] { options });
+						IServerObjectMapper mapper = container.Resolve<IServerObjectMapper>(new object[1] { source });
+						mapper.ReaderProvider = container.Resolve<IServerReaderProvider>("DocumenterReaderProvider", new object[0]);
+						databaseRepository.Mapper = mapper;
+						isNewRepository = true;
 					}
 					// Every successful call adds a reference; the caller must call
 					// ReleaseReference once per call, or the repository is never disposed.
 					referenceCount++;
 				}
-				if (isModelLoaded)
+				if (isNewRepository)
 				{
 					// Only the call that created the repository fills it; later calls reuse the
 					// filled model.

@@ -58,28 +58,28 @@ namespace FeedBanner
 		{
 			add
 			{
-				EventHandler eventHandler = closedHandler;
-				EventHandler eventHandler2;
+				EventHandler current = closedHandler;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange(ref closedHandler, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref closedHandler, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 
 			remove
 			{
-				EventHandler eventHandler = closedHandler;
-				EventHandler eventHandler2;
+				EventHandler current = closedHandler;
+				EventHandler expected;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange(ref closedHandler, value2, eventHandler2);
+					expected = current;
+					EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+					current = System.Threading.Interlocked.CompareExchange(ref closedHandler, updated, expected);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != expected);
 			}
 		}
 
@@ -182,8 +182,8 @@ namespace FeedBanner
 		void OnTitleOpenLink(object sender, OpenLinkEventArgs e)
 		{
 			e.Handled = true;
-			Control c = (Control)sender;
-			MiscUtils.OpenLinkNewWindow(ServiceManager.Shell.ProductInfo, string.Format("http://www.devart.com/{0}", c.Tag), "startpage");
+			Control link = (Control)sender;
+			MiscUtils.OpenLinkNewWindow(ServiceManager.Shell.ProductInfo, string.Format("http://www.devart.com/{0}", link.Tag), "startpage");
 		}
 
 		/// <summary>
