@@ -76,31 +76,31 @@ namespace DocumenterDependencies
 
 		public void AddDependencyProperties(IDbObjectModel rootObject, IDocModel model, string database, IDataConnectionSupport connectionSupport)
 		{
-			DependencyGraph<DbObjectKey> observer = BuildDependencies(rootObject, database, connectionSupport);
+			DependencyGraph<DbObjectKey> graph = BuildDependencies(rootObject, database, connectionSupport);
 			IDictionary<string, IList<IDocModel>> modelMap = new Dictionary<string, IList<IDocModel>>();
 			DocModelUtils.ExtractCollections(modelMap, model);
 
 			// One key is reused for every lookup; its fields are overwritten on each pass, so it
 			// must not be stored.
-			DbObjectKey obj = new DbObjectKey();
+			DbObjectKey key = new DbObjectKey();
 			foreach (KeyValuePair<string, IList<IDocModel>> pair in modelMap)
 			{
 				foreach (IDocModel item in pair.Value)
 				{
-					obj.ObjectType = item.ObjectType;
-					obj.Name = item.Name;
-					IDocModel itemModel = DocModelLookup.FindModel(obj, modelMap);
+					key.ObjectType = item.ObjectType;
+					key.Name = item.Name;
+					IDocModel itemModel = DocModelLookup.FindModel(key, modelMap);
 
 				    // Models that the lookup cannot match get no dependency lists.
 				    if (itemModel != null)
 				    {
 				        try
 				        {
-				            IEnumerable<DbObjectKey> targets = observer.GetDependencies(obj);
+				            IEnumerable<DbObjectKey> targets = graph.GetDependencies(key);
 				            itemModel.AddMember(new IncludableProperty("DependsOn", DocModelLookup.GetContent(targets, modelMap),
 				                PresentationType.List, true, DocumenterSR.PropertyNameDependsOn));
 
-				            IEnumerable<DbObjectKey> sources = observer.GetDependents(obj);
+				            IEnumerable<DbObjectKey> sources = graph.GetDependents(key);
 				            itemModel.AddMember(new IncludableProperty("UsedBy", DocModelLookup.GetContent(sources, modelMap),
 				                PresentationType.List, true, DocumenterSR.PropertyNameUsedBy));
 				        }
@@ -128,10 +128,10 @@ namespace DocumenterDependencies
 			builder.UpdateStatusBar = false;
 			builder.Initialize(new string[] { database }, describedObjects, connectionSupport, connectionSupport.ServerInformation, null, null);
 
-			IDictionary<IDbObject, IList<DependencyInfo>> dependecnyInfo = null;
+			IDictionary<IDbObject, IList<DependencyInfo>> dependencyInfo = null;
 		    try
 		    {
-		        dependecnyInfo = builder.BuildDependencies();
+		        dependencyInfo = builder.BuildDependencies();
 		    }
 		    catch (Exception ex)
 		    {
@@ -143,7 +143,7 @@ namespace DocumenterDependencies
 			// becomes "dbo.Orders" for database "Sales"; names without the prefix stay as they
 			// are.
 			string databasePrefix = database + ".";
-			foreach (KeyValuePair<IDbObject, IList<DependencyInfo>> pair in dependecnyInfo)
+			foreach (KeyValuePair<IDbObject, IList<DependencyInfo>> pair in dependencyInfo)
 			{
 				DbObjectKey target = new DbObjectKey {ObjectType = pair.Key.ObjectType,
                     Name = (pair.Key.FullName.StartsWith(databasePrefix) ? pair.Key.FullName.Substring(databasePrefix.Length) : pair.Key.FullName)

@@ -27,12 +27,12 @@ namespace DocumenterDesign
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Type GetDocumentType(string filename)
 		{
-			string text = string.Empty;
+			string extension = string.Empty;
 			if (ServiceManager.Documents.IsFileDocument(filename))
 			{
-				text = Path.GetExtension(filename).ToLower();
+				extension = Path.GetExtension(filename).ToLower();
 			}
-			if (text == ".ddoc")
+			if (extension == ".ddoc")
 			{
 				return typeof(DesignDocument);
 			}
@@ -62,15 +62,15 @@ namespace DocumenterDesign
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IDocument CreateDocument(string filename, ref string editorCaption, bool createEmpty, Encoding encoding, IHierarchy hierarchy, INode itemId, IPropertyProvider provider, bool showFinished)
 		{
-			string text = string.Empty;
+			string extension = string.Empty;
 			if (ServiceManager.Documents.IsFileDocument(filename))
 			{
-				text = Path.GetExtension(filename).ToLower();
+				extension = Path.GetExtension(filename).ToLower();
 			}
 			IDocument document = null;
 			try
 			{
-				if (text == ".ddoc")
+				if (extension == ".ddoc")
 				{
 					if (string.IsNullOrEmpty(editorCaption))
 					{

@@ -17,7 +17,7 @@ namespace FileGroupModels
 		public FileGroupReader()
 			: base("File Groups") { }
 
-		public override string GetQuery(string options)
+		public override string GetQuery(string database)
 		{
 			// Servers older than 2005 read the legacy sysfilegroups table, where bit 0x10 of
 			// status marks the default filegroup and every group is a data filegroup.
