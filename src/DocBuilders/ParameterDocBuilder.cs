@@ -32,9 +32,9 @@ namespace DocBuilders
 			DocModel result = new DocModel("Parameter");
 			// The Name property is fetched from the new model and cast to Property, so DocModel
 			// must already carry it; only its value and visibility are set here.
-			Property p0 = (Property) result.GetProperty("Name");
-			p0.Value = typedModel.Name;
-			p0.Visible = true;
+			Property nameProperty = (Property) result.GetProperty("Name");
+			nameProperty.Value = typedModel.Name;
+			nameProperty.Visible = true;
 			result.Owner = owner;
 
 			result.AddProperty(new IncludableProperty("DataType", typedModel.DataType.Name, PresentationType.Object, SqlDocumenterSR.PropertyNameDataType));

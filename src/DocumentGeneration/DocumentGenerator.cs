@@ -37,9 +37,9 @@ namespace DocumentGeneration {
 
                     // Every database is validated before describing starts, so the first invalid
                     // one aborts the run with its message and nothing is written.
-                    foreach (var item in databases) {
+                    foreach (var database in databases) {
                         string message;
-                        if (!utils.IsValidDocModel(item, out message))
+                        if (!utils.IsValidDocModel(database, out message))
                             throw new Devart.Shell.MessageException(message);
                     }
 

@@ -73,32 +73,32 @@ namespace DocumentUtilities {
         /// Depth-first walk that calls the visitor for included collections and included items,
         /// then recurses into them. Cancellation is checked per member and per item.
         /// </summary>
-        internal static void VisitDocModels(DocModel model, GenerationModel generationModel, IProgress progress, DocModelVisitor generateIndexForTable) {
+        internal static void VisitDocModels(DocModel model, GenerationModel generationModel, IProgress progress, DocModelVisitor visitor) {
             foreach (IProperty item in model.Members) {
                 progress.CancellationToken.ThrowIfCancellationRequested();
 
-                DocModelCollection property = item.Value as DocModelCollection;
-                if (property != null && property.Included) {
+                DocModelCollection collection = item.Value as DocModelCollection;
+                if (collection != null && collection.Included) {
                     // A collection with no objects is visited only if it has members, but its
                     // members are always recursed into.
-                    if (property.ObjectsCount == 0) {
-                        if (property.Members.Count() > 0)
-                            generateIndexForTable(property, generationModel, progress);
+                    if (collection.ObjectsCount == 0) {
+                        if (collection.Members.Count() > 0)
+                            visitor(collection, generationModel, progress);
 
-                        VisitDocModels(property, generationModel, progress, generateIndexForTable);
+                        VisitDocModels(collection, generationModel, progress, visitor);
                     }
                     else {
                         // For a populated collection, the collection itself is visited before its
                         // items.
-                        generateIndexForTable(property, generationModel, progress);
+                        visitor(collection, generationModel, progress);
 
-                        foreach (DocModel subitem in property) {
+                        foreach (DocModel subitem in collection) {
                             progress.CancellationToken.ThrowIfCancellationRequested();
 
                             if (subitem.Included) {
-                                generateIndexForTable(subitem, generationModel, progress);
+                                visitor(subitem, generationModel, progress);
 
-                                VisitDocModels(subitem, generationModel, progress, generateIndexForTable);
+                                VisitDocModels(subitem, generationModel, progress, visitor);
                             }
                         }
                     }
