@@ -26,7 +26,7 @@ internal class DocumentationGenerator : DocumentGeneratorBase
   readonly IIocContainer _container;
 
   IHtmlImageProvider _imgProvider;
-  PathResourceLocator _resourceGenerator;
+  PathResourceLocator _resourceLocator;
   string _path;
 
   public DocumentationGenerator(IIocContainer container)
@@ -64,7 +64,7 @@ internal class DocumentationGenerator : DocumentGeneratorBase
       // and is registered.
       GenerationModel generationModel = rootModel.GetPropertyValue<GenerationModel>("CoverPage");
 
-      _resourceGenerator = new PathResourceLocator();
+      _resourceLocator = new PathResourceLocator();
       _imgProvider = _container.Resolve<IHtmlImageProvider>();
 
       if (!FileUtils.IsFileOrFolderPathValid(_path))
@@ -87,8 +87,8 @@ internal class DocumentationGenerator : DocumentGeneratorBase
       // cover page.
       if (generationModel.Included)
       {
-        _resourceGenerator.RegisterRef(rootModel, String.Format("startpage.html"));
-        _resourceGenerator.RegisterRef(generationModel, String.Format("startpage.html"));
+        _resourceLocator.RegisterRef(rootModel, String.Format("startpage.html"));
+        _resourceLocator.RegisterRef(generationModel, String.Format("startpage.html"));
       }
 
       DocModelCollection servers = rootModel.GetMemberValue<DocModelCollection>("Servers");
@@ -191,7 +191,7 @@ internal class DocumentationGenerator : DocumentGeneratorBase
       progress.MaxValue++;
   }
 
-  private void RegisterModelPath(DocModel model, GenerationModel generationModel, IProgress progress) { _resourceGenerator.RegisterRef(model, GetModelFilePath(model)); }
+  private void RegisterModelPath(DocModel model, GenerationModel generationModel, IProgress progress) { _resourceLocator.RegisterRef(model, GetModelFilePath(model)); }
 
   private void GenerateModel(DocModel model, GenerationModel generationModel, IProgress progress)
   {
@@ -206,17 +206,17 @@ internal class DocumentationGenerator : DocumentGeneratorBase
   /// </summary>
   private void GeneratePage(DocModel model, GenerationModel generationModel)
   {
-      _resourceGenerator.BasePath = String.Empty;
+      _resourceLocator.BasePath = String.Empty;
       using (StreamWriter writer = this.CreatePageWriter(model, _path))
       {
-        _resourceGenerator.BasePath = GetBasePath(model);
+        _resourceLocator.BasePath = GetBasePath(model);
         HtmlModelRenderer pageContentBuilder = new HtmlModelRenderer(_container);
         pageContentBuilder.ImageProvider = _imgProvider;
-        pageContentBuilder.ResourceLocator = _resourceGenerator;
+        pageContentBuilder.ResourceLocator = _resourceLocator;
         pageContentBuilder.Model = model;
 
         HtmlPageBuilder pageTemplate = new HtmlPageBuilder();
-        pageTemplate.ReferenceTable = _resourceGenerator;
+        pageTemplate.ReferenceTable = _resourceLocator;
         pageTemplate.Autor = generationModel.Author;
         pageTemplate.Copyright = generationModel.Copyright;
         pageTemplate.FooterNote = DateTime.Now.ToString(generationModel.CreatedDateFormat);
@@ -247,7 +247,7 @@ internal class DocumentationGenerator : DocumentGeneratorBase
           Servers = servers,
           OutputDirectory = GetDocumentationPath(),
           Target = "DATA",
-          ResourceLocator = _resourceGenerator,
+          ResourceLocator = _resourceLocator,
           PrimaryStyle = generationModel.Style,
           ImageProvider = _imgProvider
         };
@@ -260,7 +260,7 @@ internal class DocumentationGenerator : DocumentGeneratorBase
       ContainerPageTemplate template = new ContainerPageTemplate()
       {
         Title = generationModel.Title,
-        DataSource = generationModel.Included ? _resourceGenerator.GetModelRefPath(generationModel) : String.Empty,
+        DataSource = generationModel.Included ? _resourceLocator.GetModelRefPath(generationModel) : String.Empty,
         DataFrameName = "DATA",
         TreeSource = "treeview.html"
       };
@@ -269,22 +269,22 @@ internal class DocumentationGenerator : DocumentGeneratorBase
     }
   }
 
-  void GenerateCoverPage(GenerationModel documentaionInfo)
+  void GenerateCoverPage(GenerationModel coverPage)
   {
-    _resourceGenerator.BasePath = String.Empty;
+    _resourceLocator.BasePath = String.Empty;
 
-    using (StreamWriter stream = CreatePageWriter(documentaionInfo, _path))
+    using (StreamWriter stream = CreatePageWriter(coverPage, _path))
     {
       TitlePageBuilder template = new TitlePageBuilder();
-      template.ResourceLocator = _resourceGenerator;
-      template.Title = documentaionInfo.Title;
-      template.Description = documentaionInfo.Description;
-      template.TitleImage = Path.GetFileName(documentaionInfo.TitleImage);
-      template.Header = documentaionInfo.Header;
-      template.Author = documentaionInfo.Author;
-      template.Style = documentaionInfo.Style;
-      template.Copyright = documentaionInfo.Copyright;
-      template.CreatedDateFormat = documentaionInfo.CreatedDateFormat;
+      template.ResourceLocator = _resourceLocator;
+      template.Title = coverPage.Title;
+      template.Description = coverPage.Description;
+      template.TitleImage = Path.GetFileName(coverPage.TitleImage);
+      template.Header = coverPage.Header;
+      template.Author = coverPage.Author;
+      template.Style = coverPage.Style;
+      template.Copyright = coverPage.Copyright;
+      template.CreatedDateFormat = coverPage.CreatedDateFormat;
       template.Build(stream);
     }
   }
@@ -317,18 +317,17 @@ internal class DocumentationGenerator : DocumentGeneratorBase
       return sb.ToString();
   }
 
-  private StreamWriter CreatePageWriter(DocModel model, string aRootPath)
+  private StreamWriter CreatePageWriter(DocModel model, string rootPath)
   {
     // Creates each folder of the registered relative path under the root; the last segment is the
     // file name.
-    string[] uids = _resourceGenerator.GetModelRefPath(model).Split(Path.DirectorySeparatorChar);
-    string dir = aRootPath;
-    for (int i = 0; i < uids.Length - 1; i++)
+    string[] segments = _resourceLocator.GetModelRefPath(model).Split(Path.DirectorySeparatorChar);
+    string dir = rootPath;
+    for (int i = 0; i < segments.Length - 1; i++)
     {
-      string s = uids[i];
-      dir = Path.Combine(dir, s);
+      dir = Path.Combine(dir, segments[i]);
               if (!Directory.Exists(dir)) Directory.CreateDirectory(dir);
     }
-    return File.CreateText(Path.Combine(dir, uids[uids.Length - 1]));
+    return File.CreateText(Path.Combine(dir, segments[segments.Length - 1]));
   }
 }

@@ -160,11 +160,11 @@ namespace DocumenterProgress
             return tasks.ToArray();
         }
 
-        private void OnStart(String o)
+        private void OnStart(String message)
         {
             steps[currentIndex].Status = TaskState.Running;
             steps[currentIndex].Image = runningImage;
-            steps[currentIndex].ProgressDescription = o;
+            steps[currentIndex].ProgressDescription = message;
         }
 
         /// <summary>
@@ -172,12 +172,12 @@ namespace DocumenterProgress
         /// </summary>
         private void OnFinish()
         {
-            TaskViewModel status = steps[currentIndex];
-            if (status.Status != TaskState.Failed)
+            TaskViewModel step = steps[currentIndex];
+            if (step.Status != TaskState.Failed)
             {
-                status.ProgressDescription = String.Empty;
-                status.Status = GetFinalState();
-                status.Image = status.Status == TaskState.Passed ? passedImage : failedImage;
+                step.ProgressDescription = String.Empty;
+                step.Status = GetFinalState();
+                step.Image = step.Status == TaskState.Passed ? passedImage : failedImage;
             }
 
             // The index stops at the last step, so extra finish calls update the final step again.
@@ -190,20 +190,20 @@ namespace DocumenterProgress
             steps[currentIndex].ProgressDescription = message;
         }
 
-        private void OnError(Exception d)
+        private void OnError(Exception exception)
         {
-            TaskViewModel status = steps[currentIndex];
-            status.ProgressDescription = d.Message;
-            status.Status = TaskState.Failed;
-            status.Image = failedImage;
+            TaskViewModel step = steps[currentIndex];
+            step.ProgressDescription = exception.Message;
+            step.Status = TaskState.Failed;
+            step.Image = failedImage;
         }
 
-        private void OnValue(ProgressValue o)
+        private void OnValue(ProgressValue value)
         {
-            TaskViewModel status = steps[currentIndex];
-            status.Maximum = o.Max;
-            status.Minimum = o.Min;
-            status.Position = o.Position;
+            TaskViewModel step = steps[currentIndex];
+            step.Maximum = value.Max;
+            step.Minimum = value.Min;
+            step.Position = value.Position;
         }
 
         /// <summary>
