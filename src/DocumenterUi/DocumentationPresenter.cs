@@ -63,10 +63,10 @@ namespace DocumenterUi
 
             if (runners != null)
             {
-                foreach (var value in runners.Values)
+                foreach (var runner in runners.Values)
                 {
-                    if (value != null)
-                        value.Dispose();
+                    if (runner != null)
+                        runner.Dispose();
 
                 }
             }
@@ -140,9 +140,9 @@ namespace DocumenterUi
 
             if (loaders != null)
             {
-                foreach (var item in loaders)
+                foreach (var loader in loaders)
                 {
-                    item.CancelProgress();
+                    loader.CancelProgress();
                 }
             }
         }
@@ -165,9 +165,9 @@ namespace DocumenterUi
 
                 if (loaders != null)
                 {
-                    foreach (var item in loaders)
+                    foreach (var loader in loaders)
                     {
-                        item.CancelProgress();
+                        loader.CancelProgress();
                     }
                 }
             }
@@ -215,12 +215,12 @@ namespace DocumenterUi
             }
             else
             {
-                DocumentRunner value;
-                if (runners.TryGetValue(name, out value))
+                DocumentRunner runner;
+                if (runners.TryGetValue(name, out runner))
                 {
-                    foreach (var item in value.GetSteps())
+                    foreach (var step in runner.GetSteps())
                     {
-                        if (item.Status == TaskState.Failed)
+                        if (step.Status == TaskState.Failed)
                             return true;
                     }
                 }
@@ -376,10 +376,10 @@ namespace DocumenterUi
             else
             {
                 // Indexer throws KeyNotFoundException when the model has no runner.
-                var value = runners[model.Name].GetSteps().FirstOrDefault();
+                var firstStep = runners[model.Name].GetSteps().FirstOrDefault();
                 runners.Remove(model.Name);
 
-                if (tasks.Contains(value))
+                if (tasks.Contains(firstStep))
                 {
                     tasks.Clear();
                     host.RemoveListener(View);

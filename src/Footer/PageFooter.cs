@@ -84,10 +84,10 @@ namespace Footer
             using (HtmlTextWriter htmlWriter = HtmlWriterHelper.ToHtmlWriter(writer))
             {
 
-                string[] classes = new string[] 
+                string[] stylesheets = new string[] 
                 { "main.css" };
 
-                HtmlPageBuilder.WriteDocumentStart(htmlWriter, "footer", css, context, new string[0], classes);
+                HtmlPageBuilder.WriteDocumentStart(htmlWriter, "footer", css, context, new string[0], stylesheets);
                 this.Build(htmlWriter);
                 HtmlPageBuilder.WriteDocumentEnd(htmlWriter);
             }

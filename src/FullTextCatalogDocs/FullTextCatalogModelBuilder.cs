@@ -40,21 +40,21 @@ namespace FullTextCatalogDocs {
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)] 
 		public IDocModel Build(IDbObjectModel model, IDocModel owner, BuilderContext context) {
-			SqlFullTextCatalogModel ftc = (SqlFullTextCatalogModel)model;
+			SqlFullTextCatalogModel catalog = (SqlFullTextCatalogModel)model;
 			DocModel m = new DocModel("FullTextCatalog");
 			m.ImageId = 3304;
-			m.Name = ftc.ModelName.Name;
+			m.Name = catalog.ModelName.Name;
 			m.Owner = owner;
-			m.AddProperty(new IncludableProperty("UserOwner", ftc.Owner.Name, PresentationType.Normal, SqlDocumenterSR.PropertyNameOwner));
-			m.AddProperty(new IncludableProperty("Default", ftc.IsDefault, PresentationType.Normal, SqlDocumenterSR.PropertyNameDefaultCatalog));
-			m.AddProperty(new IncludableProperty("Accent Sensitive", ftc.AccentSensitivity, PresentationType.Normal, SqlDocumenterSR.PropertyNameAccentSensitivity));
-			m.AddProperty(new IncludableProperty("FileGroup", ftc.FileGroup, PresentationType.Normal, SqlDocumenterSR.PropertyNameFileGroup));
-			m.AddProperty(new IncludableProperty("Path", ftc.InPath, PresentationType.Normal, SqlDocumenterSR.PropertyNamePath));
+			m.AddProperty(new IncludableProperty("UserOwner", catalog.Owner.Name, PresentationType.Normal, SqlDocumenterSR.PropertyNameOwner));
+			m.AddProperty(new IncludableProperty("Default", catalog.IsDefault, PresentationType.Normal, SqlDocumenterSR.PropertyNameDefaultCatalog));
+			m.AddProperty(new IncludableProperty("Accent Sensitive", catalog.AccentSensitivity, PresentationType.Normal, SqlDocumenterSR.PropertyNameAccentSensitivity));
+			m.AddProperty(new IncludableProperty("FileGroup", catalog.FileGroup, PresentationType.Normal, SqlDocumenterSR.PropertyNameFileGroup));
+			m.AddProperty(new IncludableProperty("Path", catalog.InPath, PresentationType.Normal, SqlDocumenterSR.PropertyNamePath));
 			// Starts as an empty List so BuildDependencies can cast the value and add tables to
 			// it.
 			m.AddMember(new IncludableProperty("Tables", new List<IDocModel>(), PresentationType.SortedList, true, SqlDocumenterSR.PropertyNameAssignedTables));
 			// Permissions are read against the catalog's parent object.
-			ModelHelpers.AddPermissions(ftc, ftc.Parent.Object, m);
+			ModelHelpers.AddPermissions(catalog, catalog.Parent.Object, m);
 			ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, this.textCache, model, m);
 			return m;
 		}

@@ -31,18 +31,18 @@ namespace FullTextStoplistDocs {
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)] 
 		public IDocModel Build(IDbObjectModel model, IDocModel owner, BuilderContext context) {
-			SqlFullTextStoplistModel stf = (SqlFullTextStoplistModel)model;
+			SqlFullTextStoplistModel stoplist = (SqlFullTextStoplistModel)model;
 #pragma warning disable
 			// The model's own stopword list is emptied before the entry is built, so it changes
 			// the input model too; the null check skips models without a list.
-			if (stf.Stopwords != null)
-				stf.Stopwords.Clear();
+			if (stoplist.Stopwords != null)
+				stoplist.Stopwords.Clear();
 #pragma warning restore
 			DocModel m = new DocModel("FullTextStoplist");
-			m.Name = stf.ModelName.Name;
+			m.Name = stoplist.ModelName.Name;
 			m.ImageId = 3318;
 			m.Owner = owner;
-			m.AddProperty(new IncludableProperty("UserOwner", stf.Owner.Name, PresentationType.Normal, SqlDocumenterSR.PropertyNameOwner));
+			m.AddProperty(new IncludableProperty("UserOwner", stoplist.Owner.Name, PresentationType.Normal, SqlDocumenterSR.PropertyNameOwner));
 			ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, this.textCache, model, m);
 			return m;
 		}
