@@ -30,10 +30,10 @@ namespace Documenter.Presentation
 
         private DesignDocument _document;
         private TreePresenter _tree;
-        private PreviewPresenter _controller;
-        private DocumentationPresenter _api;
+        private PreviewPresenter _preview;
+        private DocumentationPresenter _progress;
         private ITextCache _cache;
-        private DatabaseDocumentation.DatabaseDocumenter _update;
+        private DatabaseDocumentation.DatabaseDocumenter _documenter;
         private DocumenterView _view;
 
         #endregion
@@ -100,11 +100,11 @@ namespace Documenter.Presentation
 
         /// <summary>
         /// Reports loading from the documentation presenter's host readiness. It is false before
-        /// the first load creates _api and after disposal.
+        /// the first load creates _progress and after disposal.
         /// </summary>
         public bool IsLoading()
         {
-            return _api != null && _api.IsHostReady();
+            return _progress != null && _progress.IsHostReady();
         }
 
         private ViewState State { get; set; }
@@ -132,9 +132,9 @@ namespace Documenter.Presentation
 
         public void Refresh()
         {
-            if (_controller != null)
+            if (_preview != null)
             {
-                _controller.Refresh();
+                _preview.Refresh();
             }
         }
 
@@ -146,8 +146,8 @@ namespace Documenter.Presentation
         public void SetModel(DocModel model)
         {
             // A null model shows the not-connected state. Requires InitializeViews to have created
-            // _controller.
-            _controller.Model = model;
+            // _preview.
+            _preview.Model = model;
             ApplyState(model != null ? ViewState.Normal : ViewState.NotConnected);
         }
 
@@ -155,16 +155,16 @@ namespace Documenter.Presentation
         {
             // The tree is added to the view container before the preview, and each control has its
             // presenter set before layout resumes.
-            Devart.SytaTor.Documenter.Views.TreeView mesh = new Devart.SytaTor.Documenter.Views.TreeView();
-            mesh.SetPresenter(_tree = new TreePresenter(GetIocContainer(), mesh, this));
-            mesh.SuspendLayout();
-            mesh.Margin = new Padding(0);
-            mesh.TabIndex = 1;
-            mesh.Dock = DockStyle.Fill;
-            _document.GetViewContainer().AddView(mesh);
-            mesh.ResumeLayout(false);
+            Devart.SytaTor.Documenter.Views.TreeView treeView = new Devart.SytaTor.Documenter.Views.TreeView();
+            treeView.SetPresenter(_tree = new TreePresenter(GetIocContainer(), treeView, this));
+            treeView.SuspendLayout();
+            treeView.Margin = new Padding(0);
+            treeView.TabIndex = 1;
+            treeView.Dock = DockStyle.Fill;
+            _document.GetViewContainer().AddView(treeView);
+            treeView.ResumeLayout(false);
             PreviewControl previewControl = new PreviewControl();
-            previewControl.SetPresenter(_controller = new PreviewPresenter(previewControl, _document));
+            previewControl.SetPresenter(_preview = new PreviewPresenter(previewControl, _document));
             previewControl.SuspendLayout();
             previewControl.Margin = new Padding(0);
             previewControl.TabIndex = 1;
@@ -186,27 +186,27 @@ namespace Documenter.Presentation
             RemoveErrors(model.Name);
             try
             {
-                IProgress progress = _api.StartDocument(model);
+                IProgress progress = _progress.StartDocument(model);
                 ApplyState(ViewState.Preview);
-                await _update.DescribeAsync(new IDocModel[] { model }, _document.GetIncludedSection(), progress);
+                await _documenter.DescribeAsync(new IDocModel[] { model }, _document.GetIncludedSection(), progress);
                 // Turns a cancelled progress into an exception even when DescribeAsync returned
                 // normally, so callers can tell a stopped description from a finished one.
                 progress.CancellationToken.ThrowIfCancellationRequested();
             }
             finally
             {
-                // _api may be null if the presenter was disposed while the description was
+                // _progress may be null if the presenter was disposed while the description was
                 // awaited, so every use after the await is guarded.
-                if (_api != null)
+                if (_progress != null)
                 {
-                    if (_api.HasFailures(model.Name))
+                    if (_progress.HasFailures(model.Name))
                     {
                         ShowErrorList();
                         // Thrown from the finally block, this replaces any exception from the try,
                         // and RemoveDocument is then skipped for a model that has failures.
                         throw new OperationCanceledException();
                     }
-                    _api.RemoveDocument(model);
+                    _progress.RemoveDocument(model);
                 }
                 // Goes back to Normal only if nothing else changed the state during the await, for
                 // example Stopping from WaitForLoadingAsync.
@@ -223,27 +223,27 @@ namespace Documenter.Presentation
             var connections = document.Properties.Connections;
             // The documenter and its error handler are created once and reused by later loads. The
             // controllers are reinitialised from the current connections every time.
-            if (_update == null)
+            if (_documenter == null)
             {
-                _update = new DatabaseDocumentation.DatabaseDocumenter(document.GetIocContainer(), cache);
-                _update.ErrorOccurred += OnErrorOccurred;
+                _documenter = new DatabaseDocumentation.DatabaseDocumenter(document.GetIocContainer(), cache);
+                _documenter.ErrorOccurred += OnErrorOccurred;
             }
 
-            _update.InitializeControllers(connections);
-            // Requires _api, which InitializeDocument creates before this call.
-            var progress = _api.BeginLoading(connections);
+            _documenter.InitializeControllers(connections);
+            // Requires _progress, which InitializeDocument creates before this call.
+            var progress = _progress.BeginLoading(connections);
             try
             {
-                return await _update.BuildModelAsync(document.GetIncludedSection(), progress);
+                return await _documenter.BuildModelAsync(document.GetIncludedSection(), progress);
             }
             finally
             {
                 // Progress is reset even when loading throws, so the next load starts clean.
-                if (_api.HasFailures(null))
+                if (_progress.HasFailures(null))
                 {
                     ShowErrorList();
                 }
-                _api.ResetProgress();
+                _progress.ResetProgress();
             }
         }
 
@@ -329,7 +329,7 @@ namespace Documenter.Presentation
             // formatting. For "cerulean" it is "bootstrap/cerulean.css".
             _document.GetSettings().Style = string.Format(System.Globalization.CultureInfo.InvariantCulture, "bootstrap/{0}.css", name);
             _document.SetModified(true);
-            _controller.Reload();
+            _preview.Reload();
         }
 
         public async void ShowGenerateDialogAsync()
@@ -351,20 +351,20 @@ namespace Documenter.Presentation
 
             try
             {
-                IProgress progress = _api.StartGeneration(databases);
-                await generator.GenerateAsync(_document, _update, progress);
+                IProgress progress = _progress.StartGeneration(databases);
+                await generator.GenerateAsync(_document, _documenter, progress);
             }
             finally
             {
-                // _api is rechecked because disposal may have run during generation. The OK button
+                // _progress is rechecked because disposal may have run during generation. The OK button
                 // is shown whether or not generation failed.
-                if (_api != null)
+                if (_progress != null)
                 {
-                    if (_api.HasFailures(null))
+                    if (_progress.HasFailures(null))
                     {
                         ShowErrorList();
                     }
-                    _api.ShowOkButton();
+                    _progress.ShowOkButton();
                 }
             }
         }
@@ -392,7 +392,7 @@ namespace Documenter.Presentation
                     View.SetConnectionsEnabled(false);
                     View.SetStyleEnabled(false);
                     _tree.SetEnabled(false);
-                    _controller.Clear();
+                    _preview.Clear();
                     break;
                 case ViewState.Loading:
                 case ViewState.Generating:
@@ -429,9 +429,9 @@ namespace Documenter.Presentation
             {
                 ApplyState(ViewState.Stopping);
             }
-            if (_api != null)
+            if (_progress != null)
             {
-                _api.StopAll();
+                _progress.StopAll();
             }
             int attempts = 0;
             // Gives a running load at most 20 polls of 500 ms (about 10 seconds) to finish after
@@ -454,20 +454,20 @@ namespace Documenter.Presentation
             {
                 await WaitForLoadingAsync(false);
             }
-            if (_update != null)
+            if (_documenter != null)
             {
-                _update.DisposeControllers();
-                _update = null;
+                _documenter.DisposeControllers();
+                _documenter = null;
             }
-            if (_api != null)
+            if (_progress != null)
             {
-                _api.Dispose();
-                _api = null;
+                _progress.Dispose();
+                _progress = null;
             }
-            if (_controller != null)
+            if (_preview != null)
             {
-                _controller.Dispose();
-                _controller = null;
+                _preview.Dispose();
+                _preview = null;
             }
             if (_cache != null)
             {
@@ -486,14 +486,14 @@ namespace Documenter.Presentation
 
             DocModel model = node.DocModel;
             // A model that still has pending work shows its progress instead of a preview.
-            if (_api.HasTasksFor(model))
+            if (_progress.HasTasksFor(model))
             {
-                _api.ShowProgress(model);
+                _progress.ShowProgress(model);
             }
             else
             {
-                _api.HideView();
-                _controller.Model = model;
+                _progress.HideView();
+                _preview.Model = model;
             }
         }
 
@@ -595,14 +595,14 @@ namespace Documenter.Presentation
 
         private bool CanGenerate()
         {
-            if (_api == null || _document.Model == null)
+            if (_progress == null || _document.Model == null)
             {
                 return false;
             }
 
             // Generation is refused while the host is busy. Otherwise at least one server in the
             // model must be included.
-            if (_api.IsHostReady())
+            if (_progress.IsHostReady())
             {
                 return false;
             }
@@ -729,7 +729,7 @@ namespace Documenter.Presentation
                 {
                     _document.Properties = null;
 
-                    _controller.Clear();
+                    _preview.Clear();
                     _tree.Clear();
                     ApplyState(ViewState.NotConnected);
                 }
@@ -771,9 +771,9 @@ namespace Documenter.Presentation
                 {
                     return;
                 }
-                if (_api == null)
+                if (_progress == null)
                 {
-                    _api = new DocumentationPresenter(_controller);
+                    _progress = new DocumentationPresenter(_preview);
                 }
 
                 _document.Model = await LoadModelAsync(_document, _cache);
@@ -887,12 +887,12 @@ namespace Documenter.Presentation
 
         private bool IsOwnLink(Tuple<PreviewPresenter, string> args)
         {
-            return args.Item1 == _controller;
+            return args.Item1 == _preview;
         }
 
         private bool IsOwnDocumentation(object sender)
         {
-            return sender == _api;
+            return sender == _progress;
         }
     }
 }
