@@ -29,33 +29,32 @@ class QueueModelBuilder : IModelBuilder, IEmptyModelBuilder
     }
 
     /// <summary>
-    /// Template keys mirror the filled queue entry; the template's DocModel kind is "Contract"
-    /// while filled entries use "Queue".
+    /// Template keys mirror the filled queue entry.
     /// </summary>
     public IDocModel Build(IDocModel parentModel)
     {
-        DocModel modelContracts = new DocModel("Queue")
+        DocModel template = new DocModel("Queue")
         {
             Owner = parentModel,
         };
-        modelContracts.AddProperty(new IncludableProperty("DatabaseOwner", null, PresentationType.Text, SqlDocumenterSR.PropertyNameOwner));
-        modelContracts.AddProperty(new IncludableProperty("ActivationEnabled", null, PresentationType.Text, SqlDocumenterSR.PropertyNameActivationEnabled));
-        modelContracts.AddProperty(new IncludableProperty("ActivationProcedure", null, PresentationType.Text, SqlDocumenterSR.PropertyNameActivationProcedure));
-        modelContracts.AddProperty(new IncludableProperty("EnqueueEnabled", null, PresentationType.Text, SqlDocumenterSR.PropertyNameEnqueueEnabled));
-        modelContracts.AddProperty(new IncludableProperty("ExecuteAs", null, PresentationType.Text, SqlDocumenterSR.PropertyNameExecuteAs));
-        modelContracts.AddProperty(new IncludableProperty("ExecuteAsOwner", null, PresentationType.Text, SqlDocumenterSR.PropertyNameExecuteAsOwner));
-        modelContracts.AddProperty(new IncludableProperty("FileGroup", null, PresentationType.Text, SqlDocumenterSR.PropertyNameFileGroup));
-        modelContracts.AddProperty(new IncludableProperty("MaxReaders", null, PresentationType.Text, SqlDocumenterSR.PropertyNameMaxReaders));
-        modelContracts.AddProperty(new IncludableProperty("ReceiveEnabled", null, PresentationType.Text, SqlDocumenterSR.PropertyNameReceiveEnabled));
-        modelContracts.AddProperty(new IncludableProperty("RetentionEnabled", null, PresentationType.Text, SqlDocumenterSR.PropertyNameRetentionEnabled));
-        modelContracts.AddMember(new IncludableProperty("DependentServices", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameDependentServices));
-        modelContracts.AddMember(new IncludableProperty("Description", null, PresentationType.ExplicitLongText, SqlDocumenterSR.PropertyNameDescription));
-        modelContracts.AddMember(new IncludableProperty("Permissions", null, PresentationType.Table, true, SqlDocumenterSR.PropertyNamePermissions));
-        modelContracts.AddMember(new IncludableProperty("ExtendedProperties", null, PresentationType.Table, true, SqlDocumenterSR.PropertyNameExtendedProperties));
-        modelContracts.AddMember(new IncludableProperty("SqlScript", null, PresentationType.Script, true, DocumenterSR.PropertyNameSqlScript));
-        modelContracts.AddMember(new IncludableProperty("DependsOn", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameDependsOn));
-        modelContracts.AddMember(new IncludableProperty("UsedBy", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameUsedBy));
-        return modelContracts;
+        template.AddProperty(new IncludableProperty("DatabaseOwner", null, PresentationType.Text, SqlDocumenterSR.PropertyNameOwner));
+        template.AddProperty(new IncludableProperty("ActivationEnabled", null, PresentationType.Text, SqlDocumenterSR.PropertyNameActivationEnabled));
+        template.AddProperty(new IncludableProperty("ActivationProcedure", null, PresentationType.Text, SqlDocumenterSR.PropertyNameActivationProcedure));
+        template.AddProperty(new IncludableProperty("EnqueueEnabled", null, PresentationType.Text, SqlDocumenterSR.PropertyNameEnqueueEnabled));
+        template.AddProperty(new IncludableProperty("ExecuteAs", null, PresentationType.Text, SqlDocumenterSR.PropertyNameExecuteAs));
+        template.AddProperty(new IncludableProperty("ExecuteAsOwner", null, PresentationType.Text, SqlDocumenterSR.PropertyNameExecuteAsOwner));
+        template.AddProperty(new IncludableProperty("FileGroup", null, PresentationType.Text, SqlDocumenterSR.PropertyNameFileGroup));
+        template.AddProperty(new IncludableProperty("MaxReaders", null, PresentationType.Text, SqlDocumenterSR.PropertyNameMaxReaders));
+        template.AddProperty(new IncludableProperty("ReceiveEnabled", null, PresentationType.Text, SqlDocumenterSR.PropertyNameReceiveEnabled));
+        template.AddProperty(new IncludableProperty("RetentionEnabled", null, PresentationType.Text, SqlDocumenterSR.PropertyNameRetentionEnabled));
+        template.AddMember(new IncludableProperty("DependentServices", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameDependentServices));
+        template.AddMember(new IncludableProperty("Description", null, PresentationType.ExplicitLongText, SqlDocumenterSR.PropertyNameDescription));
+        template.AddMember(new IncludableProperty("Permissions", null, PresentationType.Table, true, SqlDocumenterSR.PropertyNamePermissions));
+        template.AddMember(new IncludableProperty("ExtendedProperties", null, PresentationType.Table, true, SqlDocumenterSR.PropertyNameExtendedProperties));
+        template.AddMember(new IncludableProperty("SqlScript", null, PresentationType.Script, true, DocumenterSR.PropertyNameSqlScript));
+        template.AddMember(new IncludableProperty("DependsOn", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameDependsOn));
+        template.AddMember(new IncludableProperty("UsedBy", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameUsedBy));
+        return template;
     }
     /// <summary>
     /// Expects a SqlQueueModel; the name is the full qualified name, which BuildDependencies
@@ -102,30 +101,30 @@ class QueueModelBuilder : IModelBuilder, IEmptyModelBuilder
     /// </summary>
     public void BuildDependencies(IDocModel entry, IDictionary<DbObjectType, IEnumerable<IDocModel>> docCollections)
     {
-        var activationSProcedure = entry.GetProperty("ActivationProcedure");
+        var activationProperty = entry.GetProperty("ActivationProcedure");
         // A non-reference value becomes null after the "as" cast and then throws when its Object
         // is read.
-        if (activationSProcedure.Value != null)
+        if (activationProperty.Value != null)
         {
-            IDbObjectReference activationProcedure = activationSProcedure.Value as IDbObjectReference;
+            IDbObjectReference activationProcedure = activationProperty.Value as IDbObjectReference;
             // On no exact full-name match the value becomes null, and the next step turns it into
             // an empty string.
-            activationSProcedure.Value = docCollections[DbObjectType.Procedure].FirstOrDefault(p => string.Equals(p.Name, activationProcedure.Object.FullName));
+            activationProperty.Value = docCollections[DbObjectType.Procedure].FirstOrDefault(p => string.Equals(p.Name, activationProcedure.Object.FullName));
         }
-        if (activationSProcedure.Value == null)
+        if (activationProperty.Value == null)
         {
-            activationSProcedure.Value = string.Empty;
+            activationProperty.Value = string.Empty;
         }
-        var dependetServices = (List<IDocModel>)entry.GetMember("DependentServices").Value;
+        var dependentServices = (List<IDocModel>)entry.GetMember("DependentServices").Value;
         // Every service whose queue full name equals this entry's name is appended; duplicate
         // service entries would be appended twice.
-        foreach (DocModel p in docCollections[DbObjectType.Service])
+        foreach (DocModel service in docCollections[DbObjectType.Service])
         {
             // A service whose "Queues" member is null or not a reference throws here rather than
             // being skipped.
-            if (string.Equals(((IDbObjectReference)p.GetMember("Queues").Value).Object.FullName, entry.Name))
+            if (string.Equals(((IDbObjectReference)service.GetMember("Queues").Value).Object.FullName, entry.Name))
             {
-                dependetServices.Add(p);
+                dependentServices.Add(service);
             }
         }
 

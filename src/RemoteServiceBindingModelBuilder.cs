@@ -21,26 +21,25 @@ class RemoteServiceBindingModelBuilder : IModelBuilder, IEmptyModelBuilder
         this.textCache = textCache;
     }
     /// <summary>
-    /// Template keys mirror the filled entry; its DocModel kind is "Route" while filled entries use
-    /// "RemoteServiceBinding".
+    /// Template keys mirror the filled entry.
     /// </summary>
     public IDocModel Build(IDocModel parentModel)
     {
-        DocModel modelRoutes = new DocModel("RemoteServiceBinding")
+        DocModel template = new DocModel("RemoteServiceBinding")
         {
             Owner = parentModel,
         };
-        modelRoutes.AddProperty(new IncludableProperty("DatabaseOwner", null, PresentationType.Text, SqlDocumenterSR.PropertyNameOwner));
-        modelRoutes.AddProperty(new IncludableProperty("AnonymousAuthentication", null, PresentationType.Text, SqlDocumenterSR.PropertyNameAnonymousAuthentication));
-        modelRoutes.AddProperty(new IncludableProperty("CertificateUser", null, PresentationType.Text, SqlDocumenterSR.PropertyNameCertificateUser));
-        modelRoutes.AddProperty(new IncludableProperty("RemoteService", null, PresentationType.Text, SqlDocumenterSR.PropertyNameRemoteService));
-        modelRoutes.AddMember(new IncludableProperty("Description", null, PresentationType.ExplicitLongText, SqlDocumenterSR.PropertyNameDescription));
-        modelRoutes.AddMember(new IncludableProperty("Permissions", null, PresentationType.Table, true, SqlDocumenterSR.PropertyNamePermissions));
-        modelRoutes.AddMember(new IncludableProperty("ExtendedProperties", null, PresentationType.Table, true, SqlDocumenterSR.PropertyNameExtendedProperties));
-        modelRoutes.AddMember(new IncludableProperty("SqlScript", null, PresentationType.Script, true, DocumenterSR.PropertyNameSqlScript));
-        modelRoutes.AddMember(new IncludableProperty("DependsOn", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameDependsOn));
-        modelRoutes.AddMember(new IncludableProperty("UsedBy", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameUsedBy));
-        return modelRoutes;
+        template.AddProperty(new IncludableProperty("DatabaseOwner", null, PresentationType.Text, SqlDocumenterSR.PropertyNameOwner));
+        template.AddProperty(new IncludableProperty("AnonymousAuthentication", null, PresentationType.Text, SqlDocumenterSR.PropertyNameAnonymousAuthentication));
+        template.AddProperty(new IncludableProperty("CertificateUser", null, PresentationType.Text, SqlDocumenterSR.PropertyNameCertificateUser));
+        template.AddProperty(new IncludableProperty("RemoteService", null, PresentationType.Text, SqlDocumenterSR.PropertyNameRemoteService));
+        template.AddMember(new IncludableProperty("Description", null, PresentationType.ExplicitLongText, SqlDocumenterSR.PropertyNameDescription));
+        template.AddMember(new IncludableProperty("Permissions", null, PresentationType.Table, true, SqlDocumenterSR.PropertyNamePermissions));
+        template.AddMember(new IncludableProperty("ExtendedProperties", null, PresentationType.Table, true, SqlDocumenterSR.PropertyNameExtendedProperties));
+        template.AddMember(new IncludableProperty("SqlScript", null, PresentationType.Script, true, DocumenterSR.PropertyNameSqlScript));
+        template.AddMember(new IncludableProperty("DependsOn", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameDependsOn));
+        template.AddMember(new IncludableProperty("UsedBy", null, PresentationType.List, true, SqlDocumenterSR.PropertyNameUsedBy));
+        return template;
     }
 
     /// <summary>
