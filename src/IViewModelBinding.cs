@@ -6,5 +6,5 @@ using Devart.SytaTor.Documenter;
 /// </summary>
 internal interface IViewModelBinding
 {
-  void BindModel(DataBinding cmr, WebBrowser wbHTML);
+  void BindModel(DataBinding binding, WebBrowser browser);
 }

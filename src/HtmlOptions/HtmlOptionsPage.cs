@@ -28,17 +28,17 @@ namespace HtmlOptions {
     /// </summary>
     class HtmlOptionsViewModel : ViewModelBase {
       private Devart.SytaTor.Documenter.Model.GenerationOptions options;
-      private string folderPath;
+      private string defaultDirectory;
       private string directory;
 
       [MethodImpl(MethodImplOptions.NoInlining)]
-      public HtmlOptionsViewModel(DesignDocument powerSource) {
-        options = powerSource.Properties.GetOptions();
+      public HtmlOptionsViewModel(DesignDocument document) {
+        options = document.Properties.GetOptions();
         // Fallback folder: the Documenter default path plus the document moniker without
         // extension.
-        folderPath = Path.Combine(SytaTorUtils.GetFeatureDefaultPath("Documenter"), Path.GetFileNameWithoutExtension(powerSource.Moniker));
+        defaultDirectory = Path.Combine(SytaTorUtils.GetFeatureDefaultPath("Documenter"), Path.GetFileNameWithoutExtension(document.Moniker));
         if(string.IsNullOrEmpty(options.FileName) || !FileUtils.IsFileOrFolderPathValid(options.FileName)) {
-          Directory = folderPath;
+          Directory = defaultDirectory;
         } else {
           // With autodetected format the stored name is used as a folder as is; otherwise the
           // stored file name minus its extension becomes the folder, e.g. C:\docs\db.pdf gives
@@ -116,12 +116,12 @@ namespace HtmlOptions {
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void BindOptions(DesignDocument powerSource) {
+    public void BindOptions(DesignDocument document) {
       // Bindings are added once; a second call would bind the controls twice.
       if (viewModel != null)
         throw new ArgumentException("Second initialization is not allowed.");
 
-      viewModel = new HtmlOptionsViewModel(powerSource);
+      viewModel = new HtmlOptionsViewModel(document);
 
       chkAppendTimestamp.DataBindings.Add("Checked", viewModel, "AppendTimestamp");
       chkOpen.DataBindings.Add("Checked", viewModel, "OpenAfterGeneration");           
