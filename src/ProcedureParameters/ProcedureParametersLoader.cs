@@ -219,41 +219,41 @@ ORDER BY schema_name, procedure_name, param_id";
     public override void Read(IDataReader reader)
     {
       // create the parameter
-      SqlParameterModel e = new SqlParameterModel(this.GetModelCache());
+      SqlParameterModel parameter = new SqlParameterModel(this.GetModelCache());
 
       // identity
       string schemaName = reader.GetString(reader.GetOrdinal("schema_name"));
       string procName = reader.GetString(reader.GetOrdinal("procedure_name"));
-      e.Name = reader.GetString(reader.GetOrdinal("name"));
+      parameter.Name = reader.GetString(reader.GetOrdinal("name"));
 
       // direction
       bool isOut = reader.GetBoolean(reader.GetOrdinal("is_output"));
-      e.Direction = isOut ? ParameterDirection.Output : ParameterDirection.Input;
+      parameter.Direction = isOut ? ParameterDirection.Output : ParameterDirection.Input;
 
       // default
-      e.Default = ModelResolver.GetValue<string>(reader, "default_value", null);
+      parameter.Default = ModelResolver.GetValue<string>(reader, "default_value", null);
 
       // read-only
-      e.IsReadOnly = System.Convert.ToBoolean(reader.GetValue(reader.GetOrdinal("is_readonly")));
+      parameter.IsReadOnly = System.Convert.ToBoolean(reader.GetValue(reader.GetOrdinal("is_readonly")));
 
       // reference to the type
-      e.AddReference(this.GetReference(reader, "type_name", true));
+      parameter.AddReference(this.GetReference(reader, "type_name", true));
 
       // parent
-      int nprocedureNum = ModelResolver.GetValue(reader, "procedure_number", 1);
-      if (nprocedureNum != 1)
+      int procedureNumber = ModelResolver.GetValue(reader, "procedure_number", 1);
+      if (procedureNumber != 1)
       {
         IDbObjectReference parentReference = this.CreateReference(schemaName, procName, DbObjectType.Procedure);
-        e.Parent = this.CreateReference(procName, DbObjectType.Procedure);
-        e.Parent.Data = nprocedureNum;
-        e.Parent.Parent = parentReference;
+        parameter.Parent = this.CreateReference(procName, DbObjectType.Procedure);
+        parameter.Parent.Data = procedureNumber;
+        parameter.Parent.Parent = parentReference;
       }
       else
       {
-        e.Parent = this.CreateReference(schemaName, procName, DbObjectType.Procedure);
+        parameter.Parent = this.CreateReference(schemaName, procName, DbObjectType.Procedure);
       }
 
-      this.SetModel(e);
+      this.SetModel(parameter);
 
     }
   }

@@ -10,31 +10,31 @@ namespace ProductConfig
 	{
 		public ProductInfo2()
 		{
-			string tmpCopyrightLink = "sytator/sql/documenter/";
+			string productPath = "sytator/sql/documenter/";
 			string devartRegionalDomainName = "www.devart.com/";
 			string devartGlobalDomainName = "http://devart.com/";
 			
 			SetProductIds (new Guid("{2EBB8D53-69A2-4688-BC90-A98EDFA8B030}"),
 				new Guid("{2287076C-5FBD-4B69-8ACE-8AA4562573F5}"), "100");
 				
-			SetHomePageUrl (devartRegionalDomainName + GetLanguagePrefix (true) + tmpCopyrightLink);
-			SetOrderingUrl (devartRegionalDomainName + tmpCopyrightLink + "ordering.html");
+			SetHomePageUrl (devartRegionalDomainName + GetLanguagePrefix (true) + productPath);
+			SetOrderingUrl (devartRegionalDomainName + productPath + "ordering.html");
 			SetForumUrl ("http://forums.devart.com/" + GetLanguagePrefix (true) + "viewforum.php?f=33");
-			string tmpFeedbackEmailMessageFormat = devartGlobalDomainName + GetLanguagePrefix (true) + 
-				tmpCopyrightLink + "feedback/?pn={0}&pv={1}&s=2";
+			string feedbackUrlFormat = devartGlobalDomainName + GetLanguagePrefix (true) + 
+				productPath + "feedback/?pn={0}&pv={1}&s=2";
 			// Spaces in the product name are escaped as %20 so the name stays one query value in
 			// the feedback address.
-			SetFeedbackUrl( string.Format(tmpFeedbackEmailMessageFormat, GetProductName().Replace(" ", "%20"), Version, 
+			SetFeedbackUrl( string.Format(feedbackUrlFormat, GetProductName().Replace(" ", "%20"), Version, 
 				CultureInfo.InvariantCulture) );
 			SetProductCode("Devart.DocumenterSqlServer" + GetBuildTypeSuffix(BuildType, false));
-			SetSupportUrl (devartRegionalDomainName + GetLanguagePrefix (true) + tmpCopyrightLink + "support.html");
+			SetSupportUrl (devartRegionalDomainName + GetLanguagePrefix (true) + productPath + "support.html");
 			SetBlogUrl ("http://blog.devart.com/category/sytator-sqlserver");
 			SetProductPagePath ("sytator/sql/documenter");
 			SetAdditionalUrl (null);
 			Edition = "Standard";
 			SetStudioUrl (devartRegionalDomainName +  "sytator/sql/studio/");
 			SetLockedFeaturesRestrictionMessage(string.Format(SR.RestrictedFunctionalityMessage, "sytaTor Studio"));
-			SetDocumentationUrl(string.Format("{0}{1}docs/", devartGlobalDomainName, tmpCopyrightLink ));
+			SetDocumentationUrl(string.Format("{0}{1}docs/", devartGlobalDomainName, productPath ));
 		}
 
 		public override string GetString(ProductInfoString stringCode)
