@@ -35,37 +35,23 @@ namespace SequenceDocumentation
               {
          DocModel docModel = new DocModel ("Sequence");
          docModel.Owner = parent;
-         IncludableProperty includableProperty1 = new IncludableProperty ("DatabaseOwner", (object) null, PresentationType.Class, SqlDocumenterSR.PropertyNameOwner);
-         docModel.AddProperty ((IProperty) includableProperty1);
-         IncludableProperty includableProperty2 = new IncludableProperty ("DataType", (object) null, PresentationType.Class, SqlDocumenterSR.PropertyNameDataType);
-         docModel.AddProperty ((IProperty) includableProperty2);
-         IncludableProperty includableProperty3 = new IncludableProperty ("StartWith", (object) null, PresentationType.Class, SqlDocumenterSR.PropertyNameStartWith);
-         docModel.AddProperty ((IProperty) includableProperty3);
-         IncludableProperty includableProperty4 = new IncludableProperty ("IncrementBy", (object) null, PresentationType.Class, SqlDocumenterSR.PropertyNameIncrementBy);
-         docModel.AddProperty ((IProperty) includableProperty4);
-         IncludableProperty includableProperty5 = new IncludableProperty ("MinValue", (object) null, PresentationType.Class, SqlDocumenterSR.PropertyNameMinValue);
-         docModel.AddProperty ((IProperty) includableProperty5);
-         IncludableProperty includableProperty6 = new IncludableProperty ("MaxValue", (object) null, PresentationType.Class, SqlDocumenterSR.PropertyNameMaxValue);
-         docModel.AddProperty ((IProperty) includableProperty6);
-         IncludableProperty includableProperty7 = new IncludableProperty ("Cycle", (object) null, PresentationType.Class, SqlDocumenterSR.PropertyNameCycle);
-         docModel.AddProperty ((IProperty) includableProperty7);
-         IncludableProperty includableProperty8 = new IncludableProperty ("Cache", (object) null, PresentationType.Class, SqlDocumenterSR.PropertyNameCache);
-         docModel.AddProperty ((IProperty) includableProperty8);
+         docModel.AddProperty (new IncludableProperty ("DatabaseOwner", null, PresentationType.Class, SqlDocumenterSR.PropertyNameOwner));
+         docModel.AddProperty (new IncludableProperty ("DataType", null, PresentationType.Class, SqlDocumenterSR.PropertyNameDataType));
+         docModel.AddProperty (new IncludableProperty ("StartWith", null, PresentationType.Class, SqlDocumenterSR.PropertyNameStartWith));
+         docModel.AddProperty (new IncludableProperty ("IncrementBy", null, PresentationType.Class, SqlDocumenterSR.PropertyNameIncrementBy));
+         docModel.AddProperty (new IncludableProperty ("MinValue", null, PresentationType.Class, SqlDocumenterSR.PropertyNameMinValue));
+         docModel.AddProperty (new IncludableProperty ("MaxValue", null, PresentationType.Class, SqlDocumenterSR.PropertyNameMaxValue));
+         docModel.AddProperty (new IncludableProperty ("Cycle", null, PresentationType.Class, SqlDocumenterSR.PropertyNameCycle));
+         docModel.AddProperty (new IncludableProperty ("Cache", null, PresentationType.Class, SqlDocumenterSR.PropertyNameCache));
          // Description, permissions, extended properties, script and dependency lists go in as
          // members; owner and settings go in as properties, and BuildDependencies looks the owner
          // up with GetProperty.
-         IncludableProperty includableProperty9 = new IncludableProperty ("Description", (object) null, PresentationType.Attribute, SqlDocumenterSR.PropertyNameDescription);
-         docModel.AddMember ((IProperty) includableProperty9);
-         IncludableProperty includableProperty10 = new IncludableProperty ("Permissions", (object) null, PresentationType.Collection, true, SqlDocumenterSR.PropertyNamePermissions);
-         docModel.AddMember ((IProperty) includableProperty10);
-         IncludableProperty includableProperty11 = new IncludableProperty ("ExtendedProperties", (object) null, PresentationType.Collection, true, SqlDocumenterSR.PropertyNameExtendedProperties);
-         docModel.AddMember ((IProperty) includableProperty11);
-         IncludableProperty includableProperty12 = new IncludableProperty ("SqlScript", (object) null, PresentationType.Text, true, DocumenterSR.PropertyNameSqlScript);
-         docModel.AddMember ((IProperty) includableProperty12);
-         IncludableProperty includableProperty13 = new IncludableProperty ("DependsOn", (object) null, PresentationType.File, true, SqlDocumenterSR.PropertyNameDependsOn);
-         docModel.AddMember ((IProperty) includableProperty13);
-         IncludableProperty includableProperty14 = new IncludableProperty ("UsedBy", (object) null, PresentationType.File, true, SqlDocumenterSR.PropertyNameUsedBy);
-         docModel.AddMember ((IProperty) includableProperty14);
+         docModel.AddMember (new IncludableProperty ("Description", null, PresentationType.Attribute, SqlDocumenterSR.PropertyNameDescription));
+         docModel.AddMember (new IncludableProperty ("Permissions", null, PresentationType.Collection, true, SqlDocumenterSR.PropertyNamePermissions));
+         docModel.AddMember (new IncludableProperty ("ExtendedProperties", null, PresentationType.Collection, true, SqlDocumenterSR.PropertyNameExtendedProperties));
+         docModel.AddMember (new IncludableProperty ("SqlScript", null, PresentationType.Text, true, DocumenterSR.PropertyNameSqlScript));
+         docModel.AddMember (new IncludableProperty ("DependsOn", null, PresentationType.File, true, SqlDocumenterSR.PropertyNameDependsOn));
+         docModel.AddMember (new IncludableProperty ("UsedBy", null, PresentationType.File, true, SqlDocumenterSR.PropertyNameUsedBy));
          return (IDocModel) docModel;
               }
 
@@ -73,40 +59,32 @@ namespace SequenceDocumentation
               public IDocModel Build(IDbObjectModel node, IDocModel parent, BuilderContext context)
               {
          SqlSequenceModel sqlSequenceModel = (SqlSequenceModel) node;
-         DocModel obj = new DocModel ("Sequence");
-         obj.ImageId = 1245;
+         DocModel docModel = new DocModel ("Sequence");
+         docModel.ImageId = 1245;
          // The full model name is used here, while contracts and event notifications take the bare
          // node name.
-         obj.Name = ((DbObjectModel) sqlSequenceModel).ModelName.FullName;
-         obj.Owner = parent;
+         docModel.Name = ((DbObjectModel) sqlSequenceModel).ModelName.FullName;
+         docModel.Owner = parent;
          // The description is included only when the database two levels above the schema is not a
          // system database; this casts and dereferences both parents without a null check.
-         bool flag = !((DbObjectModel) sqlSequenceModel).Parent.Object.Parent.Object.IsSystem;
-         obj.AddMember ((IProperty) new IncludableProperty ("Description", (object) ModelHelpers.GetDescription (sqlSequenceModel), PresentationType.Attribute, flag, SqlDocumenterSR.PropertyNameDescription));
+         bool isDescriptionVisible = !((DbObjectModel) sqlSequenceModel).Parent.Object.Parent.Object.IsSystem;
+         docModel.AddMember (new IncludableProperty ("Description", ModelHelpers.GetDescription (sqlSequenceModel), PresentationType.Attribute, isDescriptionVisible, SqlDocumenterSR.PropertyNameDescription));
          // Holds the schema name for now; BuildDependencies swaps it for the schema's entry once
          // all entries exist.
-         IncludableProperty includableProperty1 = new IncludableProperty ("DatabaseOwner", (object) ((DbObjectModel) sqlSequenceModel).Parent.Name, PresentationType.Class, SqlDocumenterSR.PropertyNameOwner);
-         obj.AddProperty ((IProperty) includableProperty1);
-         IncludableProperty includableProperty2 = new IncludableProperty ("DataType", (object) sqlSequenceModel.DataType.Name, PresentationType.Class, SqlDocumenterSR.PropertyNameDataType);
-         obj.AddProperty ((IProperty) includableProperty2);
-         IncludableProperty includableProperty3 = new IncludableProperty ("StartWith", (object) sqlSequenceModel.StartWith, PresentationType.Class, SqlDocumenterSR.PropertyNameStartWith);
-         obj.AddProperty ((IProperty) includableProperty3);
-         IncludableProperty includableProperty4 = new IncludableProperty ("IncrementBy", (object) sqlSequenceModel.IncrementBy, PresentationType.Class, SqlDocumenterSR.PropertyNameIncrementBy);
-         obj.AddProperty ((IProperty) includableProperty4);
-         IncludableProperty includableProperty5 = new IncludableProperty ("MinValue", (object) sqlSequenceModel.MinValue, PresentationType.Class, SqlDocumenterSR.PropertyNameMinValue);
-         obj.AddProperty ((IProperty) includableProperty5);
-         IncludableProperty includableProperty6 = new IncludableProperty ("MaxValue", (object) sqlSequenceModel.MaxValue, PresentationType.Class, SqlDocumenterSR.PropertyNameMaxValue);
-         obj.AddProperty ((IProperty) includableProperty6);
-         IncludableProperty includableProperty7 = new IncludableProperty ("Cycle", (object) sqlSequenceModel.IsCycle, PresentationType.Class, SqlDocumenterSR.PropertyNameCycle);
-         obj.AddProperty ((IProperty) includableProperty7);
-         IncludableProperty includableProperty8 = new IncludableProperty ("Cache", (object) sqlSequenceModel.Cache, PresentationType.Class, SqlDocumenterSR.PropertyNameCache);
-         obj.AddProperty ((IProperty) includableProperty8);
+         docModel.AddProperty (new IncludableProperty ("DatabaseOwner", ((DbObjectModel) sqlSequenceModel).Parent.Name, PresentationType.Class, SqlDocumenterSR.PropertyNameOwner));
+         docModel.AddProperty (new IncludableProperty ("DataType", sqlSequenceModel.DataType.Name, PresentationType.Class, SqlDocumenterSR.PropertyNameDataType));
+         docModel.AddProperty (new IncludableProperty ("StartWith", sqlSequenceModel.StartWith, PresentationType.Class, SqlDocumenterSR.PropertyNameStartWith));
+         docModel.AddProperty (new IncludableProperty ("IncrementBy", sqlSequenceModel.IncrementBy, PresentationType.Class, SqlDocumenterSR.PropertyNameIncrementBy));
+         docModel.AddProperty (new IncludableProperty ("MinValue", sqlSequenceModel.MinValue, PresentationType.Class, SqlDocumenterSR.PropertyNameMinValue));
+         docModel.AddProperty (new IncludableProperty ("MaxValue", sqlSequenceModel.MaxValue, PresentationType.Class, SqlDocumenterSR.PropertyNameMaxValue));
+         docModel.AddProperty (new IncludableProperty ("Cycle", sqlSequenceModel.IsCycle, PresentationType.Class, SqlDocumenterSR.PropertyNameCycle));
+         docModel.AddProperty (new IncludableProperty ("Cache", sqlSequenceModel.Cache, PresentationType.Class, SqlDocumenterSR.PropertyNameCache));
          // Permissions are read against the same grandparent database used for the description
          // flag.
-         ModelHelpers.AddPermissions (sqlSequenceModel, ((DbObjectModel) sqlSequenceModel).Parent.Object.Parent.Object, obj);
-         ModelHelpers.AddExtendedProperties (sqlSequenceModel, obj);
-         ModelBuilderUtils.AddSqlScriptProperty (context.Container, context.ConnectionSupport, this.m_cache, (IDbObjectModel) sqlSequenceModel, obj);
-         return (IDocModel) obj;
+         ModelHelpers.AddPermissions (sqlSequenceModel, ((DbObjectModel) sqlSequenceModel).Parent.Object.Parent.Object, docModel);
+         ModelHelpers.AddExtendedProperties (sqlSequenceModel, docModel);
+         ModelBuilderUtils.AddSqlScriptProperty (context.Container, context.ConnectionSupport, this.m_cache, sqlSequenceModel, docModel);
+         return docModel;
               }
 
               /// <summary>
@@ -129,7 +107,7 @@ namespace SequenceDocumentation
             // Ordinal, case-sensitive comparison.
             if (string.Equals (docCollection.Name, name))
             {
-               member.Value = (object) docCollection;
+               member.Value = docCollection;
                break;
             }
          }

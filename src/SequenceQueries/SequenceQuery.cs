@@ -62,20 +62,19 @@ ORDER BY schemas.name, sq.name";
 
 		public override void Read(IDataReader reader)
 		{
-			SqlSequenceModel obj = new SqlSequenceModel(new ObjectModelName(Context.NameConverter), GetLocation());
-			obj.Name = reader.GetString(reader.GetOrdinal("name"));
+			SqlSequenceModel model = new SqlSequenceModel(new ObjectModelName(Context.NameConverter), GetLocation());
+			model.Name = reader.GetString(reader.GetOrdinal("name"));
 
-			obj.MinValue = reader.GetDecimal(reader.GetOrdinal("minimum_value"));
-			obj.MaxValue = reader.GetDecimal(reader.GetOrdinal("maximum_value"));
-			obj.StartWith = reader.GetDecimal(reader.GetOrdinal("start_value"));
-			obj.IncrementBy = reader.GetDecimal(reader.GetOrdinal("increment"));
-			obj.IsCycle = reader.GetBoolean(reader.GetOrdinal("is_cycling"));
-			obj.IsCached = reader.GetBoolean(reader.GetOrdinal("is_cached"));
+			model.MinValue = reader.GetDecimal(reader.GetOrdinal("minimum_value"));
+			model.MaxValue = reader.GetDecimal(reader.GetOrdinal("maximum_value"));
+			model.StartWith = reader.GetDecimal(reader.GetOrdinal("start_value"));
+			model.IncrementBy = reader.GetDecimal(reader.GetOrdinal("increment"));
+			model.IsCycle = reader.GetBoolean(reader.GetOrdinal("is_cycling"));
+			model.IsCached = reader.GetBoolean(reader.GetOrdinal("is_cached"));
 			// cache_size is read as nullable because it can be NULL, while the other settings are
 			// read directly and would throw on NULL.
-			obj.Cache = ModelResolver.GetValue<int?>(reader, "cache_size", default(int?));
+			model.Cache = ModelResolver.GetValue<int?>(reader, "cache_size", default(int?));
 
-			SqlSequenceModel model = obj;
 			// The owner is resolved by name against users and both role kinds. It stays unset if
 			// the LEFT JOIN left owner NULL.
 			if (!reader.IsDBNull(reader.GetOrdinal("owner")))

@@ -19,34 +19,34 @@ namespace ServiceBrokerDocumentation
     private ITextCache textCache;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public RouteModelBuilder(ITextCache a) => this.textCache = a;
+    public RouteModelBuilder(ITextCache textCache) => this.textCache = textCache;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public IDocModel Build(IDocModel a)
+    public IDocModel Build(IDocModel parent)
     {
       // Template with all values null; these property names must match the ones used in the other
       // Build overload and in BuildDependencies.
-      DocModel docModel1 = new DocModel("BrokerPriority");
-      docModel1.Owner = a;
-      docModel1.AddProperty((IProperty) new IncludableProperty("Contract", (object) null, PresentationType.Boolean, SqlDocumenterSR.PropertyNameContract));
-      docModel1.AddProperty((IProperty) new IncludableProperty("LocalService", (object) null, PresentationType.Boolean, SqlDocumenterSR.PropertyNameLocalService));
-      docModel1.AddProperty((IProperty) new IncludableProperty("RemoteServiceSchema", (object) null, PresentationType.Boolean, SqlDocumenterSR.PropertyNameRemoteServiceSchema));
-      docModel1.AddProperty((IProperty) new IncludableProperty("PriorityLevel", (object) null, PresentationType.Boolean, SqlDocumenterSR.PropertyNamePriorityLevel));
-      docModel1.AddMember((IProperty) new IncludableProperty("ExtendedProperties", (object) null, PresentationType.Table, true, SqlDocumenterSR.PropertyNameExtendedProperties));
-      docModel1.AddMember((IProperty) new IncludableProperty("SqlScript", (object) null, PresentationType.SqlDocument, true, DocumenterSR.PropertyNameSqlScript));
-      docModel1.AddMember((IProperty) new IncludableProperty("DependsOn", (object) null, PresentationType.Text, true, SqlDocumenterSR.PropertyNameDependsOn));
-      docModel1.AddMember((IProperty) new IncludableProperty("UsedBy", (object) null, PresentationType.Text, true, SqlDocumenterSR.PropertyNameUsedBy));
-      return (IDocModel) docModel1;
+      DocModel docModel = new DocModel("BrokerPriority");
+      docModel.Owner = parent;
+      docModel.AddProperty(new IncludableProperty("Contract", null, PresentationType.Boolean, SqlDocumenterSR.PropertyNameContract));
+      docModel.AddProperty(new IncludableProperty("LocalService", null, PresentationType.Boolean, SqlDocumenterSR.PropertyNameLocalService));
+      docModel.AddProperty(new IncludableProperty("RemoteServiceSchema", null, PresentationType.Boolean, SqlDocumenterSR.PropertyNameRemoteServiceSchema));
+      docModel.AddProperty(new IncludableProperty("PriorityLevel", null, PresentationType.Boolean, SqlDocumenterSR.PropertyNamePriorityLevel));
+      docModel.AddMember(new IncludableProperty("ExtendedProperties", null, PresentationType.Table, true, SqlDocumenterSR.PropertyNameExtendedProperties));
+      docModel.AddMember(new IncludableProperty("SqlScript", null, PresentationType.SqlDocument, true, DocumenterSR.PropertyNameSqlScript));
+      docModel.AddMember(new IncludableProperty("DependsOn", null, PresentationType.Text, true, SqlDocumenterSR.PropertyNameDependsOn));
+      docModel.AddMember(new IncludableProperty("UsedBy", null, PresentationType.Text, true, SqlDocumenterSR.PropertyNameUsedBy));
+      return docModel;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public IDocModel Build(IDbObjectModel a, IDocModel c, BuilderContext d)
+    public IDocModel Build(IDbObjectModel node, IDocModel parent, BuilderContext context)
     {
-      SqlBrokerPriorityModel brokerPriorityModel = (SqlBrokerPriorityModel) a;
+      SqlBrokerPriorityModel brokerPriorityModel = (SqlBrokerPriorityModel) node;
       DocModel docModel = new DocModel("BrokerPriority");
       docModel.ImageId = 3300;
-      docModel.Name = a.Name;
-      docModel.Owner = c;
+      docModel.Name = node.Name;
+      docModel.Owner = parent;
       // A missing contract is stored as an empty string, which BuildDependencies treats as
       // "nothing to resolve".
       string contractName = brokerPriorityModel.Contract == null ? string.Empty : brokerPriorityModel.Contract.Name;
@@ -56,29 +56,29 @@ namespace ServiceBrokerDocumentation
       docModel.AddProperty((IProperty) new IncludableProperty("RemoteServiceSchema", (object) brokerPriorityModel.RemoteService, PresentationType.Boolean, SqlDocumenterSR.PropertyNameRemoteServiceSchema));
       docModel.AddProperty((IProperty) new IncludableProperty("PriorityLevel", (object) brokerPriorityModel.PriorityLevel, PresentationType.Boolean, SqlDocumenterSR.PropertyNamePriorityLevel));
       ModelHelpers.AddExtendedProperties((IDbObjectModel) brokerPriorityModel, docModel);
-      Devart.SytaTor.Documenter.SqlServer.ModelBuilder.ModelBuilderUtils.AddSqlScriptProperty(d.Container, d.ConnectionSupport, this.textCache, (IDbObjectModel) brokerPriorityModel, docModel);
+      Devart.SytaTor.Documenter.SqlServer.ModelBuilder.ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, this.textCache, brokerPriorityModel, docModel);
       return (IDocModel) docModel;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void BuildDependencies(
-      IDocModel a,
+      IDocModel model,
       IDictionary<DbObjectType, IEnumerable<IDocModel>> docCollections)
     {
       RouteModelBuilder.ContractServiceFilter filter = new RouteModelBuilder.ContractServiceFilter();
-      IProperty property1 = a.GetProperty("Contract");
+      IProperty contractProperty = model.GetProperty("Contract");
       // The cast works only while the value is still the name string set by Build; if this method
       // runs a second time the value is already a doc model, and the cast throws.
-      filter.contractName = (string) property1.Value;
+      filter.contractName = (string) contractProperty.Value;
       if (!string.IsNullOrEmpty(filter.contractName))
-        property1.Value = (object) docCollections[DbObjectType.Contract].FirstOrDefault<IDocModel>(new Func<IDocModel, bool>(filter.MatchesContractName));
-      IProperty property2 = a.GetProperty("LocalService");
-      filter.localServiceName = (string) property2.Value;
+        contractProperty.Value = docCollections[DbObjectType.Contract].FirstOrDefault<IDocModel>(new Func<IDocModel, bool>(filter.MatchesContractName));
+      IProperty localServiceProperty = model.GetProperty("LocalService");
+      filter.localServiceName = (string) localServiceProperty.Value;
       // Returning early skips only the service lookup, because the contract was already handled
       // above.
       if (string.IsNullOrEmpty(filter.localServiceName))
         return;
-      property2.Value = (object) docCollections[DbObjectType.Service].FirstOrDefault<IDocModel>(new Func<IDocModel, bool>(filter.MatchesLocalServiceName));
+      localServiceProperty.Value = docCollections[DbObjectType.Service].FirstOrDefault<IDocModel>(new Func<IDocModel, bool>(filter.MatchesLocalServiceName));
     }
 
     /// <summary>
