@@ -50,44 +50,44 @@ namespace ServiceModels
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public IDocModel Build(IDbObjectModel objectModel, IDocModel parent, BuilderContext builderContext)
 		{
-			SqlServiceModel sqlSqlServiceModel = (SqlServiceModel)objectModel;
+			SqlServiceModel serviceModel = (SqlServiceModel)objectModel;
 			DocModel docModel = new DocModel("Service");
 			// Left section
 			docModel.ImageId = 3315;
 			docModel.Name = objectModel.Name;
 			docModel.Owner = parent;
-			var includeEmptyDescription = !sqlSqlServiceModel.Parent.Object.IsSystem;
+			var includeEmptyDescription = !serviceModel.Parent.Object.IsSystem;
 			docModel.AddMember(new IncludableProperty("Description", ModelHelpers.GetDescription(objectModel), PresentationType.Default, includeEmptyDescription, SqlDocumenterSR.PropertyNameDescription));
 
 			// Upper section
-			docModel.AddProperty(new IncludableProperty("DatabaseOwner", sqlSqlServiceModel.Parent.Name, PresentationType.Header, SqlDocumenterSR.PropertyNameOwner));
+			docModel.AddProperty(new IncludableProperty("DatabaseOwner", serviceModel.Parent.Name, PresentationType.Header, SqlDocumenterSR.PropertyNameOwner));
 			// Holds the raw reference list until BuildDependencies resolves it.
-			docModel.AddMember(new IncludableProperty("Contracts", sqlSqlServiceModel.Contracts, PresentationType.EnumeratedReferenceLink, true, SqlDocumenterSR.PropertyNameContracts));
-			docModel.AddMember(new IncludableProperty("Queues", sqlSqlServiceModel.Queue, PresentationType.EnumeratedReferenceLink, true, SqlDocumenterSR.PropertyNameQueues));
+			docModel.AddMember(new IncludableProperty("Contracts", serviceModel.Contracts, PresentationType.EnumeratedReferenceLink, true, SqlDocumenterSR.PropertyNameContracts));
+			docModel.AddMember(new IncludableProperty("Queues", serviceModel.Queue, PresentationType.EnumeratedReferenceLink, true, SqlDocumenterSR.PropertyNameQueues));
 			// Starts as an empty list that BuildDependencies fills. It has to be a List<IDocModel>
 			// because that method casts to that type.
 			docModel.AddMember(new IncludableProperty("EventNotifications", new List<IDocModel>(), PresentationType.EnumeratedReferenceLink, true, SqlDocumenterSR.PropertyNameEventNotifications));
 
 			// Lower section
-			ModelHelpers.AddPermissions(sqlSqlServiceModel, sqlSqlServiceModel.Parent.Object, docModel);
-			ModelHelpers.AddExtendedProperties(sqlSqlServiceModel, docModel);
-			ModelBuilderUtils.AddSqlScriptProperty(builderContext.Container, builderContext.ConnectionSupport, _scriptCache, sqlSqlServiceModel, docModel);
+			ModelHelpers.AddPermissions(serviceModel, serviceModel.Parent.Object, docModel);
+			ModelHelpers.AddExtendedProperties(serviceModel, docModel);
+			ModelBuilderUtils.AddSqlScriptProperty(builderContext.Container, builderContext.ConnectionSupport, _scriptCache, serviceModel, docModel);
 
 			return docModel;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void BuildDependencies(IDocModel rootModel, IDictionary<DbObjectType, IEnumerable<IDocModel>> docCollections)
+		public void BuildDependencies(IDocModel docModel, IDictionary<DbObjectType, IEnumerable<IDocModel>> docCollections)
 		{
-			IProperty contractsProperty = rootModel.GetMember("Contracts");
+			IProperty contractsProperty = docModel.GetMember("Contracts");
 			// The event notification collection must already be built, because the match compares
 			// each notification's "Service" value with this entry by reference.
 			contractsProperty.Value = BuildContracts((IList<IDbObjectReference>)contractsProperty.Value, docCollections[DbObjectType.Contract]);
-			IProperty queuesProperty = rootModel.GetMember("Queues");
+			IProperty queuesProperty = docModel.GetMember("Queues");
 			queuesProperty.Value = BuildQueues((IDbObjectReference)queuesProperty.Value, docCollections[DbObjectType.Queue]);
-			((List<IDocModel>)rootModel.GetMember("EventNotifications").Value).AddRange(BuildEventNotifications(rootModel, docCollections[DbObjectType.EventNotification]));
+			((List<IDocModel>)docModel.GetMember("EventNotifications").Value).AddRange(BuildEventNotifications(docModel, docCollections[DbObjectType.EventNotification]));
 
-			ModelHelpers.ResolvePermissionDependencies(rootModel, docCollections);
+			ModelHelpers.ResolvePermissionDependencies(docModel, docCollections);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

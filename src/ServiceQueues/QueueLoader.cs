@@ -65,21 +65,21 @@ ORDER BY q.object_id", new KeyValuePair<string, object>[] { this.Is2008R2Variabl
     public override void Read(IDataReader reader)
     {
       // create the model
-      SqlQueueModel e = new SqlQueueModel(new Devart.SytaTor.DbObjectModels.ObjectModelName(this.Context.NameConverter), this.GetModelCache());
+      SqlQueueModel queue = new SqlQueueModel(new Devart.SytaTor.DbObjectModels.ObjectModelName(this.Context.NameConverter), this.GetModelCache());
 
       // properties
-      e.QueueStatus = reader.GetBoolean(reader.GetOrdinal("is_enqueue_enabled"));
-      e.Retention = reader.GetBoolean(reader.GetOrdinal("is_retention_enabled"));
-      e.MaxQueueReaders = reader.GetInt16(reader.GetOrdinal("max_readers"));
-      e.ActivationStatus = reader.GetBoolean(reader.GetOrdinal("is_activation_enabled"));
+      queue.QueueStatus = reader.GetBoolean(reader.GetOrdinal("is_enqueue_enabled"));
+      queue.Retention = reader.GetBoolean(reader.GetOrdinal("is_retention_enabled"));
+      queue.MaxQueueReaders = reader.GetInt16(reader.GetOrdinal("max_readers"));
+      queue.ActivationStatus = reader.GetBoolean(reader.GetOrdinal("is_activation_enabled"));
       if (this.IsSqlServer2008R2OrGreater())
       {
-        e.PoisonMessageHandling = reader.GetBoolean(reader.GetOrdinal("is_poison_message_handling_enabled"));
+        queue.PoisonMessageHandling = reader.GetBoolean(reader.GetOrdinal("is_poison_message_handling_enabled"));
       }
-      e.ExecuteAs = reader.GetString(reader.GetOrdinal("execution_user_name"));
+      queue.ExecuteAs = reader.GetString(reader.GetOrdinal("execution_user_name"));
 
       // name
-      e.Name = reader.GetString(reader.GetOrdinal("name"));
+      queue.Name = reader.GetString(reader.GetOrdinal("name"));
 
       // reference to activation procedure
       string procName = reader.GetString(reader.GetOrdinal("activation_procedure"));
@@ -91,17 +91,17 @@ ORDER BY q.object_id", new KeyValuePair<string, object>[] { this.Is2008R2Variabl
         // activation procedure is a procedure, p.name reference will resolve it correctly
         string[] parts = this.Context.NameConverter.Split(procName, true);
 
-        e.AddReference(this.CreateReference(parts[0], parts[1], DbObjectType.Procedure, "TargetProcedure"));
+        queue.AddReference(this.CreateReference(parts[0], parts[1], DbObjectType.Procedure, "TargetProcedure"));
       }
 
       // filegroup
-      e.AddReference(this.CreateReference(reader.GetString(reader.GetOrdinal("filegroup_name")), DbObjectType.FileGroup, "Storage"));
+      queue.AddReference(this.CreateReference(reader.GetString(reader.GetOrdinal("filegroup_name")), DbObjectType.FileGroup, "Storage"));
 
       // parent
-      this.AttachToSchema(e, reader.GetString(reader.GetOrdinal("schema_name")));
+      this.AttachToSchema(queue, reader.GetString(reader.GetOrdinal("schema_name")));
 
       // has messages
-      e.Properties.SetProperty<bool>(HasMessagesPropertyKey, reader.GetBoolean(reader.GetOrdinal("is_receive_enabled")));
+      queue.Properties.SetProperty<bool>(HasMessagesPropertyKey, reader.GetBoolean(reader.GetOrdinal("is_receive_enabled")));
     }
   }
 }

@@ -73,28 +73,28 @@ namespace SymmetricKeyDocumenter
 			// The cast throws InvalidCastException if a builder is ever handed a model that is not
 			// a symmetric key.
 			var model = (SqlSymmetricKeyModel)dbObjectModel;
-			var sqlModel = new DocModel("SymmetricKey");
-			sqlModel.ImageId = 3317;
-			sqlModel.Name = dbObjectModel.Name;
-			sqlModel.Owner = root;
+			var docModel = new DocModel("SymmetricKey");
+			docModel.ImageId = 3317;
+			docModel.Name = dbObjectModel.Name;
+			docModel.Owner = root;
 			// The owner is stored here as the raw reference; BuildDependencies later replaces it
 			// with the matching user entry or with the owner's name.
-			sqlModel.AddProperty(new IncludableProperty("Authorization", model.Owner, PresentationType.Text, SqlDocumenterSR.PropertyNameAuthorization));
-			sqlModel.AddProperty(new IncludableProperty("KeyAlgorithm", model.Algorithm, PresentationType.Text, SqlDocumenterSR.PropertyNameKeyAlgorithm));
+			docModel.AddProperty(new IncludableProperty("Authorization", model.Owner, PresentationType.Text, SqlDocumenterSR.PropertyNameAuthorization));
+			docModel.AddProperty(new IncludableProperty("KeyAlgorithm", model.Algorithm, PresentationType.Text, SqlDocumenterSR.PropertyNameKeyAlgorithm));
 			// Key length, GUID and the two dates are read from the generic property bag by their
 			// byte keys, each with its own expected type, so a key must stay paired with its type.
-			sqlModel.AddProperty(new IncludableProperty("KeyLength", model.Properties.GetProperty<string>((byte)135), PresentationType.Text, SqlDocumenterSR.PropertyNameKeyLength));  
-			sqlModel.AddProperty(new IncludableProperty("KeyGuid", model.Properties.GetProperty<Guid>((byte)136), PresentationType.Text, SqlDocumenterSR.PropertyNameKeyGuid));		
+			docModel.AddProperty(new IncludableProperty("KeyLength", model.Properties.GetProperty<string>((byte)135), PresentationType.Text, SqlDocumenterSR.PropertyNameKeyLength));  
+			docModel.AddProperty(new IncludableProperty("KeyGuid", model.Properties.GetProperty<Guid>((byte)136), PresentationType.Text, SqlDocumenterSR.PropertyNameKeyGuid));		
 			// The template labels this Created while the filled entry uses the create-date
 			// caption, so the two captions can differ for the same property.
-			sqlModel.AddProperty(new IncludableProperty("Created", model.Properties.GetProperty<DateTime>((byte)137), PresentationType.Text, SqlDocumenterSR.PropertyNameCreateDate));
-			sqlModel.AddProperty(new IncludableProperty("LastModified", model.Properties.GetProperty<DateTime>((byte)138), PresentationType.Text, SqlDocumenterSR.PropertyNameModifyDate));
+			docModel.AddProperty(new IncludableProperty("Created", model.Properties.GetProperty<DateTime>((byte)137), PresentationType.Text, SqlDocumenterSR.PropertyNameCreateDate));
+			docModel.AddProperty(new IncludableProperty("LastModified", model.Properties.GetProperty<DateTime>((byte)138), PresentationType.Text, SqlDocumenterSR.PropertyNameModifyDate));
 			
 			// Permissions are resolved against the parent database object, so the key must have a
 			// parent here.
-			ModelHelpers.AddPermissions(model, model.Parent.Object, sqlModel);
-			ModelBuilderUtils.AddSqlScriptProperty(builderContext.Container, builderContext.ConnectionSupport, this.sqlTextCache, model, sqlModel);
-			return sqlModel;
+			ModelHelpers.AddPermissions(model, model.Parent.Object, docModel);
+			ModelBuilderUtils.AddSqlScriptProperty(builderContext.Container, builderContext.ConnectionSupport, this.sqlTextCache, model, docModel);
+			return docModel;
 		}
 
 		/// <summary>

@@ -25,11 +25,11 @@ namespace SynonymDocumentation
     /// Template variant: values are null, and the property set here must match the filled model so
     /// each option can be toggled before any data is loaded.
     /// </summary>
-    public IDocModel Build(IDocModel rootObjectFolder)
+    public IDocModel Build(IDocModel parent)
     {
       DocModel docModel = new DocModel("Synonym")
       {
-        Owner = rootObjectFolder
+        Owner = parent
       };
       docModel.AddProperty(new IncludableProperty("References", null, PresentationType.Text, SqlDocumenterSR.PropertyNameReferences));
       docModel.AddMember(new IncludableProperty("Description", null, PresentationType.Text, SqlDocumenterSR.PropertyNameDescription));
@@ -41,23 +41,23 @@ namespace SynonymDocumentation
       return docModel;
     }
 
-    public IDocModel Build(IDbObjectModel objectRoot, IDocModel documentRoot, BuilderContext context)
+    public IDocModel Build(IDbObjectModel objectModel, IDocModel parent, BuilderContext context)
     {
-      SqlSynonymModel sqlSynonymModel = (SqlSynonymModel) objectRoot;
-      DocModel child = new DocModel("Synonym");
-      child.ImageId = 1247;
-      child.Name = sqlSynonymModel.ModelName.FullName;
-      child.Owner = documentRoot;
+      SqlSynonymModel sqlSynonymModel = (SqlSynonymModel) objectModel;
+      DocModel docModel = new DocModel("Synonym");
+      docModel.ImageId = 1247;
+      docModel.Name = sqlSynonymModel.ModelName.FullName;
+      docModel.Owner = parent;
       // Synonym sits under schema under database, so this reads the database's IsSystem flag;
       // descriptions of synonyms in system databases are hidden.
-      bool visible = !objectRoot.Parent.Object.Parent.Object.IsSystem;
-      child.AddMember(new IncludableProperty("Description", ModelHelpers.GetDescription(sqlSynonymModel), PresentationType.Text, visible, SqlDocumenterSR.PropertyNameDescription));
-      child.AddProperty(new IncludableProperty("References", sqlSynonymModel.Target, PresentationType.Text, SqlDocumenterSR.PropertyNameReferences));
-      ModelHelpers.AddPermissions(sqlSynonymModel, sqlSynonymModel.Parent.Object.Parent.Object, child);
-      ModelHelpers.AddExtendedProperties(sqlSynonymModel, child);
+      bool visible = !objectModel.Parent.Object.Parent.Object.IsSystem;
+      docModel.AddMember(new IncludableProperty("Description", ModelHelpers.GetDescription(sqlSynonymModel), PresentationType.Text, visible, SqlDocumenterSR.PropertyNameDescription));
+      docModel.AddProperty(new IncludableProperty("References", sqlSynonymModel.Target, PresentationType.Text, SqlDocumenterSR.PropertyNameReferences));
+      ModelHelpers.AddPermissions(sqlSynonymModel, sqlSynonymModel.Parent.Object.Parent.Object, docModel);
+      ModelHelpers.AddExtendedProperties(sqlSynonymModel, docModel);
       // The script text comes through the shared text cache passed to the constructor.
-      ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, this.textCache, objectRoot, child);
-      return child;
+      ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, this.textCache, objectModel, docModel);
+      return docModel;
     }
 
     /// <summary>
@@ -70,16 +70,16 @@ namespace SynonymDocumentation
       // would fail the cast, since the value is replaced below.
       IProperty property = docModel.GetProperty("References");
       IDbObjectReference dbObjectReference = (IDbObjectReference) property.Value;
-      foreach (IDocModel docModel1 in SynonymModelBuilder.GetCandidateDocModels(dbObjectReference, docCollections))
+      foreach (IDocModel candidate in SynonymModelBuilder.GetCandidateDocModels(dbObjectReference, docCollections))
       {
         // Matches either "Parent.Name" or the bare name; the first match wins and the loop stops.
-        if (dbObjectReference.Parent != null && string.Equals(docModel1.Name, string.Format("{0}.{1}", (object) dbObjectReference.Parent.Name, (object) dbObjectReference.Name)) || string.Equals(docModel1.Name, dbObjectReference.Name))
+        if (dbObjectReference.Parent != null && string.Equals(candidate.Name, string.Format("{0}.{1}", dbObjectReference.Parent.Name, dbObjectReference.Name)) || string.Equals(candidate.Name, dbObjectReference.Name))
         {
-          property.Value = (object) docModel1;
+          property.Value = candidate;
           return;
         }
       }
-      property.Value = (object) dbObjectReference.Name;
+      property.Value = dbObjectReference.Name;
     }
 
     /// <summary>
@@ -94,9 +94,7 @@ namespace SynonymDocumentation
         IEnumerable<IDocModel> docModels = (IEnumerable<IDocModel>) null;
         return docCollections.TryGetValue(reference.Type, out docModels) ? docModels : (IEnumerable<IDocModel>) new List<IDocModel>();
       }
-      IDictionary<DbObjectType, IEnumerable<IDocModel>> docCollections1 = docCollections;
-      DbObjectType key = reference.Object.Type;
-      return docCollections1[key];
+      return docCollections[reference.Object.Type];
     }
   }
 }

@@ -35,8 +35,6 @@ ORDER BY schemas.name, syn.name";
 			var synonym = new SqlSynonymModel(new ObjectModelName(Context.NameConverter), CreateDbObject());
 			synonym.Name = r.GetString(r.GetOrdinal("name"));
 
-			SqlSynonymModel model1 = synonym;
-
 			IList<string> nameList = Context.NameConverter.ClearQuotes(new List<string>(r.GetString(r.GetOrdinal("base_object_name")).Split(new[] { '.' })));
 			DbObjectType type = GetBaseObjectType(r);
 
@@ -56,12 +54,12 @@ ORDER BY schemas.name, syn.name";
 				if (reference == null)
 				{
 					objectReference.Type = type;
-					model1.Target = reference = objectReference;
+					synonym.Target = reference = objectReference;
 				}
 				else
 					reference.Parent = reference = objectReference;
 			}
-			AttachToSchema(model1, r.GetString(r.GetOrdinal("schema_name")), null);
+			AttachToSchema(synonym, r.GetString(r.GetOrdinal("schema_name")), null);
 		}
 		
 		/// <summary>

@@ -103,9 +103,9 @@ namespace TableDocumentation
 
 			// This must run before the FullTextCatalog and PartitionScheme values are resolved in
 			// BuildDependencies, because that method reads the values written here.
-			this.SqlServer2008SetProperties(docModel, tableModel);
-
 			this.SetPartitionProperties(docModel, tableModel);
+
+			this.SetIndexProperties(docModel, tableModel);
 
 			// Compression and row count come from the table's property bag by numeric id. Missing
 			// values go through GetValueOrNotSupported instead of being shown as null.
@@ -154,7 +154,7 @@ namespace TableDocumentation
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void SqlServer2008SetProperties(DocModel docModel, SqlTableModel sqlTableModel)
+		private void SetPartitionProperties(DocModel docModel, SqlTableModel sqlTableModel)
 		{
 			// A table counts as partitioned exactly when it has a partition column. The column and
 			// scheme names are empty strings when absent.
@@ -190,9 +190,9 @@ namespace TableDocumentation
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void SetPartitionProperties(DocModel docModel, SqlTableModel tableModel)
+		private void SetIndexProperties(DocModel docModel, SqlTableModel tableModel)
 		{
-			bool isClr = false;
+			bool hasClusteredIndex = false;
 			string fulltextIndexName = String.Empty;
 			IDbObjectReference fullText = null;
 
@@ -212,12 +212,12 @@ namespace TableDocumentation
 				{
 					// A single clustered relational index is enough to make the table not a heap.
 					// A table with no indexes, or only nonclustered ones, is reported as a heap.
-					isClr |= relationalIndex.IsClustered;
+					hasClusteredIndex |= relationalIndex.IsClustered;
 				}
 			}
 
-			// isClr is inverted here, so Heap is true exactly when no clustered index was found.
-			docModel.AddProperty(new IncludableProperty("Heap", !isClr, PresentationType.Text, SqlDocumenterSR.PropertyNameHeap));
+			// hasClusteredIndex is inverted here, so Heap is true exactly when no clustered index was found.
+			docModel.AddProperty(new IncludableProperty("Heap", !hasClusteredIndex, PresentationType.Text, SqlDocumenterSR.PropertyNameHeap));
 			// This stores the raw catalog reference, or null when no full-text index exists.
 			// BuildDependencies later replaces it with the matching document or a plain name, so
 			// it must stay an IDbObjectReference at this point.
@@ -261,7 +261,7 @@ namespace TableDocumentation
 
 			IProperty property = doc.GetProperty("PartitionScheme");
 
-			// The value is always a string from SqlServer2008SetProperties, and it is empty when
+			// The value is always a string from SetPartitionProperties, and it is empty when
 			// the table has no partition scheme. Empty leaves the property unchanged.
 			string partitionScheme = (string)property.Value;
 			if (!string.IsNullOrEmpty(partitionScheme))

@@ -18,12 +18,12 @@ namespace TableTypeDocumenter
 	/// </summary>
 	internal class TableTypeDocumentBuilder : IModelBuilder, IEmptyModelBuilder
 	{
-		private ITextCache scriptCreator;
+		private ITextCache textCache;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public TableTypeDocumentBuilder(ITextCache scriptCreator)
+		public TableTypeDocumentBuilder(ITextCache textCache)
 		{
-			this.scriptCreator = scriptCreator;
+			this.textCache = textCache;
 		}
 
 		#region IEmptyModelBuilder Members
@@ -34,10 +34,10 @@ namespace TableTypeDocumenter
 		/// match those used by the other Build overload.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public IDocModel Build(IDocModel docModelType)
+		public IDocModel Build(IDocModel parent)
 		{
 			DocModel root = new DocModel("TableType");
-			root.Owner = docModelType;
+			root.Owner = parent;
 			// properties
 			root.AddProperty(new IncludableProperty("Collation", null, PresentationType.Text, SqlDocumenterSR.PropertyNameCollationName));
 			root.AddProperty(new IncludableProperty("FileGroup", null, PresentationType.Text, SqlDocumenterSR.PropertyNameFileGroup));
@@ -155,7 +155,7 @@ namespace TableTypeDocumenter
 			ModelHelpers.AddExtendedProperties(tableType, tableTypeModel);
 
 			//Sql script
-			ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, scriptCreator, tableType, tableTypeModel);
+			ModelBuilderUtils.AddSqlScriptProperty(context.Container, context.ConnectionSupport, textCache, tableType, tableTypeModel);
 
 			return tableTypeModel;
 		}
