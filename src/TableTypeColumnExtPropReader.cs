@@ -12,7 +12,7 @@ using ModelResolution;
 /// </summary>
 internal class TableTypeColumnExtPropReader : DbObjectReader
 {
-  private IDescribeModelCollection colummCollection;
+  private IDescribeModelCollection columnCollection;
   private int startPosition;
 
   public TableTypeColumnExtPropReader()
@@ -24,7 +24,7 @@ internal class TableTypeColumnExtPropReader : DbObjectReader
   {
     base.BeforeFetch();
 
-    colummCollection = Context.GetCollection(this, DbObjectType.UserTableType | DbObjectType.Column);
+    columnCollection = Context.GetCollection(this, DbObjectType.UserTableType | DbObjectType.Column);
   }
 
   public override string GetQuery(string schemaName)
@@ -64,7 +64,7 @@ ORDER BY
     
     // startPosition is carried across rows, so the lookup relies on the query ordering rows by
     // schema, type and column position.
-    IDbObjectModel columnModel = ModelResolver.FindObjectModelWithPosition(colummCollection, schemaName, tableName, columnName, ref startPosition);
+    IDbObjectModel columnModel = ModelResolver.FindObjectModelWithPosition(columnCollection, schemaName, tableName, columnName, ref startPosition);
     // Properties whose column model is not found are dropped without error.
     if (columnModel != null)
     {

@@ -42,7 +42,7 @@ ORDER BY
         /// Passed by reference to GetOrAddService across rows. Rows are ordered by service id, so
         /// consecutive rows for the same service are handled together.
         /// </summary>
-        private int _prevServiceId = 0;
+        private int _servicePosition = 0;
 
         /// <summary>
         /// The service collection is fetched once per fetch rather than once per row.
@@ -55,11 +55,9 @@ ORDER BY
 
 		public override void Read(IDataReader reader)
 		{
-            IDescribeModelCollection services = _services;
-
 			string serviceName = reader.GetString(reader.GetOrdinal("service_name"));
 
-            ModelResolver.GetOrAddService(services, serviceName, ref _prevServiceId).AddReference(GetDbObject(reader.GetString(reader.GetOrdinal("contract_name")), DbObjectType.Contract, "Contract"));
+            ModelResolver.GetOrAddService(_services, serviceName, ref _servicePosition).AddReference(GetDbObject(reader.GetString(reader.GetOrdinal("contract_name")), DbObjectType.Contract, "Contract"));
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace SpatialIndexModels
 	/// </summary>
 	class SpatialIndexPropertiesReader : DbObjectReader
 	{
-		private int _tag;
+		private int _position;
 		private readonly DbObjectType _ownerType;
 
 		private IDescribeModelCollection _colls;
@@ -37,7 +37,7 @@ namespace SpatialIndexModels
 
 		public override string GetQuery(string options)
 		{
-			// The ORDER BY matches the order FindObjectModel walks the collection with _tag, so
+			// The ORDER BY matches the order FindObjectModel walks the collection with _position, so
 			// changing one means changing the other.
 			return @"SELECT
     s.name AS schema_name
@@ -69,7 +69,7 @@ ORDER BY
 			var indexName = rdr.GetString(rdr.GetOrdinal("name"));
 
 			// Rows whose index is absent from the collection are skipped.
-			SqlSpatialIndexModel index = ModelResolver.FindObjectModel(_colls, schemaName, tableName, indexName, ref _tag) as SqlSpatialIndexModel;
+			SqlSpatialIndexModel index = ModelResolver.FindObjectModel(_colls, schemaName, tableName, indexName, ref _position) as SqlSpatialIndexModel;
 
 			if (index != null)
 			{

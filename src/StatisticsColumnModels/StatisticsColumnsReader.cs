@@ -12,7 +12,7 @@ namespace StatisticsColumnModels
 	{
 		private readonly DbObjectType _parentType;
 		private IDescribeModelCollection _stats;
-		private int _tag;
+		private int _position;
 		public StatisticsColumnsReader(DbObjectType parentType)
 			: base("Statistics Columns of " + parentType.ToString())
 		{
@@ -88,7 +88,7 @@ ORDER BY
 			string parentName = rdr.GetString(rdr.GetOrdinal("object_name"));
 			string name = rdr.GetString(rdr.GetOrdinal("statistic_name"));
 			string columnName = rdr.GetString(rdr.GetOrdinal("column_name"));
-			IDbObjectModel statistic = ModelResolver.FindObjectModel(_stats, schemaName, parentName, name, ref _tag);
+			IDbObjectModel statistic = ModelResolver.FindObjectModel(_stats, schemaName, parentName, name, ref _position);
 			if (statistic != null)
 				AddReferenceUID(statistic, columnName, DbObjectType.Column, "TargetColumns");
 		}

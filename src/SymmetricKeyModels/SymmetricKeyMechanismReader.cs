@@ -12,7 +12,7 @@ namespace SymmetricKeyModels
 {
 	class SymmetricKeyMechanismReader : DbObjectReader
 	{
-		private int _tag;
+		private int _position;
 		private IDescribeModelCollection _keys;
 		public SymmetricKeyMechanismReader()
 			: base("Symmetric Key Mechanism")
@@ -46,9 +46,9 @@ ORDER BY sk.name";
 		}
 		public override void Read(IDataReader rdr)
 		{
-			// A key can have several encryption rows; sorting by sk.name lets _tag continue from
+			// A key can have several encryption rows; sorting by sk.name lets _position continue from
 			// the previous lookup position.
-			var key = ModelResolver.FindObjectModel(_keys, rdr.GetString(rdr.GetOrdinal("name")), ref _tag) as SqlSymmetricKeyModel;
+			var key = ModelResolver.FindObjectModel(_keys, rdr.GetString(rdr.GetOrdinal("name")), ref _position) as SqlSymmetricKeyModel;
 
 			// Crypt types not handled below are ignored.
 			switch (rdr.GetString(rdr.GetOrdinal("crypt_type")))

@@ -17,7 +17,7 @@ namespace Sql.EventNotifications {
   /// </summary>
   internal class EventNotificationReader : DbObjectReader {
     private IDescribeModelCollection collection;
-    private int prevId;
+    private int position;
     private bool Server;
 
     public EventNotificationReader(bool server) : 
@@ -68,10 +68,10 @@ ORDER BY obj_id";
     }
 
     public override void Read(IDataReader reader) {
-      // Rows are ordered by obj_id, so one notification's events come one after another. prevId is
+      // Rows are ordered by obj_id, so one notification's events come one after another. position is
       // carried between calls so AddCacheModel can reuse the last model for a repeat name and not
       // add a duplicate.
-      SqlEventNotificationModel model = (SqlEventNotificationModel)ModelResolver.AddCacheModel(collection, reader.GetString(reader.GetOrdinal("name")), ref prevId);
+      SqlEventNotificationModel model = (SqlEventNotificationModel)ModelResolver.AddCacheModel(collection, reader.GetString(reader.GetOrdinal("name")), ref position);
 
       model.Events.Add(reader.GetString(reader.GetOrdinal("type_desc")));
     }
