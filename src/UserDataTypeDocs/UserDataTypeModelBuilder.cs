@@ -53,9 +53,9 @@ namespace UserDataTypeDocs
 
             // Checks the object two parents up; when that object is a system object the
             // description is hidden.
-            var isAnyProperties = !dataType.Parent.Object.Parent.Object.IsSystem;
+            var isDescriptionVisible = !dataType.Parent.Object.Parent.Object.IsSystem;
 
-            doc.AddMember(new IncludableProperty("Description", ModelHelpers.GetDescription(dataType), PresentationType.Message, isAnyProperties, SqlDocumenterSR.PropertyNameDescription));
+            doc.AddMember(new IncludableProperty("Description", ModelHelpers.GetDescription(dataType), PresentationType.Message, isDescriptionVisible, SqlDocumenterSR.PropertyNameDescription));
             // Nulls holds the negation of Nullable, so a nullable type shows false.
             doc.AddProperty(new IncludableProperty("Nulls", !dataType.Nullable, PresentationType.List, SqlDocumenterSR.PropertyNameNulls))
                 .AddProperty(new IncludableProperty("BaseTypeName", dataType.BaseType.Name, PresentationType.List, SqlDocumenterSR.PropertyNameBaseType))

@@ -77,35 +77,35 @@ namespace UserDocumenter
 		{
 			// The cast throws InvalidCastException for anything other than a user model.
 			var model = (SqlUserModel)dbObjectModel;
-			var sqlModel = new DocModel("User");
-			sqlModel.ImageId = 1600;
-			sqlModel.Name = dbObjectModel.Name;
-			sqlModel.Owner = root;
+			var docModel = new DocModel("User");
+			docModel.ImageId = 1600;
+			docModel.Name = dbObjectModel.Name;
+			docModel.Owner = root;
 			
 			// Only users of non-system databases get a generated description.
 			bool isGeneratedModel = !model.Parent.Object.IsSystem;
-			sqlModel.AddMember(new IncludableProperty("Description", ModelHelpers.GetDescription(dbObjectModel), PresentationType.Html, isGeneratedModel, SqlDocumenterSR.PropertyNameDescription));
+			docModel.AddMember(new IncludableProperty("Description", ModelHelpers.GetDescription(dbObjectModel), PresentationType.Html, isGeneratedModel, SqlDocumenterSR.PropertyNameDescription));
 			// The type is derived from the key and certificate fields; see GetUserType for the
 			// order in which they win.
-			sqlModel.AddProperty(new IncludableProperty("Type", GetUserType(model), PresentationType.Text, SqlDocumenterSR.PropertyNameType));
-			sqlModel.AddProperty(new IncludableProperty("LoginName", model.LoginName, PresentationType.Text, SqlDocumenterSR.PropertyNameLoginName));
-			sqlModel.AddProperty(new IncludableProperty("AsymmetricKey", model.AsymmetricKey, PresentationType.Text, SqlDocumenterSR.PropertyNameAsymmetricKey));
-			sqlModel.AddProperty(new IncludableProperty("Certificate", model.CertificateName, PresentationType.Text, SqlDocumenterSR.PropertyNameCertificate));
+			docModel.AddProperty(new IncludableProperty("Type", GetUserType(model), PresentationType.Text, SqlDocumenterSR.PropertyNameType));
+			docModel.AddProperty(new IncludableProperty("LoginName", model.LoginName, PresentationType.Text, SqlDocumenterSR.PropertyNameLoginName));
+			docModel.AddProperty(new IncludableProperty("AsymmetricKey", model.AsymmetricKey, PresentationType.Text, SqlDocumenterSR.PropertyNameAsymmetricKey));
+			docModel.AddProperty(new IncludableProperty("Certificate", model.CertificateName, PresentationType.Text, SqlDocumenterSR.PropertyNameCertificate));
 			// The default schema is stored as a name string here so BuildDependencies can match it
 			// by name to a schema entry.
-			sqlModel.AddProperty(new IncludableProperty("DefaultSchema", model.DefaultSchema.GetNameOrNotAvailable(), PresentationType.Text, SqlDocumenterSR.PropertyNameDefaultSchema));
+			docModel.AddProperty(new IncludableProperty("DefaultSchema", model.DefaultSchema.GetNameOrNotAvailable(), PresentationType.Text, SqlDocumenterSR.PropertyNameDefaultSchema));
 
 			// One collector serves both permission tables for the same user.
 			var namesCollector = new PermissionDocumentBuilder(model);
-			sqlModel.AddMember(new IncludableProperty("DatabaseLevelPermissions", namesCollector.BuildDatabasePermissionDocs(), PresentationType.DataTable, true, SqlDocumenterSR.PropertyNameDatabaseLevelPermissions));
-			sqlModel.AddMember(new IncludableProperty("ObjectLevelPermissions", namesCollector.BuildObjectPermissionDocs(), PresentationType.DataTable, true, SqlDocumenterSR.PropertyNameObjectLevelPermissions));
+			docModel.AddMember(new IncludableProperty("DatabaseLevelPermissions", namesCollector.BuildDatabasePermissionDocs(), PresentationType.DataTable, true, SqlDocumenterSR.PropertyNameDatabaseLevelPermissions));
+			docModel.AddMember(new IncludableProperty("ObjectLevelPermissions", namesCollector.BuildObjectPermissionDocs(), PresentationType.DataTable, true, SqlDocumenterSR.PropertyNameObjectLevelPermissions));
 			// Owned schemas hold raw references until BuildDependencies turns them into schema
 			// entries.
-			sqlModel.AddMember(new IncludableProperty("OwnedSchemas", model.References, PresentationType.ReferenceList, true, SqlDocumenterSR.PropertyNameOwnedSchemas));
-			sqlModel.AddMember(new IncludableProperty("RoleMemberships", GetRoleMemberships(model), PresentationType.DataTable, true, SqlDocumenterSR.MemberNameRoleMemberships));
-			ModelHelpers.AddExtendedProperties(model, sqlModel);
-			ModelBuilderUtils.AddSqlScriptProperty(builderContext.Container, builderContext.ConnectionSupport, this.sqlTextCache, model, sqlModel);
-			return sqlModel;
+			docModel.AddMember(new IncludableProperty("OwnedSchemas", model.References, PresentationType.ReferenceList, true, SqlDocumenterSR.PropertyNameOwnedSchemas));
+			docModel.AddMember(new IncludableProperty("RoleMemberships", GetRoleMemberships(model), PresentationType.DataTable, true, SqlDocumenterSR.MemberNameRoleMemberships));
+			ModelHelpers.AddExtendedProperties(model, docModel);
+			ModelBuilderUtils.AddSqlScriptProperty(builderContext.Container, builderContext.ConnectionSupport, this.sqlTextCache, model, docModel);
+			return docModel;
 		}
 
 		/// <summary>

@@ -14,18 +14,18 @@ namespace XmlSchemaCollectionBuilders
     internal class XmlSchemaCollectionModelBuilder : IModelBuilder, IEmptyModelBuilder
     {
         private readonly ITextCache textCache;
-        public XmlSchemaCollectionModelBuilder(ITextCache addCache)
+        public XmlSchemaCollectionModelBuilder(ITextCache textCache)
         {
-            textCache = addCache;
+            this.textCache = textCache;
         }
 
         /// <summary>
         /// Builds the template model listing every includable property with a null value, so the
         /// report can offer them before any real collection is documented.
         /// </summary>
-        public IDocModel Build(IDocModel empty)
+        public IDocModel Build(IDocModel parent)
         {
-            var model = new DocModel("XmlSchemaCollection") { Owner = empty };
+            var model = new DocModel("XmlSchemaCollection") { Owner = parent };
             model.AddMember(new IncludableProperty("DependentColumns", null, PresentationType.Link, true, SqlDocumenterSR.PropertyNameDependentColumns));
             model.AddMember(new IncludableProperty("DependentFunctions", null, PresentationType.Link, true, SqlDocumenterSR.PropertyNameDependentFunctions));
             model.AddMember(new IncludableProperty("DependentProcedures", null, PresentationType.Link, true, SqlDocumenterSR.PropertyNameDependentProcedures));
