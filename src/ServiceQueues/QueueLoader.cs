@@ -9,7 +9,7 @@ namespace ServiceQueues
 {
   internal class QueueLoader : MetadataLoaderBase
   {
-    private const byte HasMessagesPropertyKey = 134;
+    private const byte ReceiveEnabledPropertyKey = 134;
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public QueueLoader()
@@ -101,7 +101,7 @@ ORDER BY q.object_id", new KeyValuePair<string, object>[] { this.Is2008R2Variabl
       this.AttachToSchema(queue, reader.GetString(reader.GetOrdinal("schema_name")));
 
       // has messages
-      queue.Properties.SetProperty<bool>(HasMessagesPropertyKey, reader.GetBoolean(reader.GetOrdinal("is_receive_enabled")));
+      queue.Properties.SetProperty<bool>(ReceiveEnabledPropertyKey, reader.GetBoolean(reader.GetOrdinal("is_receive_enabled")));
     }
   }
 }
