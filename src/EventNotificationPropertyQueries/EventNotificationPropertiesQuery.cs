@@ -59,7 +59,7 @@ ORDER BY
 		{
 			base.Read(reader, model);
 
-			// GetString throws on NULL, so a row whose queue join found nothing is read as null
+			// A row whose queue join found nothing is read as null
 			// here and skipped by the empty check.
 			string queueName = reader.IsDBNull(reader.GetOrdinal("queue_name")) ? null : reader.GetString(reader.GetOrdinal("queue_name"));
 

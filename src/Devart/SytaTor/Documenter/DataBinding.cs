@@ -235,8 +235,6 @@ namespace Devart.SytaTor.Documenter
                 object storeValue = FindChildIDdocModelProperty(owner, propertyName);
                 type = storeValue != null ? storeValue.GetType() : typeof(string);
             }
-            if (type == null)
-                throw new ArgumentException("Cannot find property " + propertyName);
             return type;
         }
 
@@ -359,8 +357,6 @@ namespace Devart.SytaTor.Documenter
         private object GetCastedValue(object root, string propertyName, string value)
         {
             Type type = FindChildPropertyType(root, propertyName);
-            if (type == null)
-                throw new ArgumentException("Cannot find " + propertyName + " in " + root.ToString());
             if (type == typeof(bool))
                 return Convert.ToBoolean(Int32.Parse(value));
             if (type == typeof(int))
