@@ -57,10 +57,10 @@ namespace ColumnBuilders
                 var sqlIndexMemberModel = dbModel as SqlRelationalIndexModel;
                 if (sqlIndexMemberModel != null)
                 {
-                    // Any index whose related key is a UniqueKeyModel is reported as "Primary"; a
+                    // An index whose related key is a primary key is reported as "Primary"; a
                     // column can collect both a Primary and a ClusteredIndex entry from the same
                     // index.
-                    if (sqlIndexMemberModel.RelatedKey != null && sqlIndexMemberModel.RelatedKey.Object is UniqueKeyModel && sqlIndexMemberModel.Columns.FirstOrDefault(c => c.Name == column.Name) != null)
+                    if (sqlIndexMemberModel.RelatedKey != null && sqlIndexMemberModel.RelatedKey.Object is UniqueKeyModel uniqueKey && uniqueKey.IsPrimary && sqlIndexMemberModel.Columns.FirstOrDefault(c => c.Name == column.Name) != null)
                         keyInfoList.Add(new KeyModelInfo {
                             ObjectType = "Primary",
                             Description = string.Format(SqlDocumenterSR.KeyInfoDescriptionPrimaryKey, sqlIndexMemberModel.RelatedKey.Name),

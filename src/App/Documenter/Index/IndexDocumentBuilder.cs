@@ -158,10 +158,11 @@ namespace App.Documenter.Index
 
 			SqlRelationalIndexModel relationalIndexModel = indexModel as SqlRelationalIndexModel;
 			// A primary key entry is added only for a relational index whose related key resolves
-			// to a UniqueKeyModel; a missing RelatedKey or one pointing elsewhere adds nothing.
+			// to a primary key; a missing RelatedKey or one pointing elsewhere adds nothing.
 			if ((relationalIndexModel != null)
 				&& (relationalIndexModel.RelatedKey != null)
-				&& (relationalIndexModel.RelatedKey.Object is UniqueKeyModel))
+				&& (relationalIndexModel.RelatedKey.Object is UniqueKeyModel uniqueKey)
+				&& uniqueKey.IsPrimary)
 			{
 				keyInfo.Add(new KeyModelInfo
 					{
