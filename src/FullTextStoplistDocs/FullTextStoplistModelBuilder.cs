@@ -32,12 +32,6 @@ namespace FullTextStoplistDocs {
 		[MethodImpl(MethodImplOptions.NoInlining)] 
 		public IDocModel Build(IDbObjectModel model, IDocModel owner, BuilderContext context) {
 			SqlFullTextStoplistModel stoplist = (SqlFullTextStoplistModel)model;
-#pragma warning disable
-			// The model's own stopword list is emptied before the entry is built, so it changes
-			// the input model too; the null check skips models without a list.
-			if (stoplist.Stopwords != null)
-				stoplist.Stopwords.Clear();
-#pragma warning restore
 			DocModel m = new DocModel("FullTextStoplist");
 			m.Name = stoplist.ModelName.Name;
 			m.ImageId = 3318;
