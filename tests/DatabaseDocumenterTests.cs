@@ -92,7 +92,10 @@ INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_
         [Fact]
         public async Task DatabaseIsDocumentedWithItsObjectsInTheirGroupsScriptsAndDependencies()
         {
-            using (ServerFolder folder = new ServerFolder("11.0.2100.60", 3, ServerScript, "Books", DatabaseReaderTests.BooksScript))
+            using (ServerFolder folder = new ServerFolder("11.0.2100.60", 3, ServerScript, "Books", DatabaseReaderTests.BooksScript + @"
+INSERT INTO sys.service_queues (name, object_id, schema_id, max_readers, is_activation_enabled, is_receive_enabled, is_enqueue_enabled, is_retention_enabled, is_poison_message_handling_enabled)
+  VALUES ('OrderQueue', 107, 5, 0, 0, 1, 1, 0, 1);
+INSERT INTO sys.services (name, service_id, principal_id, service_queue_id) VALUES ('OrderService', 65536, 5, 107);"))
             {
                 Progress progress = new Progress();
                 string output = await Document(Container(), new IncludedSection(), progress);
@@ -107,6 +110,8 @@ INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_
                     Assert.Contains("A buyer.", customer);
                     Assert.Matches(@"Primary key PK_Customer; Clustered index PK_Customer\s+Id\s+int", customer);
                     Assert.Matches(@"Name\s+nvarchar\s+100.*Full name\.", customer);
+                    Assert.DoesNotContain("Primary key UQ_Customer_Name", customer);
+                    Assert.Matches(@"Owner\s+clerk\s", Text(output, Books + "ServiceBrokers/Services/OrderService.html"));
                     Assert.Contains("CREATE TABLE [Sales].[Customer]", customer);
                     Assert.Contains("Foreign key FK_Order_Customer to Sales.Customer", Text(output, Books + "Tables/Sales.Order.html"));
                     Assert.Contains("href=\"../../../../../Servers/TEST/UserDatabases/Books/Tables/Sales.Customer.html\"", order);

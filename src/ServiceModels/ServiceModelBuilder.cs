@@ -60,7 +60,7 @@ namespace ServiceModels
 			docModel.AddMember(new IncludableProperty("Description", ModelHelpers.GetDescription(objectModel), PresentationType.Default, includeEmptyDescription, SqlDocumenterSR.PropertyNameDescription));
 
 			// Upper section
-			docModel.AddProperty(new IncludableProperty("DatabaseOwner", serviceModel.Parent.Name, PresentationType.Header, SqlDocumenterSR.PropertyNameOwner));
+			docModel.AddProperty(new IncludableProperty("DatabaseOwner", serviceModel.Owner == null ? string.Empty : serviceModel.Owner.Name, PresentationType.Header, SqlDocumenterSR.PropertyNameOwner));
 			// Holds the raw reference list until BuildDependencies resolves it.
 			docModel.AddMember(new IncludableProperty("Contracts", serviceModel.Contracts, PresentationType.EnumeratedReferenceLink, true, SqlDocumenterSR.PropertyNameContracts));
 			docModel.AddMember(new IncludableProperty("Queues", serviceModel.Queue, PresentationType.EnumeratedReferenceLink, true, SqlDocumenterSR.PropertyNameQueues));
