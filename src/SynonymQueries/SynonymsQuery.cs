@@ -68,7 +68,7 @@ ORDER BY schemas.name, syn.name";
 		/// </summary>
 		private DbObjectType GetBaseObjectType(IDataReader r)
 		{
-			DbObjectType toDbObjectType = DbObjectReaders.DbObjectReader.ToDbObjectType(r.GetString(r.GetOrdinal("base_object_type")), false);
+			DbObjectType toDbObjectType = DbObjectReaders.DbObjectReader.ToDbObjectType(r.IsDBNull(r.GetOrdinal("base_object_type")) ? null : r.GetString(r.GetOrdinal("base_object_type")), false);
 			if (toDbObjectType != DbObjectType.Unknown)
 				return toDbObjectType;
 			return DbObjectType.SchemaLevelObjects;
