@@ -147,35 +147,36 @@ namespace App.ServerReaders
             ((IDbCommand)command).Connection = connection;
             bool temporaryConnection = false;
 
-            // Change active database
-            if (databaseName != connection.Database && string.IsNullOrEmpty(context.GetRootModel(DbObjectType.Server).Name))
-            {
-                // The new connection string is built from the current one with only the catalog
-                // changed.
-                SqlConnectionStringBuilder cs = new SqlConnectionStringBuilder(connection.ConnectionString);
-                cs.InitialCatalog = databaseName;
-                // The password is copied explicitly from the live connection. The reason is that
-                // the ConnectionString read back from an open connection may not carry it, and
-                // reopening would then fail to authenticate.
-                cs.Password = ((SqlConnection)connection).Password;
-
-                // The connection string can only be changed while the connection is closed, so an
-                // open connection is closed first.
-                if (connection.State != ConnectionState.Closed)
-                {
-                    connection.Close();
-                }
-
-                connection.ConnectionString = cs.ToString();
-                connection.Open();
-                // This flag marks that this method reopened the connection on another catalog. The
-                // finally block closes and removes such a connection, so it is not handed back to
-                // other users pointed at the wrong database.
-                temporaryConnection = true;
-            }
-
             try
             {
+                // Change active database
+                if (databaseName != connection.Database && string.IsNullOrEmpty(context.GetRootModel(DbObjectType.Server).Name))
+                {
+                    // The new connection string is built from the current one with only the catalog
+                    // changed.
+                    SqlConnectionStringBuilder cs = new SqlConnectionStringBuilder(connection.ConnectionString);
+                    cs.InitialCatalog = databaseName;
+                    // The password is copied explicitly from the live connection. The reason is that
+                    // the ConnectionString read back from an open connection may not carry it, and
+                    // reopening would then fail to authenticate.
+                    cs.Password = ((SqlConnection)connection).Password;
+
+                    // This flag marks that this method reopens the connection on another catalog. The
+                    // finally block closes and removes such a connection, also when the reopening
+                    // fails, so it is not handed back to other users pointed at the wrong database.
+                    temporaryConnection = true;
+
+                    // The connection string can only be changed while the connection is closed, so an
+                    // open connection is closed first.
+                    if (connection.State != ConnectionState.Closed)
+                    {
+                        connection.Close();
+                    }
+
+                    connection.ConnectionString = cs.ToString();
+                    connection.Open();
+                }
+
                 // The list is assigned before the query runs. If the query fails, the field is
                 // left as an empty or partial list, not null, so the later checks report those
                 // classes as unsupported.
