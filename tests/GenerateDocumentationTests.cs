@@ -119,6 +119,34 @@ namespace Documenter.Tests
             }
         }
 
+        /// <summary>
+        /// A database whose description failed keeps its steps; another described after it leaves
+        /// the progress naming a database that has none, and Cancel still stops the generation.
+        /// </summary>
+        [Fact]
+        public void CancelAfterAFailedDescriptionStopsTheGeneration()
+        {
+            using (ServerFolder server = new ServerFolder("11.0.2100.60", 3, @"
+INSERT INTO sys.databases (name, database_id, compatibility_level, state, owner_sid) VALUES ('master', 1, 110, 0, X'01'), ('Books', 5, 110, 0, X'01'), ('Broken', 6, 110, 0, X'01'), ('More', 7, 110, 0, X'01');",
+                "Books", DatabaseReaderTests.BooksScript, "Broken", "INSERT INTO no_such_table VALUES (1);", "More", DatabaseReaderTests.BooksScript))
+            using (RunningStudio studio = new RunningStudio())
+            {
+                DesignDocument document = Open(studio, "Books", "Data Source=TEST;User ID=reader;Password=Books.2024");
+                Run(studio, () => Tree(document).NavigateTo(Node(document, "Broken").Uid));
+                WaitFor(studio, () => Find<ProgressControl>(document.Control) is ProgressControl p && p.Presenter.DataSource.Any(t => t.Status == TaskState.Failed));
+                Describe(studio, document, "Books");
+                Run(studio, () => Tree(document).OnNodeChecked(Node(document, "More"), true));
+                document.Properties.GetOptions().FileName = Path.Combine(folder, "Books");
+                GenerateDocumentationForm dialog = Dialog(studio, document);
+                Run(studio, () => Click(dialog, "generate"));
+                ProgressControl progress = WaitFor(studio, () => Find<ProgressControl>(document.Control) is ProgressControl p && p.Presenter.DataSource.Any(t => t.Status == TaskState.Running) ? p : null);
+                Run(studio, () => Click(progress, "cancel"));
+                WaitFor(studio, () => Find<Button>(progress, "ok").Visible);
+
+                Assert.Empty(Directory.GetFileSystemEntries(folder));
+            }
+        }
+
         [Fact]
         public void PdfIsChosenByTheFileExtensionAndWrittenWithTheTimestampBeforeIt()
         {

@@ -155,10 +155,11 @@ namespace DocumenterUi
             {
                 View.CancelEnabled = false;
 
-                // View.Tag must hold the name of a model that has a runner, otherwise the
-                // dictionary lookup throws KeyNotFoundException.
-                if (runners.Count > 0)
-                    runners[View.Tag as string].CancelProgress();
+                // Only the runner named by View.Tag is cancelled; a tag that names no runner, or
+                // none, cancels none.
+                DocumentRunner runner;
+                if (View.Tag is string name && runners.TryGetValue(name, out runner))
+                    runner.CancelProgress();
 
                 if (generationProgress != null)
                     generationProgress.CancelProgress();
