@@ -74,7 +74,8 @@ ORDER BY sk.name";
 						key.AddReference(GetDbObjectReference(name, DbObjectType.SymmetricKey, null));
 					break;
 				}
-				// For ESKP the binary crypt_property column is stored, as hex text, as the password entry.
+				// For ESKP the binary crypt_property column is stored, as hex text, as the password
+				// entry.
 				case "ESKP":
 				{
 					key.Passwords.Add(BitConverter.ToString((byte[]) rdr.GetValue(rdr.GetOrdinal("crypt_property"))));

@@ -5,6 +5,7 @@ using System.Data;
 using Devart.SytaTor;
 using Devart.SytaTor.DbObjectModels;
 using Devart.SytaTor.DbObjectModels.SqlServer;
+using ModelResolution;
 
 namespace SynonymQueries
 {
@@ -68,7 +69,7 @@ ORDER BY schemas.name, syn.name";
 		/// </summary>
 		private DbObjectType GetBaseObjectType(IDataReader r)
 		{
-			DbObjectType toDbObjectType = DbObjectReaders.DbObjectReader.ToDbObjectType(r.IsDBNull(r.GetOrdinal("base_object_type")) ? null : r.GetString(r.GetOrdinal("base_object_type")), false);
+			DbObjectType toDbObjectType = DbObjectReaders.DbObjectReader.ToDbObjectType(r.Get<string>("base_object_type", null), false);
 			if (toDbObjectType != DbObjectType.Unknown)
 				return toDbObjectType;
 			return DbObjectType.SchemaLevelObjects;
