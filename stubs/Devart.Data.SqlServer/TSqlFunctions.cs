@@ -13,21 +13,27 @@ namespace Devart.Data.SqlServer
     /// </summary>
     internal static class TSqlFunctions
     {
+        private static readonly object registering = new object();
         private static bool registered;
 
         internal static void Register()
         {
-            if (registered)
+            // Connections opened on other threads wait until the whole list is registered: SQLite
+            // enumerates it when a connection opens.
+            lock (registering)
             {
-                return;
-            }
-            registered = true;
-            foreach (Type type in typeof(TSqlFunctions).GetNestedTypes(System.Reflection.BindingFlags.NonPublic))
-            {
-                if (type.IsDefined(typeof(SqliteFunctionAttribute), false))
+                if (registered)
                 {
-                    SqliteFunction.RegisterFunction(type);
+                    return;
                 }
+                foreach (Type type in typeof(TSqlFunctions).GetNestedTypes(System.Reflection.BindingFlags.NonPublic))
+                {
+                    if (type.IsDefined(typeof(SqliteFunctionAttribute), false))
+                    {
+                        SqliteFunction.RegisterFunction(type);
+                    }
+                }
+                registered = true;
             }
         }
 
