@@ -152,22 +152,23 @@ namespace App.ServerReaders
                 // Change active database
                 if (databaseName != connection.Database && string.IsNullOrEmpty(context.GetRootModel(DbObjectType.Server).Name))
                 {
-                    // The new connection string is built from the current one with only the catalog
-                    // changed.
+                    // The new connection string is built from the current one with only the
+                    // catalog changed.
                     SqlConnectionStringBuilder cs = new SqlConnectionStringBuilder(connection.ConnectionString);
                     cs.InitialCatalog = databaseName;
-                    // The password is copied explicitly from the live connection. The reason is that
-                    // the ConnectionString read back from an open connection may not carry it, and
-                    // reopening would then fail to authenticate.
+                    // The password is copied explicitly from the live connection. The reason is
+                    // that the ConnectionString read back from an open connection may not carry
+                    // it, and reopening would then fail to authenticate.
                     cs.Password = ((SqlConnection)connection).Password;
 
-                    // This flag marks that this method reopens the connection on another catalog. The
-                    // finally block closes and removes such a connection, also when the reopening
-                    // fails, so it is not handed back to other users pointed at the wrong database.
+                    // This flag marks that this method reopens the connection on another catalog.
+                    // The finally block closes and removes such a connection, also when the
+                    // reopening fails, so it is not handed back to other users pointed at the
+                    // wrong database.
                     temporaryConnection = true;
 
-                    // The connection string can only be changed while the connection is closed, so an
-                    // open connection is closed first.
+                    // The connection string can only be changed while the connection is closed, so
+                    // an open connection is closed first.
                     if (connection.State != ConnectionState.Closed)
                     {
                         connection.Close();
